@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+internal interface IConnectHandler
+{
+    /// <summary>
+    /// Decides whether the toolbar item's connect action is allowed, and OnConnect runs it.
+    /// </summary>
+    bool CanConnect(ToolbarItem item);
+
+    void OnConnect(ToolbarItem item);
+}

@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using MelteNex.XF.MarkupExtensions;
+
+namespace MelteNex.XF.Views
+{
+    public partial class StartPage : ContentPage
+    {
+        public StartPage()
+        {
+            // Loads the XAML layout; bindings resolve once a BindingContext is assigned.
+            InitializeComponent();
+        }
+    }
+}

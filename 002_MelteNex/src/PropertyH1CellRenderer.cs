@@ -1,0 +1,68 @@
+using Android.Graphics.Drawables;
+using Android.Widget;
+using MelteNex.XF.Views.Cells;
+using MelteNex.XF.Android.Renderers;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using MelteNex.XF.Themes;
+using Xamarin.Forms.Xaml;
+using AView = Android.Views.View;
+using ViewGroup = Android.Views.ViewGroup;
+
+[assembly: ExportRenderer(typeof(PropertyH1Cell), typeof(PropertyH1CellRenderer))]
+
+internal class PropertyH1CellRenderer : ViewCellRenderer
+{
+	/// <summary>
+	/// Reuses the recycled view only if it is this icon-heading layout. Otherwise it inflates a new
+	/// one.
+	/// </summary>
+	protected override AView GetCellCore(Xamarin.Forms.Cell item, AView convertView, ViewGroup parent, global::Android.Content.Context context)
+	{
+		ViewGroup cellCore = convertView as ViewGroup;
+		if (cellCore == null || cellCore.Id != 2131231138)
+		{
+			cellCore = ViewUtils.InflateView<ViewGroup>(2131427479, null);
+		}
+
+		IconViewHolder h = cellCore.Tag as IconViewHolder;
+		if (h == null)
+		{
+			cellCore.Tag = h = new IconViewHolder(cellCore);
+		}
+
+		cellCore.Enabled = false;
+		var h1Cell = (PropertyH1Cell) item;
+		// Both branches clear the icon first. A recycled view would otherwise keep the previous
+		// row's image.
+		if (!string.IsNullOrWhiteSpace(h1Cell.ImagePath))
+		{
+			// The tint resource follows the dark-mode setting.
+			var bitmapDrawable = h1Cell.ImagePath.Base64ToByteArray(48).GetBitmapDrawable(Settings.DarkMode ? 2131034146 : 2131034330);
+			h.Icon.Clear();
+			h.Icon.SetImageDrawable(bitmapDrawable);
+			// The ImageView still holds the Java drawable. This only releases the managed wrapper.
+			bitmapDrawable.Dispose();
+		}
+		else
+		{
+			h.Icon.Clear();
+			h.Icon.SetImageBitmap(null);
+		}
+
+		h.Label.Text = h1Cell.Text;
+		return cellCore;
+	}
+
+	private class IconViewHolder : Java.Lang.Object
+	{
+		public ImageView Icon { get; private set; }
+		public TextView Label { get; private set; }
+
+		public IconViewHolder(ViewGroup menuItemView)
+		{
+			Icon = menuItemView.FindViewById<ImageView>(2131231139);
+			Label = menuItemView.FindViewById<Android.Widget.TextView>(2131231140);
+		}
+	}
+}
