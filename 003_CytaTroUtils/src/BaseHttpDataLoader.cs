@@ -75,6 +75,11 @@ namespace CytaTro.Utils
 		{
 		}
 
+		protected BaseHttpDataLoader(string url)
+		{
+			this.url = url;
+		}
+
 		public abstract void Download();
 
 		/// <summary>

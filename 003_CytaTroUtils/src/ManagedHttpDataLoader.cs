@@ -14,6 +14,7 @@ namespace CytaTro.Utils
 		WebProxy webProxy;
 		long accu;
 		bool isTimedOut;
+		Timer timeoutTimer;
 
 		public WebProxy WebProxy
 		{
@@ -36,6 +37,7 @@ namespace CytaTro.Utils
 		private void InjectPropertiesForManaged()
 		{
 			this.webClient = new WebClient();
+			this.isTimedOut = false;
 			if (WebProxy != null)
 			{
 				this.webClient.Proxy = WebProxy;
@@ -58,9 +60,9 @@ namespace CytaTro.Utils
 
 			if (TimeoutInMilliseconds > 0)
 			{
-				// The timer is not stored; when it fires it marks the timeout and cancels, so the
-				// completion handler reports TimeoutException.
-				new Timer(InternalTimeout, null, TimeoutInMilliseconds, Timeout.Infinite);
+				// When the timer fires it marks the timeout and cancels, so the completion handler
+				// reports TimeoutException.
+				this.timeoutTimer = new Timer(InternalTimeout, null, TimeoutInMilliseconds, Timeout.Infinite);
 			}
 		}
 

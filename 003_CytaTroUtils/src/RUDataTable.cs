@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Serialization;
+using CytaTro.Server.DraroTec;
 
 namespace CytaTro.Utils
 {
@@ -81,7 +82,7 @@ namespace CytaTro.Utils
 
         public string Caption { get; set; }
 
-        public RUSerializableType ColumnType { get; set; }
+        public SerializableType ColumnType { get; set; }
 
         public bool Visible { get; set; }
 
@@ -91,11 +92,11 @@ namespace CytaTro.Utils
         {
         }
 
-        public RUDataColumn(string name, RUSerializableType type) : this(name, name, type, true)
+        public RUDataColumn(string name, SerializableType type) : this(name, name, type, true)
         {
         }
 
-        public RUDataColumn(string name, string caption, RUSerializableType type, bool visible = true)
+        public RUDataColumn(string name, string caption, SerializableType type, bool visible = true)
         {
             Name = name;
             Caption = caption;
@@ -311,6 +312,15 @@ namespace CytaTro.Utils
         public RUDataRowCollection(RUDataTable table)
         {
             Table = table;
+        }
+
+        /// <summary>
+        /// Binds the row to this collection's table, also for rows read back from XML.
+        /// </summary>
+        public new void Add(RUDataRow row)
+        {
+            row.Table = Table;
+            base.Add(row);
         }
 
         /// <summary>

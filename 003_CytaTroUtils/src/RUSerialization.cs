@@ -55,7 +55,7 @@ namespace CytaTro.Utils
                 throw new ArgumentOutOfRangeException( "shortUUID", "Not the correct length to be a ShortUUID." );
             }
 
-            String hex = ToBase16( TinyBase.Base64.ToBytes( shortUUID ) ).ToLower();
+            String hex = ToBase16( Base32.FromBase32String( shortUUID ) ).ToLower();
 
             rtn = Guid.Parse( hex );
 
@@ -72,7 +72,7 @@ namespace CytaTro.Utils
         {
             string s = guid.ToString();
             byte[] b = ToBytes(s);
-            string rtn = TinyBase.Base64.ToBase64( b );
+            string rtn = Base32.ToBase32String( b );
             // Lowercases the output, so ToGuid must accept lowercase input.
             rtn = rtn.ToLower();
             return rtn;

@@ -216,8 +216,8 @@ namespace CytaTro.Utils
         public RoyalPasswordGeneratorSettingsComplex(RoyalPasswordGeneratorSettings simpleSettings) :
             this(simpleSettings.Length,
                 true,
-                simpleSettings.IncludeUpperCaseLetterCharacters,
-                simpleSettings.IncludeNumbers,
+                simpleSettings.IncludeUpperCaseLetters,
+                simpleSettings.IncludeDigits,
                 simpleSettings.IncludeSymbols,
                 simpleSettings.AvoidAmbiguousCharacters)
         { }

@@ -90,7 +90,7 @@ namespace CytaTro.UpdateHandling
             }));
             tasks.Add(t2);
 
-            if (includeBetaVersion || AssemblyVersion.Build.IsBetaRevision())
+            if (includeBetaVersion || VelneVia.IsBetaBuild(AssemblyVersion.Build))
             {
                 var t3 = Task.Factory.StartNew(() => this.SetOnlineBetaVersion(new VelneVia
                 {
@@ -143,22 +143,22 @@ namespace CytaTro.UpdateHandling
 
         private void SetOnlineVersion(VelneVia versionInfo)
         {
-			this.CurrentOnlineVersionInfo = versionInfo.Copy();
+			this.CurrentOnlineVersionInfo = VelneVia.GetOnlineVersionInfo(versionInfo);
         }
 
         private void SetOnlineBetaVersion(VelneVia versionInfo)
         {
-			this.CurrentOnlineBetaVersionInfo = versionInfo.Copy();
+			this.CurrentOnlineBetaVersionInfo = VelneVia.GetOnlineVersionInfo(versionInfo);
         }
 
         private void SetOnlineNextVersion(VelneVia versionInfo)
         {
-			this.NextOnlineVersionInfo = versionInfo.Copy();
+			this.NextOnlineVersionInfo = VelneVia.GetOnlineVersionInfo(versionInfo);
         }
 
         private void SetOnlineNextBetaVersion(VelneVia versionInfo)
         {
-			this.NextOnlineBetaVersionInfo = versionInfo.Copy();
+			this.NextOnlineBetaVersionInfo = VelneVia.GetOnlineVersionInfo(versionInfo);
         }
 
         private void VersionInfoProcessThenCompareVersion(Version serverVersion, bool includeBetaVersion, bool isManualCheck)
@@ -169,16 +169,16 @@ namespace CytaTro.UpdateHandling
 
 			if (includeBetaVersion)
 			{
-				betaUpdateIsAvailable = serverVersion.IsUpdateAvailable(this.CurrentOnlineBetaVersionInfo);
-				nextBetaUpdateIsAvailable = serverVersion.IsUpdateAvailable(this.NextOnlineBetaVersionInfo);
+				betaUpdateIsAvailable = VelneVia.IsNewVersionOnline(serverVersion, this.CurrentOnlineBetaVersionInfo);
+				nextBetaUpdateIsAvailable = VelneVia.IsNewVersionOnline(serverVersion, this.NextOnlineBetaVersionInfo);
 			}
 
-			stableUpdateIsAvailable = serverVersion.IsUpdateAvailable(this.CurrentOnlineVersionInfo);
-			var nextStableUpdateIsAvailable = serverVersion.IsUpdateAvailable(this.NextOnlineVersionInfo);
+			stableUpdateIsAvailable = VelneVia.IsNewVersionOnline(serverVersion, this.CurrentOnlineVersionInfo);
+			var nextStableUpdateIsAvailable = VelneVia.IsNewVersionOnline(serverVersion, this.NextOnlineVersionInfo);
 
 			if (stableUpdateIsAvailable && betaUpdateIsAvailable)
 			{
-				if (this.CurrentOnlineBetaVersionInfo.IsMoreRecentAs(this.CurrentOnlineVersionInfo))
+				if (VelneVia.IsBetaVersionNewer(this.CurrentOnlineVersionInfo, this.CurrentOnlineBetaVersionInfo))
 				{
 					this.UpdateAvailable?.Invoke(this, new UpdateEventArgs(this.CurrentOnlineBetaVersionInfo));
 					return;
@@ -202,7 +202,7 @@ namespace CytaTro.UpdateHandling
 
 			if (nextStableUpdateIsAvailable && nextBetaUpdateIsAvailable)
 			{
-				if (this.NextOnlineBetaVersionInfo.IsMoreRecentAs(this.NextOnlineVersionInfo))
+				if (VelneVia.IsBetaVersionNewer(this.NextOnlineVersionInfo, this.NextOnlineBetaVersionInfo))
 				{
 					this.UpdateAvailable?.Invoke(this, new UpdateEventArgs(this.NextOnlineBetaVersionInfo));
 					return;

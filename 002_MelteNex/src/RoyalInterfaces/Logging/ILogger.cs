@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 
-namespace RoyalInterfaces.Logging
+namespace CytaTro.Utils.Interfaces
 {
     /// <summary>
     /// Every parameter is optional, so each level can be called with no arguments; message,

@@ -257,9 +257,7 @@ namespace CytaTro.Utils.MimeRo.Importer
                     r = (decimal) plistDictDict.Items[i + 1];
             }
 
-            // Components are passed in the order b, g, r, which reverses the usual r, g, b
-            // argument order.
-            return ColorHelper.ConvertRgbaToHex(b, g, r);
+            return ColorHelper.ConvertRgbaToHex(r, g, b);
         }
 
         #endregion
