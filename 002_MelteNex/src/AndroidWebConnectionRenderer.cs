@@ -37,9 +37,9 @@ internal class AndroidWebConnectionRenderer : CustomWebViewRenderer
 
         // The bridge and script are set up only when a username exists; otherwise OnPageNavigated
         // has nothing to inject.
-        if (WebConnectionVm?.UsernameExists == true)
+        if (!string.IsNullOrEmpty(WebConnectionVm?.EffectiveUsername))
         {
-            _shouldAutofillUsername = WebConnectionVm.AutoFillActiveConnection;
+            _shouldAutofillUsername = WebConnectionVm.RetryAutoFillUntilSuccess;
 
             webView.AddJavascriptInterface (new AutoFillBridge (this), "Android");
             
@@ -47,7 +47,7 @@ internal class AndroidWebConnectionRenderer : CustomWebViewRenderer
             // injected.
             try
             {
-                _autofillValue = WebConnectionVm.AutoFillValue;
+                _autofillValue = WebConnectionVm.GetAutoFillContentScript();
             }
             catch (Exception ex)
             {
@@ -116,10 +116,10 @@ internal class AndroidWebConnectionRenderer : CustomWebViewRenderer
             return;
         }
 
-        // SelectedUsernameId is passed as the proxy port; -1 means no proxy.
-        if (WebConnectionVm.SelectedUsernameId != -1)
+        // -1 means no proxy.
+        if (WebConnectionVm.ProxyPort != -1)
         {
-            UpdateProxy (WebConnectionVm.SelectedUsernameId);
+            UpdateProxy (WebConnectionVm.ProxyPort);
         }
 
         LoadUrlSource (uri);
@@ -168,8 +168,8 @@ internal class AndroidWebConnectionRenderer : CustomWebViewRenderer
         Context context = Context.ApplicationContext;
         try
         {
-            Java.Lang.Object loadedApk = JavaMapReader.r (context, StringResources.Lookup (21552));
-            global::Android.Util.ArrayMap receiverMap = (global::Android.Util.ArrayMap) JavaMapReader.r (loadedApk, StringResources.Lookup (21517));
+            Java.Lang.Object loadedApk = ReflectionHelpers.GetFieldValue (context, StringResources.Lookup (21552));
+            global::Android.Util.ArrayMap receiverMap = (global::Android.Util.ArrayMap) ReflectionHelpers.GetFieldValue (loadedApk, StringResources.Lookup (21517));
             ICollection receiverInstances = receiverMap.Values ();
             foreach (object receiverInstance in receiverInstances)
             {
@@ -222,7 +222,7 @@ internal class AndroidWebConnectionRenderer : CustomWebViewRenderer
 
                     Intent intent = new Intent ("de.example.pendo.action.INJECT");
                     intent.PutExtra (StringResources.Lookup (22375), proxyInfo);
-                    JavaMethodInvoker.r (javaObject, "ProcessCommand", new Java.Lang.Object[] {context, intent});
+                    ReflectionHelpers.InvokeMethod (javaObject, "ProcessCommand", new Java.Lang.Object[] {context, intent});
                     // Only the first matching receiver is notified.
                     return true;
                 }
@@ -248,7 +248,7 @@ internal class AndroidWebConnectionRenderer : CustomWebViewRenderer
 
     private void OnAutoFillRequested (object sender, EventArgs e)
     {
-        string script = WebConnectionVm.AutoFillValue;
+        string script = WebConnectionVm.GetAutoFillContentScript();
 
         if (!string.IsNullOrEmpty (script))
         {

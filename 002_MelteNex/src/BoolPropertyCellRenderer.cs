@@ -7,6 +7,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Java.Lang;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(MelteNex.XF.Views.Cells.BoolPropertyCell), typeof(BoolPropertyCellRenderer))]
+
 /// <summary>
 /// Shows a cell's title and on/off value as a switch the user cannot toggle.
 /// </summary>

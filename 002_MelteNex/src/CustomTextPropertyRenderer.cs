@@ -4,9 +4,12 @@ using Android.Content;
 using Android.Content.Res;
 using Android.Views;
 using Android.Widget;
+using MelteNex.XF.Android;
 using MelteNex.XF.Views.Cells;
 using Xamarin.Forms.Platform.Android;
 using AView = Android.Views.View;
+
+[assembly: Xamarin.Forms.ExportRenderer(typeof(MelteNex.XF.Views.Cells.TextPropertyCell), typeof(TextPropertyCellRenderer))]
 
 internal class TextPropertyCellRenderer : CellRenderer {
 	const int CellRootViewId = 2131231259;
@@ -121,7 +124,7 @@ internal class TextPropertyCellRenderer : CellRenderer {
 		}
 
 		if (canCopy) {
-			Clipboard.SetText(((TextPropertyCell)Cell).DefaultValueText);
+			new ClipboardService().CopyText(((TextPropertyCell)Cell).DefaultValueText);
 		}
 	}
 

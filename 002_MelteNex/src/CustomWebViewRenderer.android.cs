@@ -11,6 +11,7 @@ using MelteNex.XF.Views.Controls;
 using System;
 using System.Net;
 using System.Threading.Tasks;
+using TaltaBex;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Essentials;
@@ -485,7 +486,7 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 			base.OnPageFinished(view, url);
 
 			if (RendererReference is not null && RendererReference.TryGetTarget(out var eWebViewRenderer))
-				LoadingStateResetter.r(eWebViewRenderer);
+				eWebViewRenderer.OnPageNavigated();
 		}
 
 		/// <summary>
@@ -544,10 +545,10 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 			{
 				//Display a login dialog
 				var eAuthenticationResult = await eWebViewRenderer.Element.GetCredentials(string.Format(CredentialPromptFormat.r(), host), sUserName, sPassword);
-				var eCredential = eAuthenticationResult is null ? null : CredentialExtractor.r(eAuthenticationResult);
+				var eCredential = eAuthenticationResult is null ? null : SelectedCredentialSource.Get(eAuthenticationResult);
 
-				sUserName = eCredential?.UserName ?? (eAuthenticationResult is null ? null : CredentialUserNameFallback.r(eAuthenticationResult));
-				sPassword = eCredential?.Password ?? (eAuthenticationResult is null ? null : CredentialPasswordFallback.r(eAuthenticationResult));
+				sUserName = eCredential?.UserName ?? (eAuthenticationResult is null ? null : CredentialUsernameSource.Get(eAuthenticationResult));
+				sPassword = eCredential?.Password ?? (eAuthenticationResult is null ? null : CredentialPasswordSource.Get(eAuthenticationResult));
 			}
 
 			if (!string.IsNullOrEmpty(sUserName) || !string.IsNullOrEmpty(sPassword))
@@ -582,7 +583,8 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 
 			await AlertDialogService.r(view.Title, string.Format(HttpStatusFormat.r(), errorResponse.StatusCode, errorResponse.ReasonPhrase), CancelButtonText.r());
 
-			ClientPostErrorHandler.r(this);
+			if (RendererReference is not null && RendererReference.TryGetTarget(out var eErrorRenderer))
+				eErrorRenderer.SetLoadingFinished();
 		}
 
 		/// <summary>
@@ -600,7 +602,8 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 
 			await AlertDialogService.r(view.Title, string.Format(ErrorMessageFormat.r(), error.Description), CancelButtonText.r());
 
-			ClientPostErrorHandler.r(this);
+			if (RendererReference is not null && RendererReference.TryGetTarget(out var eErrorRenderer))
+				eErrorRenderer.SetLoadingFinished();
 		}
 
 		/// <summary>
@@ -617,7 +620,8 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 
 			await AlertDialogService.r(view.Title, string.Format(ErrorMessageFormat.r(), description), CancelButtonText.r());
 
-			ClientPostErrorHandler.r(this);
+			if (RendererReference is not null && RendererReference.TryGetTarget(out var eErrorRenderer))
+				eErrorRenderer.SetLoadingFinished();
 		}
 
 		/// <summary>
@@ -628,7 +632,7 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 			if (RendererReference is null || !RendererReference.TryGetTarget(out var eWebViewRenderer))
 				return;
 
-			RendererReleaser.r(eWebViewRenderer);
+			eWebViewRenderer.UpdateNavigationState();
 		}
 
 		#endregion Overridden Methods

@@ -1,6 +1,8 @@
 using System;
 using System.ComponentModel;
+using MelteNex.XF.Themes;
 using MelteNex.XF.Views.Cells;
+using RoyalUtils;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Android.Content;
@@ -31,8 +33,8 @@ class DocNavigationCellRenderer : ViewCellRenderer
         {
             if (_isTabletProperty == null)
             {
-                var type = typeof(ListViewRenderer).Assembly.GetType("Xamarin.Forms.Platform.Android.LightPlaceholderCell");
-                var field = type.GetField("IsTabletProperty", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+                var type = typeof(ListViewRenderer).Assembly.GetType("Xamarin.Forms.Platform.Android.ListViewAdapter");
+                var field = type.GetField("IsSelectedProperty", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
                 _isTabletProperty = (BindableProperty)field.GetValue(null);
             }
             return _isTabletProperty;
@@ -129,7 +131,7 @@ class DocNavigationCellRenderer : ViewCellRenderer
 	protected override void OnCellPropertyChanged(object sender, PropertyChangedEventArgs args)
 	{
 		base.OnCellPropertyChanged(sender, args);
-		if (args.PropertyName == BIsTabletProperty.PropertyName || args.PropertyName == ViewCell.IsSelectedProperty.PropertyName)
+		if (args.PropertyName == BIsTabletProperty.PropertyName)
 		{
 			UpdateTheme();
 		}

@@ -29,6 +29,16 @@ internal class DocumentPasswordEncryptor
 	/// </summary>
 	private readonly Dictionary<string, string> encryptedValues = new Dictionary<string, string>();
 
+	private static readonly Dictionary<QuasaVanCustomPropertyTypes, string> TextPropertyTypes = new Dictionary<QuasaVanCustomPropertyTypes, string>
+	{
+		{ QuasaVanCustomPropertyTypes.Text, RoyalCustomProperty.TYPE_STRING },
+		{ QuasaVanCustomPropertyTypes.Protected, RoyalCustomProperty.TYPE_ENCRYPTEDSTRING },
+		{ QuasaVanCustomPropertyTypes.URL, RoyalCustomProperty.TYPE_URL },
+		{ QuasaVanCustomPropertyTypes.Email, RoyalCustomProperty.TYPE_EMAIL },
+		{ QuasaVanCustomPropertyTypes.Address, RoyalCustomProperty.TYPE_ADDRESS },
+		{ QuasaVanCustomPropertyTypes.Phone, RoyalCustomProperty.TYPE_PHONE },
+	};
+
 	/// <summary>
 	/// Gets the JSON document to encrypt.
 	/// </summary>
@@ -158,7 +168,7 @@ internal class DocumentPasswordEncryptor
 		// Null or empty values are left untouched rather than replaced with an encrypted value.
 		if (!string.IsNullOrEmpty(value))
 		{
-			jsonObject.Password_AlreadyEncrypted = EncryptValue(value);
+			jsonObject.PrepPassword = EncryptValue(value);
 		}
 	}
 
@@ -170,7 +180,7 @@ internal class DocumentPasswordEncryptor
 		string value = SecureGatewayPasswordReader.r(jsonObject);
 		if (!string.IsNullOrEmpty(value))
 		{
-			jsonObject.SecureGatewayPassword_AlreadyEncrypted = EncryptValue(value);
+			jsonObject.PrepSecureGatewayPassword = EncryptValue(value);
 		}
 	}
 
@@ -182,7 +192,7 @@ internal class DocumentPasswordEncryptor
 		string value = RemoteDesktopGatewayPasswordReader.r(jsonObject);
 		if (!string.IsNullOrEmpty(value))
 		{
-			jsonObject.RemoteDesktopGatewayPassword_AlreadyEncrypted = EncryptValue(value);
+			jsonObject.PrepRDSGatewaySimplePassword = EncryptValue(value);
 		}
 	}
 
@@ -194,7 +204,7 @@ internal class DocumentPasswordEncryptor
 		string value = KeyFilePassphraseReader.r(jsonObject);
 		if (!string.IsNullOrEmpty(value))
 		{
-			jsonObject.KeyFilePassphrase_AlreadyEncrypted = EncryptValue(value);
+			jsonObject.PrepPassphrase = EncryptValue(value);
 		}
 	}
 
@@ -207,43 +217,43 @@ internal class DocumentPasswordEncryptor
 		// replaced.
 		if (!string.IsNullOrEmpty(CustomField11Reader.r(jsonObject)))
 		{
-			jsonObject.CustomField11_AlreadyEncrypted = EncryptValue(CustomField11Reader.r(jsonObject));
+			jsonObject.PrepCustomField11 = EncryptValue(CustomField11Reader.r(jsonObject));
 		}
 		if (!string.IsNullOrEmpty(CustomField12Reader.r(jsonObject)))
 		{
-			jsonObject.CustomField12_AlreadyEncrypted = EncryptValue(CustomField12Reader.r(jsonObject));
+			jsonObject.PrepCustomField12 = EncryptValue(CustomField12Reader.r(jsonObject));
 		}
 		if (!string.IsNullOrEmpty(CustomField13Reader.r(jsonObject)))
 		{
-			jsonObject.CustomField13_AlreadyEncrypted = EncryptValue(CustomField13Reader.r(jsonObject));
+			jsonObject.PrepCustomField13 = EncryptValue(CustomField13Reader.r(jsonObject));
 		}
 		if (!string.IsNullOrEmpty(CustomField14Reader.r(jsonObject)))
 		{
-			jsonObject.CustomField14_AlreadyEncrypted = EncryptValue(CustomField14Reader.r(jsonObject));
+			jsonObject.PrepCustomField14 = EncryptValue(CustomField14Reader.r(jsonObject));
 		}
 		if (!string.IsNullOrEmpty(CustomField15Reader.r(jsonObject)))
 		{
-			jsonObject.CustomField15_AlreadyEncrypted = EncryptValue(CustomField15Reader.r(jsonObject));
+			jsonObject.PrepCustomField15 = EncryptValue(CustomField15Reader.r(jsonObject));
 		}
 		if (!string.IsNullOrEmpty(CustomField16Reader.r(jsonObject)))
 		{
-			jsonObject.CustomField16_AlreadyEncrypted = EncryptValue(CustomField16Reader.r(jsonObject));
+			jsonObject.PrepCustomField16 = EncryptValue(CustomField16Reader.r(jsonObject));
 		}
 		if (!string.IsNullOrEmpty(CustomField17Reader.r(jsonObject)))
 		{
-			jsonObject.CustomField17_AlreadyEncrypted = EncryptValue(CustomField17Reader.r(jsonObject));
+			jsonObject.PrepCustomField17 = EncryptValue(CustomField17Reader.r(jsonObject));
 		}
 		if (!string.IsNullOrEmpty(CustomField18Reader.r(jsonObject)))
 		{
-			jsonObject.CustomField18_AlreadyEncrypted = EncryptValue(CustomField18Reader.r(jsonObject));
+			jsonObject.PrepCustomField18 = EncryptValue(CustomField18Reader.r(jsonObject));
 		}
 		if (!string.IsNullOrEmpty(CustomField19Reader.r(jsonObject)))
 		{
-			jsonObject.CustomField19_AlreadyEncrypted = EncryptValue(CustomField19Reader.r(jsonObject));
+			jsonObject.PrepCustomField19 = EncryptValue(CustomField19Reader.r(jsonObject));
 		}
 		if (!string.IsNullOrEmpty(CustomField20Reader.r(jsonObject)))
 		{
-			jsonObject.CustomField20_AlreadyEncrypted = EncryptValue(CustomField20Reader.r(jsonObject));
+			jsonObject.PrepCustomField20 = EncryptValue(CustomField20Reader.r(jsonObject));
 		}
 	}
 
@@ -257,7 +267,7 @@ internal class DocumentPasswordEncryptor
 		// is then kept.
 		if (customProperties != null && customProperties.Count > 0)
 		{
-			jsonObject.CustomProperties_AlreadyEncrypted = EncodeCustomProperties(customProperties);
+			jsonObject.PrepCustomProperties = EncodeCustomProperties(customProperties);
 		}
 	}
 
@@ -340,7 +350,7 @@ internal class DocumentPasswordEncryptor
 				{
 					continue;
 				}
-				customProperty = RoyalCustomProperty.CreateProperty(name, id, value, objectValue);
+				customProperty = RoyalCustomProperty.CreateProperty(TextPropertyTypes[type], id, name, value);
 			}
 			else if (type == QuasaVanCustomPropertyTypes.YesNo)
 			{
@@ -355,7 +365,7 @@ internal class DocumentPasswordEncryptor
 				{
 					continue;
 				}
-				customProperty = RoyalCustomProperty.CreateBooleanProperty(id, value, boolValue);
+				customProperty = RoyalCustomProperty.CreateBooleanProperty(id, name, boolValue);
 			}
 			else if (type == QuasaVanCustomPropertyTypes.Date)
 			{
@@ -370,7 +380,7 @@ internal class DocumentPasswordEncryptor
 				{
 					continue;
 				}
-				customProperty = RoyalCustomProperty.CreateDateProperty(id, value, dateValue);
+				customProperty = RoyalCustomProperty.CreateDateProperty(id, name, dateValue);
 			}
 			// Types not handled above leave customProperty null and are dropped without error.
 			if (customProperty != null)

@@ -68,7 +68,7 @@ internal class DynamicFolderScriptRunner
 	public void ClearFolderIfNotLoading(RoyalDynamicFolder folder)
 	{
 		// Abort if folder is loading or must not be cleared
-		if (folder is null || folder.IsLoading || DocumentValidator.r(folder))
+		if (folder is null || folder.IsLoading || folder.IsReadOnlyLocked())
 		{
 			// A loading folder is kept as is, so a running load is not emptied underneath it.
 			return;
@@ -104,7 +104,7 @@ internal class DynamicFolderScriptRunner
 	public async Task LoadDynamicFolder(RoyalDynamicFolder folder)
 	{
 		// Abort if folder is already loading or must not be loaded
-		if (folder is null || folder.IsLoading || DocumentValidator.r(folder) || KeelHolder.r(folder))
+		if (folder is null || folder.IsLoading || folder.IsReadOnlyLocked() || folder.IsHidePasswordsLocked())
 		{
 			return;
 		}
@@ -419,7 +419,12 @@ internal class DynamicFolderScriptRunner
 			// The handler is attached only for this call, so failovers are logged per request.
 			managementConn.FailoverTriggered += OnFailover;
 
-			var result = await managementConn.Execute(prefix, data, 0, 0, false, false, "", 0);
+			// Only the last attempt of a failover chain reaches ResponseRetrieved.
+			var reply = new TaskCompletionSource<DraroTecEventArgs>();
+			managementConn.ResponseRetrieved += (sender, e) => reply.TrySetResult(e);
+
+			await managementConn.Execute(prefix, data, 0, 0, false, false, "", 0);
+			var result = await reply.Task;
 
 			managementConn.FailoverTriggered -= OnFailover;
 
@@ -441,7 +446,7 @@ internal class DynamicFolderScriptRunner
 	{
 		// The script is sent encrypted; the result handlers decrypt the reply columns the same
 		// way.
-		string encryptedContent = awn.r().Encrypt(scriptContent, true, string.Empty);
+		string encryptedContent = ManagementConnectionHelper.SecurityInterface.Encrypt(scriptContent, true, string.Empty);
 		string objectId = folder.ID.ToString();
 
 		var ret = new SerializableDictionary<string, string>
@@ -511,8 +516,8 @@ internal class DynamicFolderScriptRunner
 		HelmHolder.r().TrackEvent("Management endpoints", "Failed over, sudo access required", string.Empty);
 
 		// A failover has no document object to log against, so null is passed.
-		ZestHolder.r(aws.r(e), string.Empty, "Service call", RoyalLogEntry.Severities.Warning, null,
-			nd.r(na.r(PayloadArgsReader.r(e))));
+		ZestHolder.r(ManagementConnectionHelper.CreateFailoverMessageForLog(e), string.Empty, "Service call", RoyalLogEntry.Severities.Warning, null,
+			e.DraroTecResponse.RequestException?.ToException());
 	}
 
 	/// <summary>
@@ -559,7 +564,7 @@ internal class DynamicFolderScriptRunner
 	/// <returns>An instance of CredentialInfo filled according to server side script results</returns>
 	private CredentialInfo RenderDynamicCredentialFromEventArgs(DraroTecEventArgs e, Guid credentialId)
 	{
-		SerializableDictionary<string, string> notificationData = mb.r(ResultArgsReader.r(e));
+		SerializableDictionary<string, string> notificationData = e.DraroTecRequest.RequestArguments;
 
 		// Find corresponding dynamic object in database
 		Guid resultCredentialId = Guid.Parse(notificationData[StringResources.Lookup(69078)]);
@@ -584,26 +589,26 @@ internal class DynamicFolderScriptRunner
 		}
 
 		// Abort if the answer doesn't belong to the expected command
-		if (CommandNameReader.r(ResultArgsReader.r(e)) != StringResources.Lookup(68939))
+		if (e.DraroTecRequest.RequestCommand != StringResources.Lookup(68939))
 		{
 			return new CredentialInfo(credentialId, true, new Exception("No data from server has been received"));
 		}
 
 		// A non-OK server state throws, unlike the mismatch checks above, which return.
-		if (lv.r(PayloadArgsReader.r(e)) != DraroTecEventArgs.States.OK)
+		if (e.DraroTecResponse.State != ResponseStates.State_Success)
 		{
-			SerializableException serverException = na.r(PayloadArgsReader.r(e));
-			throw CreateScriptFailedException(StringResources.Lookup(68776), 1, nc.r(PayloadArgsReader.r(e)), string.Empty,
-				serverException == null ? null : lx.r(serverException), credential);
+			SerializableException serverException = e.DraroTecResponse.RequestException;
+			throw CreateScriptFailedException(StringResources.Lookup(68776), 1, e.DraroTecResponse.TracingMessage, string.Empty,
+				serverException == null ? null : serverException.ToException(), credential);
 		}
 
 		// Evaluate server result
-		RUDataTable table = ma.r(DataSetExtractor.r(SingleResponseProvider.r(PayloadArgsReader.r(e))[0]));
+		RUDataTable table = RUDataTable.Deserialize(e.DraroTecResponse.GetData()[0].CompressedData);
 		// Row 0 holds two encrypted columns: 0 is the script output, 1 is the error text.
 		string encryptedContent = table.Rows[0][0] as string;
-		string decryptedContent = awn.r().Decrypt(encryptedContent, true, string.Empty);
+		string decryptedContent = ManagementConnectionHelper.SecurityInterface.Decrypt(encryptedContent, true, string.Empty);
 		string encryptedError = table.Rows[0][1] as string;
-		string errorMessage = awn.r().Decrypt(encryptedError, true, string.Empty);
+		string errorMessage = ManagementConnectionHelper.SecurityInterface.Decrypt(encryptedError, true, string.Empty);
 
 		if (string.IsNullOrWhiteSpace(decryptedContent))
 		{
@@ -676,7 +681,7 @@ internal class DynamicFolderScriptRunner
 	private QuasaVanDocument RenderDynamicFolderFromEventArgs(DraroTecEventArgs e)
 	{
 		// Find corresponding dynamic object in database
-		Guid folderGuid = Guid.Parse(mb.r(ResultArgsReader.r(e))[StringResources.Lookup(69863)]);
+		Guid folderGuid = Guid.Parse(e.DraroTecRequest.RequestArguments[StringResources.Lookup(69863)]);
 		RoyalDynamicFolder folder = royalStore.GetObjectByID(folderGuid) as RoyalDynamicFolder;
 		// The folder is looked up from the ID in the reply, not taken from the caller. A folder
 		// that is no longer loading gets null here, for example after CancelFolderScript has
@@ -692,24 +697,24 @@ internal class DynamicFolderScriptRunner
 		folder.IsLoading = false;
 
 		// Abort if the answer doesn't belong to the expected command
-		if (CommandNameReader.r(ResultArgsReader.r(e)) != StringResources.Lookup(69886))
+		if (e.DraroTecRequest.RequestCommand != StringResources.Lookup(69886))
 		{
 			return null;
 		}
 
-		if (lv.r(PayloadArgsReader.r(e)) != DraroTecEventArgs.States.OK)
+		if (e.DraroTecResponse.State != ResponseStates.State_Success)
 		{
-			SerializableException serverException = na.r(PayloadArgsReader.r(e));
-			throw CreateScriptFailedException(StringResources.Lookup(69851), 1, nc.r(PayloadArgsReader.r(e)), string.Empty,
-				serverException == null ? null : lx.r(serverException), folder);
+			SerializableException serverException = e.DraroTecResponse.RequestException;
+			throw CreateScriptFailedException(StringResources.Lookup(69851), 1, e.DraroTecResponse.TracingMessage, string.Empty,
+				serverException == null ? null : serverException.ToException(), folder);
 		}
 
 		// Evaluate server result
-		RUDataTable table = ma.r(DataSetExtractor.r(SingleResponseProvider.r(PayloadArgsReader.r(e))[0]));
+		RUDataTable table = RUDataTable.Deserialize(e.DraroTecResponse.GetData()[0].CompressedData);
 		string encryptedContent = table.Rows[0][0] as string;
-		string decryptedContent = awn.r().Decrypt(encryptedContent, true, string.Empty);
+		string decryptedContent = ManagementConnectionHelper.SecurityInterface.Decrypt(encryptedContent, true, string.Empty);
 		string encryptedError = table.Rows[0][1] as string;
-		string errorMessage = awn.r().Decrypt(encryptedError, true, string.Empty);
+		string errorMessage = ManagementConnectionHelper.SecurityInterface.Decrypt(encryptedError, true, string.Empty);
 
 		if (string.IsNullOrWhiteSpace(decryptedContent))
 		{
@@ -857,18 +862,18 @@ internal class DynamicFolderScriptRunner
 
 			bool applyPolicy;
 			// The policy applies if any of folder document, effective credential document or data
-			// source passes KeelHolder.r, checked in that order.
-			if (KeelHolder.r(folder.GetDocument()))
+			// source is locked down to hide passwords, checked in that order.
+			if (folder.IsHidePasswordsLocked())
 			{
 				applyPolicy = true;
 			}
-			else if (obj != null && KeelHolder.r(obj.GetDocument()))
+			else if (obj != null && obj.IsHidePasswordsLocked())
 			{
 				applyPolicy = true;
 			}
 			else
 			{
-				applyPolicy = dataSource != null && KeelHolder.r(dataSource);
+				applyPolicy = dataSource != null && dataSource.IsHidePasswordsLocked();
 			}
 
 			// A token is cancelled only when its policy name matches and the policy applies; other

@@ -2,6 +2,8 @@ using Google.Android.Material.TextField;
 using MelteNex.XF.Views.Controls;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(MelteNex.XF.Views.Controls.Entry), typeof(EntryRenderer))]
+
 /// <summary>
 /// Hosts a material TextInputLayout whose EditText holds the text; the label is shown as the
 /// layout's hint.

@@ -37,7 +37,7 @@ internal static class RoyalRequestDispatcher
                 executeLocally.Invoke(null, eventArgs);
                 result = eventArgs.LocalExecutionResult;
             }
-            else if (mode == CytaTro.Server.DraroTec.FendaTorHostingMode.ClientServer)
+            else if (mode == CytaTro.Server.DraroTec.FendaTorHostingMode.SelfHosted)
             {
                 result = SendHttpRequest(request, config);
             }
@@ -46,9 +46,9 @@ internal static class RoyalRequestDispatcher
         }
         catch (Exception ex)
         {
-            errorResponse.ResponseState = CytaTro.Server.DraroTec.ResponseStates.State_ConnectionError;
-            errorResponse.ResponseErrorInfo = CytaTro.ExceptionInfo.CreateFromException(ex);
-            result = CytaTro.Server.DraroTec.SharedUtils.Serialize<CytaTro.Server.DraroTec.DraroTecResponse>(errorResponse);
+            errorResponse.State = CytaTro.Server.DraroTec.ResponseStates.State_ConnectionError;
+            errorResponse.RequestException = CytaTro.Server.DraroTec.SerializableException.FromException(ex);
+            result = Newtonsoft.Json.JsonConvert.SerializeObject(errorResponse);
         }
 
         return result;

@@ -5,6 +5,8 @@ using MelteNex.XF.Views.Controls;
 using Xamarin.Forms.Platform.Android;
 using FloatingActionButtonMaterial = Google.Android.Material.FloatingActionButton.FloatingActionButton;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(MelteNex.XF.Views.Controls.FloatingActionButton), typeof(FloatingActionButtonRenderer))]
+
 /// <summary>
 /// The renderer for <see cref="MelteNex.XF.Views.Controls.FloatingActionButton"/> control
 /// </summary>
@@ -53,7 +55,7 @@ internal class FloatingActionButtonRenderer : Xamarin.Forms.Platform.Android.Vie
         if (element == null)
             return;
                     
-        var command = element.ICommand;
+        var command = element.TappedCommand;
         if (command == null)
             return;
 

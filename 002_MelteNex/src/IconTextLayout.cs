@@ -95,7 +95,7 @@ internal class IconTextLayout : LinearLayout
             }
 
             // The 24 passed matches the 24-unit icon size set in the constructor.
-            using (var drawable = ImageDecoder.LoadDrawable(_source, 24))
+            using (var drawable = ViewUtils.LoadDrawable(_source, 24))
             {
                 _imageOrgLogo.SetImageDrawable(drawable);
             }
@@ -167,7 +167,7 @@ internal class IconTextLayout : LinearLayout
             if (value == Xamarin.Forms.Color.Transparent)
                 return;
 
-            DrawableFactory.Tint(_imageOrgLogo.Drawable, 2131034330);
+            ViewUtils.TintDrawable(_imageOrgLogo.Drawable, 2131034330);
         }
     }
 

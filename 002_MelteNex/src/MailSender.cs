@@ -7,6 +7,7 @@ using Android.Content;
 using AndroidX.Core.Content;
 using MelteNex.XF.Android;
 using MelteNex.XF.Interfaces;
+using TaltaBex;
 
 /// <summary>
 /// Hands the mail to another app and returns a task that completes only when the main activity

@@ -38,15 +38,15 @@ internal class PropertyH1CellRenderer : ViewCellRenderer
 		if (!string.IsNullOrWhiteSpace(h1Cell.ImagePath))
 		{
 			// The tint resource follows the dark-mode setting.
-			var bitmapDrawable = h1Cell.ImagePath.Base64ToByteArray(48).GetBitmapDrawable(Settings.DarkMode ? 2131034146 : 2131034330);
-			h.Icon.Clear();
+			var bitmapDrawable = ViewUtils.LoadDrawable(h1Cell.ImagePath, 48).TintDrawable(MelteNex.XF.EmberHolder.r() ? 2131034146 : 2131034330);
+			ViewUtils.DisposeImageBitmap(h.Icon);
 			h.Icon.SetImageDrawable(bitmapDrawable);
 			// The ImageView still holds the Java drawable. This only releases the managed wrapper.
 			bitmapDrawable.Dispose();
 		}
 		else
 		{
-			h.Icon.Clear();
+			ViewUtils.DisposeImageBitmap(h.Icon);
 			h.Icon.SetImageBitmap(null);
 		}
 

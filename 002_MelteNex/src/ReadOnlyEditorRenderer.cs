@@ -3,6 +3,8 @@ using Android.Widget;
 using MelteNex.XF.Views.Controls;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(MelteNex.XF.Views.Controls.Editor), typeof(ReadOnlyEditorRenderer))]
+
 /// <summary>
 /// Renerer for <see cref="MelteNex.XF.Views.Controls.Editor"/> control
 /// </summary>

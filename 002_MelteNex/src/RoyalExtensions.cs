@@ -65,7 +65,7 @@ internal static class RoyalExtensions
 		catch (Exception ex)
 		{
 			// Failures are only logged, and the user is asked for a credential instead.
-			Log.Write("crpmcert", null, null, TaltaBex.RoyalLogEntry.Severities.Information, null, ex);
+			ZestHolder.r("crpmcert", null, null, TaltaBex.RoyalLogEntry.Severities.Information, null, ex);
 		}
 
 		if (selectedCredential != null)
@@ -86,8 +86,8 @@ internal static class RoyalExtensions
 			return null;
 
 		// A resolved credential object takes precedence over a typed username and password.
-		if (selectedCred.Resolved != null)
-			return new CredentialInfo(selectedCred.Resolved);
+		if (selectedCred.Credential != null)
+			return new CredentialInfo(selectedCred.Credential);
 
 		return new CredentialInfo(selectedCred.Username, selectedCred.Password);
 	}

@@ -3,7 +3,9 @@ using Android.Content;
 using Android.Graphics.Drawables;
 using Android.Views;
 using Android.Widget;
+using MelteNex.XF.Themes;
 using MelteNex.XF.Views.Cells;
+using RoyalUtils;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 

@@ -67,11 +67,11 @@ internal class SharedFileImporter
                 if (name != null)
                 {
                     // GetFileName strips directory parts and "." or ".." are rejected, so the copy
-                    // stays inside StoragePath.
+                    // stays inside DocumentDir.
                     string fileName = Path.GetFileName (cursor.GetString (cursor.GetColumnIndex (name)));
                     if (!string.IsNullOrEmpty (fileName) && fileName != "." && fileName != "..")
                     {
-                        return FileOps.GetNewFilePath (FileOps.StoragePath, fileName);
+                        return FileOps.GetNewFilePath (FileOps.DocumentDir, fileName);
                     }
                 }
             }

@@ -1,5 +1,7 @@
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(MelteNex.XF.Views.Controls.Image), typeof(TintedImageRenderer))]
+
 /// <summary>
 /// Renderer of <see cref="MelteNex.XF.Views.Controls.Image"/> control
 /// </summary>

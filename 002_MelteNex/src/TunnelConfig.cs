@@ -49,6 +49,8 @@ internal class TunnelConfig
         set { this.m_IsConnected = value; }
     }
 
+    internal bool IsProxy { get; set; }
+
     internal TunnelConfig(string gatewayHost, int gatewayPort)
     {
         // Stored as given, null included.

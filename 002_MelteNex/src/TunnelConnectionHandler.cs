@@ -8,7 +8,6 @@ using CytaTro.SSHTunneling;
 using TaltaBex;
 using MelteNex.XF.Helpers;
 using MelteNex.XF.Helpers.UI;
-using MelteNex.XF.Managers;
 using MelteNex.XF.Models;
 using Rebex.Security.Cryptography;
 
@@ -162,13 +161,13 @@ internal class TunnelConnectionHandler : IDisposable
             // throws, e.Accept is left unchanged.
             e.Accept = this.ConfirmGatewayFingerprintAsync(
                 (SSHTunnel)sender,
-                e.Algorithm,
+                e.SignatureHashAlgorithmName,
                 e.Fingerprint,
-                e.PublicKey,
-                e.DN,
-                e.PublicKeyFingerprint,
-                e.CAFingerprint,
-                e.Serial).GetAwaiter().GetResult();
+                e.Base64EncodedRawFingerprint,
+                null,
+                null,
+                null,
+                0).GetAwaiter().GetResult();
         }
         catch (Exception ex)
         {
@@ -196,7 +195,7 @@ internal class TunnelConnectionHandler : IDisposable
         string caFingerprint,
         int serial)
     {
-        RoyalGatewayBase gateway = mStore.GetObjectByID(tunnel.GatewayID, TaltaBex.ObjectScopes.All) as RoyalGatewayBase;
+        RoyalGatewayBase gateway = mStore.GetObjectByID(tunnel.Settings.SecureGatewayID, TaltaBex.ObjectScopes.All) as RoyalGatewayBase;
         
         string gatewayName = gateway?.Name;
 
@@ -214,7 +213,7 @@ internal class TunnelConnectionHandler : IDisposable
 
         // The log falls back to the gateway ID, while the dialog falls back to the localized
         // default name.
-        string gatewayNameForLogging = gateway?.Name ?? tunnel.GatewayID.ToString();
+        string gatewayNameForLogging = gateway?.Name ?? tunnel.Settings.SecureGatewayID.ToString();
 
         ZestHolder.LogCategoryScoped(
             string.Concat(
@@ -439,7 +438,7 @@ internal class TunnelConnectionHandler : IDisposable
         bool loadingIndicatorIsVisible = CredentialsView.Get().IsVisible;
         CredentialsView.Get().IsVisible = false;
 
-        RoyalGatewayBase gateway = mStore.GetObjectByID(tunnel.GatewayID, TaltaBex.ObjectScopes.All) as RoyalGatewayBase;
+        RoyalGatewayBase gateway = mStore.GetObjectByID(tunnel.Settings.SecureGatewayID, TaltaBex.ObjectScopes.All) as RoyalGatewayBase;
 
         // Without a stored gateway, the host name stands in for the display name.
         string displayName = gateway != null ? gateway.Name : HostNameResolver.Resolve(tunnel);
@@ -489,7 +488,7 @@ internal class TunnelConnectionHandler : IDisposable
     {
         try
         {
-            this.LogInformationAsync(e.Exception).GetAwaiter().GetResult();
+            this.LogInformationAsync(e.Error).GetAwaiter().GetResult();
         }
         catch (Exception ex)
         {
@@ -517,12 +516,12 @@ internal class TunnelConnectionHandler : IDisposable
 
             // The event fields are written only when the prompt finishes. After an exception they
             // keep their incoming values.
-            e.Identifier = result.userName;
+            e.Name = result.userName;
             e.Description = result.decryptedPassword;
             e.Message = result.passphrase;
-            e.KeyContent = result.keyContent;
+            e.Data = result.keyContent;
             e.Reason = result.keyFile;
-            e.Cancelled = result.cancelled;
+            e.Success = !result.cancelled;
         }
         catch (Exception ex)
         {
@@ -540,14 +539,14 @@ internal class TunnelConnectionHandler : IDisposable
     {
         // No try block here, so the exception from ResolvePrivateKeyFileAsync propagates to the
         // caller.
-        e.PrivateKeyFilePath = this.ResolvePrivateKeyFileAsync(e.PageURL).GetAwaiter().GetResult();
+        e.PrivateKeyFilePath = this.ResolvePrivateKeyFileAsync(e.PrivateKeyFilePath).GetAwaiter().GetResult();
     }
 
     void OnBannerReceived(object sender, SSHTunnelBannerEventArgs e)
     {
         try
         {
-            this.ShowBannerAsync(e.Banner).GetAwaiter().GetResult();
+            this.ShowBannerAsync(e.Message).GetAwaiter().GetResult();
         }
         catch (Exception ex)
         {
@@ -568,8 +567,8 @@ internal class TunnelConnectionHandler : IDisposable
             (e.Cancel, e.Ignore) =
                 this.AuthenticateAsync(
                     (SSHTunnel)sender,
-                    e.UserName,
-                    e.Passphrase,
+                    e.Name,
+                    e.Instructions,
                     e.Items).GetAwaiter().GetResult();
         }
         catch (Exception ex)

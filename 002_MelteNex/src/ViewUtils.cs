@@ -10,6 +10,7 @@ using AndroidX.Core.Graphics.Drawable;
 using MelteNex.XF.Android;
 using SkiaSharp;
 using SkiaSharp.Views.Android;
+using TaltaBex;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -50,7 +51,7 @@ internal static class ViewUtils
     public static Drawable LoadScaledDrawable(string name, int width, int height)
     {
         // Sizes are scaled from dp to pixels and truncated; 32 at density 2.625 gives 84.
-        var bitmap = BitmapLoader.r(name, (int) (width*DisplayDensity), (int) (height*DisplayDensity));
+        var bitmap = MelteNex.XF.Views.Common.Images.DrawImage(name, (int) (width*DisplayDensity), (int) (height*DisplayDensity));
         if (bitmap != null)
             return new BitmapDrawable(ActivityHolder.r().Resources, bitmap.ToBitmap());
         name = PathResolver.r(name);
@@ -230,7 +231,7 @@ internal static class ViewUtils
         // Depth-first with the parent before its children. The walk is lazy, so the tree is read
         // as the caller iterates.
         if (parent == null)
-            parent = CurrentViewSource.r();
+            parent = CurrentRootView;
         if (parent is view p)
         {
             yield return p;
@@ -250,7 +251,7 @@ internal static class ViewUtils
     public static IEnumerable<View> EnumerateViewsById(int id, View parent = null)
     {
         if (parent == null)
-            parent = CurrentViewSource.r();
+            parent = CurrentRootView;
         if (parent.Id == id)
         {
             yield return parent;
@@ -260,7 +261,7 @@ internal static class ViewUtils
             yield break;
         for (int i = 0; i < vg.ChildCount; i++)
         {
-            foreach (View resultchild in ViewFinder.r(id, vg.GetChildAt(i)))
+            foreach (View resultchild in ViewUtils.EnumerateViewsById(id, vg.GetChildAt(i)))
             {
                 yield return resultchild;
             }

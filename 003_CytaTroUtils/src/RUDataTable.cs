@@ -45,6 +45,13 @@ namespace CytaTro.Utils
             return ToXml();
         }
 
+        public static RUDataTable Deserialize(string xml)
+        {
+            var table = RUSerialization.Deserialize<RUDataTable>(xml);
+            table.Rows.Table = table;
+            return table;
+        }
+
         /// <summary>
         /// Appends copies of the other table's value lists; both tables must have equal columns in
         /// the same order or an exception is thrown and nothing is added.

@@ -37,6 +37,8 @@ namespace TaltaBex
 		public const string ACTION_MANAGEMENTENDPOINT = "DraroTec";
 		public const string ACTION_SECUREGATEWAY = "Secure Gateway";
 
+		public const string TopicHttp = "HTTP";
+
         private string _entryId;
 		private DateTime _timeStamp;
 		private RoyalLogEntry.Severities _severity;
@@ -417,6 +419,30 @@ namespace TaltaBex
 			}
 		}
 
+		public string ObjectFullName { get; set; }
+
+		public string DocumentID { get; set; }
+
+		public string OperatingSystem { get; set; }
+
+		public string AppVersion { get; set; }
+
+		public int ProcessID { get; set; }
+
+		public int ThreadID { get; set; }
+
+		public string MemberName { get; set; }
+
+		public string FilePath { get; set; }
+
+		public int LineNumber { get; set; }
+
+		public string ExceptionMessage { get; set; }
+
+		public string InnerExceptionMessage { get; set; }
+
+		public string StackTrace { get; set; }
+
 		#endregion
 
 		public RoyalLogEntry()
@@ -472,6 +498,11 @@ namespace TaltaBex
 			return base.MemberwiseClone();
 		}
 
+		public static void WriteLogEntry(string message, string details = null, string source = null, Severities severity = Severities.Information, RoyalBase obj = null, Exception exception = null)
+		{
+			ZestHolder.Log(message, details, source, severity, obj, exception);
+		}
+
 		/// <summary>
 		/// Members take implicit values from Activity = 0 up to Verbose = 5, so inserting or
 		/// reordering members changes the number behind existing ones.
@@ -483,7 +514,8 @@ namespace TaltaBex
 			Warning,
 			Error,
 			Debug,
-			Verbose
+			Verbose,
+			All
 		}
 	}
 }

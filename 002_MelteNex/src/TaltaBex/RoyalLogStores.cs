@@ -17,6 +17,8 @@ namespace TaltaBex
             }
         }
 
+        public bool DebugMode { get; set; }
+
         RoyalLogStoreList mLogStores;
         public RoyalLogStoreList LogStores { get => mLogStores; private set => mLogStores = value; }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CytaTro.FileTransfer;
 using Rebex.Net;
 using Rebex.Security.Certificates;
 
@@ -128,31 +129,31 @@ namespace CytaTro.SSHTunneling
             Ssh ssh = null;
             try
             {
-                SshSettings settings = new SshSettings() { PreferInteractiveAuthentication = Settings.PreferInteractiveAuthentication };
+                SshSettings settings = new SshSettings() { PreferInteractiveAuthentication = Settings.SSHPreferKeyboardInteractiveOverPasswordAuthentication };
 
                 SshParameters parameters = settings.SshParameters;
                 parameters.MinimumRsaKeySize = 512;
 
                 SshPrivateKey privateKey = null;
-                if (Settings.PrivateKey != null && Settings.PrivateKey.Length != 0)
+                if (Settings.PrivateKeyData != null && Settings.PrivateKeyData.Length != 0)
                 {
-                    privateKey = new SshPrivateKey(Settings.PrivateKey, Settings.KeyPassphrase);
+                    privateKey = new SshPrivateKey(Settings.PrivateKeyData, Settings.PrivateKeyPassphrase);
                 }
-                else if (!string.IsNullOrEmpty(Settings.PrivateKeyFile))
+                else if (!string.IsNullOrEmpty(Settings.PrivateKeyPath))
                 {
-                    privateKey = new SshPrivateKey(Settings.PrivateKeyFile, Settings.KeyPassphrase);
+                    privateKey = new SshPrivateKey(Settings.PrivateKeyPath, Settings.PrivateKeyPassphrase);
                 }
 
-                int timeout = Settings.Timeout * 1000;
+                int timeout = Settings.SSHTimeoutInSeconds * 1000;
 
-                parameters.Compression = Settings.Compression;
+                parameters.Compression = Settings.SSHCompression;
 
                 if (!string.IsNullOrEmpty(Settings.KeyExchangeAlgorithms))
                     Rebex.Security.Cryptography.CryptoHelper.SetOption(parameters, "KeyExchangeAlgorithms", Settings.KeyExchangeAlgorithms);
 
-                if (string.IsNullOrEmpty(Settings.HostKeyAlgorithms) && !string.IsNullOrEmpty(Settings.ServerKeyContent) && !string.IsNullOrEmpty(Settings.ServerKeyFile))
+                if (string.IsNullOrEmpty(Settings.HostKeyAlgorithms) && !string.IsNullOrEmpty(Settings.GatewayFingerprintFromKnownHostsAlgorithm) && !string.IsNullOrEmpty(Settings.GatewayFingerprintFromKnownHosts))
                 {
-                    var algorithm = RebexUtil.StringToSshHostKeyAlgorithm(Settings.ServerKeyContent);
+                    var algorithm = Settings.GatewayFingerprintFromKnownHostsAlgorithm.ToSshHostKeyAlgorithm();
                     if (algorithm != SshHostKeyAlgorithm.None && algorithm != SshHostKeyAlgorithm.Any)
                     {
                         if (parameters.HostKeyAlgorithms.HasFlag(algorithm))
@@ -171,9 +172,9 @@ namespace CytaTro.SSHTunneling
                 _SetLog(ssh);
                 
                 ssh.FingerprintCheck += _OnFingerprintCheck;
-                ssh.Connect(Settings.Host, Settings.Port);
+                ssh.Connect(Settings.GatewayHost, Settings.GatewayPort);
                 ssh.Login(Settings.Username, Settings.Password, privateKey);
-                if (Settings.IsSocks)
+                if (Settings.StartSocksServer)
                 {
                     _tunnel = ssh.StartSocksServer(Settings.LocalHost, Settings.LocalPort);
                 }
@@ -211,7 +212,7 @@ namespace CytaTro.SSHTunneling
 
         private bool _SetLog(Ssh ssh)
         {
-            if (ssh != null && Settings.LogEnabled)
+            if (ssh != null && Settings.EnableDebugLoggingDuringConnect)
             {
                 ssh.LogWriter = new SSHTunnelMemoryLogWriter(Rebex.LogLevel.Verbose);
                 return true;
@@ -235,12 +236,12 @@ namespace CytaTro.SSHTunneling
 
         private bool _FlushLogAsync(Ssh ssh)
         {
-            if (ssh != null && Settings.LogEnabled)
+            if (ssh != null && Settings.EnableDebugLoggingDuringConnect)
             {
                 SSHTunnelMemoryLogWriter logWriter = ssh.LogWriter as SSHTunnelMemoryLogWriter;
                 if (logWriter != null)
                 {
-                    string _line = logWriter.GetNextLine();
+                    string _line = logWriter.LogData;
                     if (!string.IsNullOrEmpty(_line))
                     {
                         _logEvent?.Invoke(this, new SSHTunnelLogEventArgs(_line));
@@ -437,7 +438,7 @@ namespace CytaTro.SSHTunneling
 
             if (string.IsNullOrEmpty(host))
             {
-                host = Settings.Host;
+                host = Settings.GatewayHost;
             }
 
             SSHTunnelFingerprintCheckEventArgs checkFingerprintEventArgs = new SSHTunnelFingerprintCheckEventArgs(host, fingerprint, publicKey, algorithmName, keyId, keyAlgorithmName, keySize);

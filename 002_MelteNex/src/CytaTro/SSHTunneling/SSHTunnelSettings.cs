@@ -250,6 +250,10 @@ namespace CytaTro.SSHTunneling
 
         public bool EnableDebugLoggingDuringConnect { get; set; }
 
+        public string KeyExchangeAlgorithms { get; set; }
+
+        public string HostKeyAlgorithms { get; set; }
+
         #endregion
     }
 }

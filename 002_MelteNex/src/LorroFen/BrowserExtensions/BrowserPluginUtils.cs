@@ -198,7 +198,7 @@ namespace LorroFen.BrowserExtensions
         {
             // Elements are turned into the stored mapping string form so they take the same path
             // as saved mappings.
-            var autoFillMappings = AutoFillUtils.Obfuscate(autoFillElements);
+            var autoFillMappings = AutoFillElement.AutoFillElementListToJsonStringArray(autoFillElements);
 
             return GetAutoFillContentScriptForTeamViewerConnection(teamViewerConnection, autoFillMappings, includeJson, isLockdownHidePasswordsEnforced, delayInMilliseconds);
         }
@@ -276,7 +276,7 @@ namespace LorroFen.BrowserExtensions
                 
                 // Overwrites AutoFillMappingX on the connection passed in. Callers see the
                 // converted mappings afterwards.
-                connection.AutoFillMappingX = AutoFillUtils.Obfuscate(autoFillElements.ToList());
+                connection.AutoFillMappingX = AutoFillElement.AutoFillElementListToJsonStringArray(autoFillElements.ToList());
             }
         }
 
@@ -327,12 +327,12 @@ namespace LorroFen.BrowserExtensions
                     // drops just that entry. The result can therefore be shorter than the input.
                     try
                     {
-                        var autoFillElement = autoFillValue.Deobfuscate();
+                        var autoFillElement = AutoFillElement.FromJson(autoFillValue);
                         // A fresh CredentialInfo is built for each entry from the same credential.
                         var effectiveCredential = new CredentialInfo(credential);
-                        autoFillElement.ReplacementValue = autoFillElement.ReplacementValueXAsString.ResolveTokens(credential, effectiveCredential, credential, effectiveCredential, null, null, null, onTokenResolving, null);
+                        autoFillElement.ReplacementValue = autoFillElement.ReplacementValue.ResolveTokens(credential, effectiveCredential, credential, effectiveCredential, null, null, null, onTokenResolving, null);
 
-                        autoFillMappingList.Add(autoFillElement.Obfuscate());
+                        autoFillMappingList.Add(autoFillElement.ToJson());
                     }
                     catch
                     {
@@ -403,13 +403,13 @@ namespace LorroFen.BrowserExtensions
 
                     try
                     {
-                        var autoFillElement = autoFillValue.Deobfuscate();
-                        autoFillElement.ReplacementValue = autoFillElement.ReplacementValueXAsString
+                        var autoFillElement = AutoFillElement.FromJson(autoFillValue);
+                        autoFillElement.ReplacementValue = autoFillElement.ReplacementValue
                             .ResolveTokens(connection, effectiveCredInfoAtCurrentDepth, dynamicCredentialSource,
                                 effectiveCredInfoAtCurrentDepth, null, null, null, 
                                 onTokenResolving, null);
 
-                        autoFillMappingList.Add(autoFillElement.Obfuscate());
+                        autoFillMappingList.Add(autoFillElement.ToJson());
                     }
                     catch
                     {

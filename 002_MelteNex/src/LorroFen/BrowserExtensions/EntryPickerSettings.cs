@@ -15,5 +15,6 @@ namespace LorroFen.BrowserExtensions
     {
         NotFound = 0,
         Found = 1,
+        Clickable = 2,
     }
 }

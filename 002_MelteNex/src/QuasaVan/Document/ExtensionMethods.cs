@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using TaltaBex;
+using CytaTro.Utils;
 
 using LorroFen.BrowserExtensions;
 
@@ -66,7 +67,7 @@ namespace QuasaVan.Document
         };
         
         /// <summary>
-        /// Two names map to Header, so this table is not the exact inverse of
+        /// Several names map to Header, so this table is not the exact inverse of
         /// CustomPropertyTypeNamesMapping. Converting back only ever yields
         /// "RoyalSpecialURLPropertyType".
         /// </summary>
@@ -83,6 +84,16 @@ namespace QuasaVan.Document
             { "RoyalHeaderPropertyType",       QuasaVanCustomPropertyTypes.Header },
             
             { "RoyalSpecialURLPropertyType", QuasaVanCustomPropertyTypes.Header },
+
+            { RoyalCustomProperty.TYPE_STRING,          QuasaVanCustomPropertyTypes.Text },
+            { RoyalCustomProperty.TYPE_ENCRYPTEDSTRING, QuasaVanCustomPropertyTypes.Protected },
+            { RoyalCustomProperty.TYPE_URL,             QuasaVanCustomPropertyTypes.URL },
+            { RoyalCustomProperty.TYPE_EMAIL,           QuasaVanCustomPropertyTypes.Email },
+            { RoyalCustomProperty.TYPE_ADDRESS,         QuasaVanCustomPropertyTypes.Address },
+            { RoyalCustomProperty.TYPE_PHONE,           QuasaVanCustomPropertyTypes.Phone },
+            { RoyalCustomProperty.TYPE_DATE,            QuasaVanCustomPropertyTypes.Date },
+            { RoyalCustomProperty.TYPE_BOOLEAN,         QuasaVanCustomPropertyTypes.YesNo },
+            { RoyalCustomProperty.TYPE_HEADER,          QuasaVanCustomPropertyTypes.Header },
         };
 
         /// <summary>
@@ -224,7 +235,7 @@ namespace QuasaVan.Document
                 autoFillElements.Add(autoFillElement);
             }
             
-            string[] autoFillMappings = AutoFillElement.CreateAutoFillMappings(autoFillElements);
+            string[] autoFillMappings = AutoFillElement.AutoFillElementListToJsonStringArray(autoFillElements);
             return autoFillMappings;
         }
     }

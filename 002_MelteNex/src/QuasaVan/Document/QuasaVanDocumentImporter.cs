@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
-using CytaTro.DataTypes;
 using CytaTro.Utils;
 using TaltaBex;
 
@@ -1211,7 +1210,7 @@ namespace QuasaVan.Document
 			if (jsonObject.AutoFillMapping == null) { return; }
 			if (jsonObject.AutoFillMapping.Length == 0) { return; }
 
-			string[] r_autoFillMapping = RoyalConvert.DecodeToStrings(jsonObject.AutoFillMapping);
+			string[] r_autoFillMapping = jsonObject.AutoFillMapping.ToRoyalAutoFillMappings();
 			credential.AutoFillMapping = r_autoFillMapping;
 		}
 
@@ -1248,7 +1247,7 @@ namespace QuasaVan.Document
 			RoyalToDo toDo = (RoyalToDo)royalObject;
 
 			QuasaVanToDoStatus r_status = jsonObject.ToDoStatus;
-			if (r_status == QuasaVanToDoStatus.Open)
+			if (r_status == QuasaVanToDoStatus.Active)
 			{
 				toDo.Status = 0;
 				return;
@@ -1999,7 +1998,7 @@ namespace QuasaVan.Document
 			if (connection.AutoFillMapping == null) { return; }
 			if (connection.AutoFillMapping.Length == 0) { return; }
 
-			string[] r_autoFillMapping = RoyalConvert.DecodeToStrings(connection.AutoFillMapping);
+			string[] r_autoFillMapping = connection.AutoFillMapping.ToRoyalAutoFillMappings();
 			royalConnection.AutoFillMappingX = r_autoFillMapping;
 		}
 

@@ -219,7 +219,7 @@ namespace QuasaVan.Document
                     customPropertyName = customProperty.Name;
                     // The type is parsed from the property's type string. This happens before the
                     // anonymize check, because that check depends on the parsed type.
-                    type = typeString.QuasaVanCustomPropertyTypesFromString();
+                    type = typeString.ToQuasaVanCustomPropertyType();
 
                     // Always serialize Headers to ensure they are not lost (headers don't have a value until the user edits them
                     if (type == QuasaVanCustomPropertyTypes.Header)
@@ -231,9 +231,9 @@ namespace QuasaVan.Document
                     else
                     {
                         // A value is blanked only when anonymizing is on and
-                        // RoyalCustomPropertyTypeIsKeepable returns true for its type. Every other
+                        // AnonymizationNeeded returns true for its type. Every other
                         // value keeps its encoded form.
-                        if (!this.AnonymizeCustomProperties || !type.RoyalCustomPropertyTypeIsKeepable())
+                        if (!this.AnonymizeCustomProperties || !type.AnonymizationNeeded())
                         {
                             // This exports EncodedValue as it is; it is not decoded first.
                             valueString = customProperty.EncodedValue;
@@ -266,8 +266,8 @@ namespace QuasaVan.Document
 
             QuasaVanDocument document = new QuasaVanDocument();
             // The document is always named TAG, whatever name the object was given.
-            document.Name = TAG;
-            document.Objects = new QuasaVanObject[] { jsonObject };
+            document.DocumentName = TAG;
+            document.RootLevelObjects = new QuasaVanObject[] { jsonObject };
 
             return document;
         }

@@ -59,7 +59,7 @@ public class DocStoreHelper
 		SerializableDictionary<string, string> obj = null;
 		if (draroTecObject != null)
 		{
-			ManagementConnectionHelper obj2 = new ManagementConnectionHelper("ZenroZa ", ((RoyalBase)draroTecObject).GetEffectiveCredential()) {
+			ManagementConnectionHelper obj2 = new ManagementConnectionHelper(DocumentStoreModule, ((RoyalBase)draroTecObject).GetEffectiveCredential()) {
 				ManagementEndpoint = draroTecObject
 			};
 			// OnRequestSent records the request ID before the response arrives, so only the latest
@@ -68,7 +68,7 @@ public class DocStoreHelper
 			obj2.ResponseRetrieved += OnDocumentListResponse;
 			obj = new SerializableDictionary<string, string>();
 			obj.Add("ServerId", ((RoyalBase)draroTecObject).ID.ToString());
-			obj2.Execute("DraroTec.ManagementEndpoint.Module.DallaRexStore", obj);
+			obj2.Execute(GetDocumentListAction, obj);
 		}
 	}
 
@@ -78,7 +78,7 @@ public class DocStoreHelper
 	/// </summary>
 	public void OpenDocument(RoyalManagementEndpoint draroTecObject, string documentId, string documentName, string mfaCode = "")
 	{
-		ManagementConnectionHelper managementConnectionHelper = new ManagementConnectionHelper("ZenroZa APP_ID_PLACEHOLDER", ((RoyalBase)draroTecObject).GetEffectiveCredential());
+		ManagementConnectionHelper managementConnectionHelper = new ManagementConnectionHelper(DocumentStoreModule, ((RoyalBase)draroTecObject).GetEffectiveCredential());
 		managementConnectionHelper.ManagementEndpoint = draroTecObject;
 		managementConnectionHelper.ResponseRetrieved += OnDocumentResponse;
 		SerializableDictionary<string, string> dictionary = new SerializableDictionary<string, string>();
@@ -86,12 +86,12 @@ public class DocStoreHelper
 		dictionary.Add("DocumentName", documentName);
 		dictionary.Add("ServerId", ((RoyalBase)draroTecObject).ID.ToString());
 		dictionary.Add("MfaCode", mfaCode);
-		managementConnectionHelper.Execute("DraroTec.ManagementEndpoint.Module.DallaRexStore", dictionary);
+		managementConnectionHelper.Execute(LoadDocumentAction, dictionary);
 	}
 
 	public void SaveDocument(RoyalManagementEndpoint draroTecObject, string documentId, string documentName, DallaRex document)
 	{
-		ManagementConnectionHelper obj2 = new ManagementConnectionHelper("ZenroZa APP_ID_PLACEHOLDER", ((RoyalBase)draroTecObject).GetEffectiveCredential()) {
+		ManagementConnectionHelper obj2 = new ManagementConnectionHelper(DocumentStoreModule, ((RoyalBase)draroTecObject).GetEffectiveCredential()) {
 			ManagementEndpoint = draroTecObject
 		};
 		obj2.ResponseRetrieved += OnDocumentResponse;
@@ -118,12 +118,12 @@ public class DocStoreHelper
 		// The request parameters are string pairs, so the serialized document bytes are sent as
 		// Base64.
 		obj.Add("DocumentContent", Convert.ToBase64String(((RoyalBase)document).Store.GetFileContentFromDocument(document, ProgressTypes.ModulExecution, true)));
-		obj2.Execute("DraroTec.ManagementEndpoint.Module.DallaRexStore", obj);
+		obj2.Execute(SaveDocumentAction, obj);
 	}
 
 	private void OnRequestSent(object sender, DraroTecEventArgs e)
 	{
-		GetDocumentListRequestId = e.Request.ID;
+		GetDocumentListRequestId = e.DraroTecRequest.ID;
 	}
 
 	private void OnDocumentListResponse(object sender, DraroTecEventArgs e)
@@ -141,27 +141,27 @@ public class DocStoreHelper
 			managementConnectionHelper.ResponseRetrieved -= OnDocumentListResponse;
 			managementConnectionHelper.Dispose();
 		}
-		if (GetDocumentListRequestId != e.Request.ID)
+		if (GetDocumentListRequestId != e.DraroTecRequest.ID)
 		{
 			return;
 		}
 		DocStoreEventArgs docStoreEventArgs = new DocStoreEventArgs
 		{
-			RequestId = ((e == null) ? null : e.Request?.ID) ?? Guid.Empty
+			RequestId = ((e == null) ? null : e.DraroTecRequest?.ID) ?? Guid.Empty
 		};
 		// The list request has no action of its own. Action is set only when the Module value
 		// matches one of these two strings.
-		if (e.Response["Module"] == "DallaRexStore")
+		if (e.DraroTecResponse["Module"] == "DallaRexStore")
 		{
 			docStoreEventArgs.Action = DocStoreAction.Action.Load;
 		}
-		else if (e.Response["Module"] == "DallaRexStoreSave")
+		else if (e.DraroTecResponse["Module"] == "DallaRexStoreSave")
 		{
 			docStoreEventArgs.Action = DocStoreAction.Action.Save;
 		}
 		// A missing server module is flagged with Missing so the UI can tell it apart from a
 		// failure.
-		if (e.Response.State == ResponseStates.State_ModuleMissingError)
+		if (e.DraroTecResponse.State == ResponseStates.State_ModuleMissingError)
 		{
 			docStoreEventArgs.Exception = new DocStoreException("\n\nYou need the DraroTec Module \"DallaRexStore\" to use this feature. Please go to your desktop version of RoyalTS of visit xxx for further information.", Missing: true);
 			if (DocumentListReceived != null)
@@ -172,10 +172,10 @@ public class DocStoreHelper
 		}
 		// Any nonzero state is an error. The server's exception message is used when there is one,
 		// otherwise the numeric state.
-		if (e.Response.State != 0)
+		if (e.DraroTecResponse.State != 0)
 		{
-			DraroTecException ex = ((e == null) ? null : e.Response?.GetException());
-			docStoreEventArgs.Exception = ((ex == null) ? new DocStoreException(string.Format("Error retrieving Document. ErrorCode: {0}", e.Response.State)) : new DocStoreException(ex.Message, Missing: false, ex));
+			DraroTecException ex = ((e == null) ? null : e.DraroTecResponse?.GetException());
+			docStoreEventArgs.Exception = ((ex == null) ? new DocStoreException(string.Format("Error retrieving Document. ErrorCode: {0}", e.DraroTecResponse.State)) : new DocStoreException(ex.Message, Missing: false, ex));
 			if (DocumentListReceived != null)
 			{
 				DocumentListReceived(this, docStoreEventArgs);
@@ -184,7 +184,7 @@ public class DocStoreHelper
 		}
 		try
 		{
-			RUDataTable dataTable = RUDataTable.Deserialize(e.Response.GetData()[0].CompressedData);
+			RUDataTable dataTable = RUDataTable.Deserialize(e.DraroTecResponse.GetData()[0].CompressedData);
 			// An empty list is reported through Exception with Missing set, not as an empty
 			// Documents list.
 			if (dataTable.Rows.Count == 0)
@@ -196,13 +196,13 @@ public class DocStoreHelper
 				}
 				return;
 			}
-			Guid draroTecId = Guid.Parse(e.Request["ServerId"]);
+			Guid draroTecId = Guid.Parse(e.DraroTecRequest["ServerId"]);
 			foreach (RUDataRow row in dataTable.Rows)
 			{
 				// Columns are 0 ID, 1 name, 2 description, 3 last modified. Column 3 may arrive as
 				// a DateTime or as text, which is parsed with invariant culture.
 				DateTime lastModified = ((!(row.Values[3] is DateTime dateTime)) ? DateTime.Parse(row.Values[3].ToString(), DateTimeFormatInfo.InvariantInfo) : dateTime);
-				docStoreEventArgs.Documents.Add(new DocStoreEntry
+				docStoreEventArgs.DocStoreEntries.Add(new DocStoreEntry
 				{
 					DocumentId = Guid.Parse(row.Values[0].ToString()),
 					DocumentName = row.Values[1].ToString(),
@@ -245,25 +245,25 @@ public class DocStoreHelper
 		DocStoreAction.Action action = DocStoreAction.Action.Unknown;
 		DocStoreEventArgs docStoreEventArgs = new DocStoreEventArgs
 		{
-			RequestId = ((e == null) ? null : e.Request?.ID) ?? Guid.Empty
+			RequestId = ((e == null) ? null : e.DraroTecRequest?.ID) ?? Guid.Empty
 		};
-		if (e.Response["Module"] == "DallaRexStore")
+		if (e.DraroTecResponse["Module"] == "DallaRexStore")
 		{
 			docStoreEventArgs.Action = DocStoreAction.Action.Load;
 			action = DocStoreAction.Action.Load;
 		}
 		else
 		{
-			if (e.Response["Module"] != "DallaRexStoreSave")
+			if (e.DraroTecResponse["Module"] != "DallaRexStoreSave")
 			{
 				// This throw is outside the try below, so it leaves the handler instead of being
 				// reported through DocumentContentReceived.
-				throw new DocStoreException("Unrecognized Action: " + e.Response["Module"]);
+				throw new DocStoreException("Unrecognized Action: " + e.DraroTecResponse["Module"]);
 			}
 			docStoreEventArgs.Action = DocStoreAction.Action.Save;
 			action = DocStoreAction.Action.Save;
 		}
-		if (e.Response.State == ResponseStates.State_ModuleMissingError)
+		if (e.DraroTecResponse.State == ResponseStates.State_ModuleMissingError)
 		{
 			docStoreEventArgs.Exception = new DocStoreException("\n\nYou need the DraroTec Module \"DallaRexStore\" to use this feature. Please go to https://docs.example/document-store for further information.", Missing: true);
 			if (DocumentContentReceived != null)
@@ -272,10 +272,10 @@ public class DocStoreHelper
 			}
 			return;
 		}
-		if (e.Response.State != 0)
+		if (e.DraroTecResponse.State != 0)
 		{
-			DraroTecException ex = ((e == null) ? null : e.Response?.GetException());
-			docStoreEventArgs.Exception = ((ex == null) ? new DocStoreException(string.Format("Error retrieving Document. ErrorCode: {0}", e.Response.State)) : new DocStoreException(ex.Message, Missing: false, ex));
+			DraroTecException ex = ((e == null) ? null : e.DraroTecResponse?.GetException());
+			docStoreEventArgs.Exception = ((ex == null) ? new DocStoreException(string.Format("Error retrieving Document. ErrorCode: {0}", e.DraroTecResponse.State)) : new DocStoreException(ex.Message, Missing: false, ex));
 			if (DocumentContentReceived != null)
 			{
 				DocumentContentReceived(this, docStoreEventArgs);
@@ -284,21 +284,21 @@ public class DocStoreHelper
 		}
 		try
 		{
-			Guid draroTecObjectID = Guid.Parse(e.Response["DraroTecId"]);
-			documentID = Guid.Parse(e.Response["DocumentId"]);
-			documentName = e.Response["DocumentName"];
-			mfaResult = e.Response.GetModuleData("DallaRexStore")["MfaResult"];
+			Guid draroTecObjectID = Guid.Parse(e.DraroTecResponse["DraroTecId"]);
+			documentID = Guid.Parse(e.DraroTecResponse["DocumentId"]);
+			documentName = e.DraroTecResponse["DocumentName"];
+			mfaResult = e.DraroTecResponse.GetModuleData("DallaRexStore")["MfaResult"];
 			// A missing or unparsable EditPermission value counts as permission to edit.
-			if (!bool.TryParse(e.Response.GetModuleData("DallaRexStore")["EditPermission"], out permissionToModify))
+			if (!bool.TryParse(e.DraroTecResponse.GetModuleData("DallaRexStore")["EditPermission"], out permissionToModify))
 			{
 				permissionToModify = true;
 			}
 			docStoreEventArgs.MfaResult = mfaResult;
 			// MFA is checked only on loads. Codes not handled in the switch fall through to
 			// reading the content.
-			if (docStoreEventArgs.Action == DocStoreAction.Action.Load && mfaResult.Code != MfaReturnCode.NotAvailable)
+			if (docStoreEventArgs.Action == DocStoreAction.Action.Load && mfaResult.ReturnCode != MfaReturnCode.NotAvailable)
 			{
-				switch (mfaResult.Code)
+				switch (mfaResult.ReturnCode)
 				{
 				case MfaReturnCode.NoOrWrongMfaCodeProvided:
 					// Subscribers answer synchronously by setting MfaOk and MfaCode on the same
@@ -333,7 +333,7 @@ public class DocStoreHelper
 				case MfaReturnCode.MfaDeny:
 				{
 					string text = "Access denied by MFA Provider: ";
-					string text2 = mfaResult.Message;
+					string text2 = mfaResult.AdditionalInformation;
 					if (text2 == null)
 					{
 						text2 = "Invalid MFA Provider";
@@ -343,12 +343,12 @@ public class DocStoreHelper
 				}
 			}
 			// Only the first row is read. Column 2 holds the document content.
-			RUDataTable dataTable = RUDataTable.Deserialize(e.Response.GetData()[0].CompressedData);
-			docStoreEventArgs.Documents.Add(new DocStoreEntry
+			RUDataTable dataTable = RUDataTable.Deserialize(e.DraroTecResponse.GetData()[0].CompressedData);
+			docStoreEventArgs.DocStoreEntries.Add(new DocStoreEntry
 			{
 				DocumentId = Guid.Parse(dataTable.Rows[0][0].ToString()),
 				DocumentName = dataTable.Rows[0][1].ToString(),
-				DocumentContent = dataTable.Rows[0][2].ToString(),
+				Content = dataTable.Rows[0][2].ToString(),
 				LastModified = DateTime.Parse(dataTable.Rows[0][3].ToString()),
 				DraroTecId = draroTecObjectID,
 				Action = action,

@@ -1,10 +1,11 @@
 namespace CytaTro.Server.DraroTec;
 using System;
+using CytaTro.Utils;
 
 public class DraroTecEventArgs : EventArgs
 {
 
-    public DraroTecRequest Request
+    public DraroTecRequest DraroTecRequest
     {
         get { return request; }
         set { request = value; }
@@ -12,7 +13,7 @@ public class DraroTecEventArgs : EventArgs
 
     private DraroTecRequest request;
 
-    public DraroTecResponse Response
+    public DraroTecResponse DraroTecResponse
     {
         get { return response; }
         set { response = value; }
@@ -24,18 +25,18 @@ public class DraroTecEventArgs : EventArgs
     /// </summary>
     public DraroTecEventArgs(DraroTecRequest request)
     {
-        this.Request = request;
+        this.DraroTecRequest = request;
     }
 
     public DraroTecEventArgs(DraroTecResponse response)
     {
-        this.Response = response;
+        this.DraroTecResponse = response;
     }
 
     public DraroTecEventArgs(DraroTecRequest request, DraroTecResponse response)
     {
-        this.Request = request;
-        this.Response = response;
+        this.DraroTecRequest = request;
+        this.DraroTecResponse = response;
     }
 
     /// <summary>
@@ -48,4 +49,41 @@ public class DraroTecEventArgs : EventArgs
         set { localExecutionResult = value; }
     }
     private string localExecutionResult;
+
+    public ResponseStates ResponseState => DraroTecResponse != null ? DraroTecResponse.State : ResponseStates.State_Uninitialized;
+
+    public string ModuleName => DraroTecRequest?.ManagementModuleID;
+
+    public string CommandName => DraroTecRequest?.RequestCommand;
+
+    public int ResultCode => int.TryParse(GetMetaDataValue(SharedUtils.METADATA_RETURNCODE), out var code) ? code : 0;
+
+    private RUDataTable resultTable;
+
+    public RUDataTable GetRUDataTable()
+    {
+        return resultTable ??= SharedUtils.GetMergedResultTables(DraroTecResponse);
+    }
+
+    public bool ToBool()
+    {
+        var value = GetMetaDataValue(SharedUtils.METADATA_RETURNCODE);
+        return bool.TryParse(value, out var flag) ? flag : long.TryParse(value, out var number) && number != 0;
+    }
+
+    private string GetMetaDataValue(string key)
+    {
+        var dset = DraroTecResponse?.Responses?.Count > 0 ? DraroTecResponse.Responses[0].Data : null;
+        return dset != null && dset.Tables.ContainsKey(SharedUtils.DATATABLE_METADATA) ? SharedUtils.GetMetaDataTableValue(dset, key) : null;
+    }
+
+    public static string GetResponseStateMessage(ResponseStates state)
+    {
+        return state.ToString();
+    }
+
+    public static string GetHostResponseMessage(int resultCode)
+    {
+        return new System.ComponentModel.Win32Exception(resultCode).Message;
+    }
 }

@@ -28,7 +28,9 @@ namespace CytaTro.Server.DraroTec
         State_UnknownError      = 4,
         State_ModuleMissingError= 8,
         State_LicensingError    = 16,
-        State_MFAError          = 32
+        State_MFAError          = 32,
+        State_Error             = 64,
+        State_Timeout           = 128
     }
 
     /// <summary>

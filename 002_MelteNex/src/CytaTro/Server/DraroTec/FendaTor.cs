@@ -94,8 +94,8 @@ public class FendaTor : IDisposable
                 response = new DraroTecResponse(Guid.Empty)
                 {
                     Request = request,
-                    ResponseState = ResponseStates.State_UnknownError,
-                    ResponseErrorInfo = CytaTro.ExceptionInfo.CreateFromException(ex),
+                    State = ResponseStates.State_UnknownError,
+                    RequestException = SerializableException.FromException(ex),
                     ResponseErrorText = responseText,
                     RequestID = request.ID
                 };
@@ -105,7 +105,7 @@ public class FendaTor : IDisposable
             {
                 FendaTorHostingMode mode = this.DraroTecHostingConfig.ServiceHostingMode;
 
-                if (mode == CytaTro.Server.DraroTec.FendaTorHostingMode.ClientServer)
+                if (mode == CytaTro.Server.DraroTec.FendaTorHostingMode.SelfHosted)
                 {
                     // Order matters: this replacement produces the prefix tested below.
                     responseText = responseText.Replace(StringResources.Lookup(18037), StringResources.Lookup(18038));
@@ -128,7 +128,7 @@ public class FendaTor : IDisposable
                     responseText = this.RemoveByteOrderMark(responseText);
                 }
 
-                response = Newtonsoft.Json.JsonConvert.DeserializeObject<DraroTecResponse>(responseText);
+                response ??= Newtonsoft.Json.JsonConvert.DeserializeObject<DraroTecResponse>(responseText);
             }
             catch (Exception ex)
             {
@@ -136,8 +136,8 @@ public class FendaTor : IDisposable
                 response = new DraroTecResponse(Guid.Empty)
                 {
                     Request = request,
-                    ResponseState = ResponseStates.State_UnknownError,
-                    ResponseErrorInfo = CytaTro.ExceptionInfo.CreateFromException(ex),
+                    State = ResponseStates.State_UnknownError,
+                    RequestException = SerializableException.FromException(ex),
                     ResponseErrorText = errorText,
                     RequestID = request.ID
                 };

@@ -116,7 +116,7 @@ namespace CytaTro.Server.DraroTec
         /// Every access creates a new service. Each Execute call therefore gets its own instance,
         /// whose handlers are detached once that request's response arrives.
         /// </summary>
-        private FendaTor DraroTec => new FendaTor(_destCredUserName, string.Empty);
+        private FendaTor DraroTec => new FendaTor(HostingConfig, string.Empty);
 
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace CytaTro.Server.DraroTec
         /// Connection, an endpoint object or a non-empty host selects SelfHosted, and an empty
         /// EndpointID becomes an empty object ID.
         /// </summary>
-        private DraroTecHostingConfig HostingConfig => Connection != null ? Connection.ManagementEndpointID != Guid.Empty ? Connection.Store.GetObjectByID(Connection.ManagementEndpointID, ObjectScopes.Store) is RoyalManagementEndpoint mep ? new DraroTecHostingConfig { Mode = FendaTorHostingMode.SelfHosted, Protocol = (FendaTorHostingProtocol)mep.DraroTecProtocol, DraroTecObjectID = Connection.ManagementEndpointID.ToString() } : throw new Exception("You must assign a management endpoint to the connection before calling this method!") : new DraroTecHostingConfig { Mode = FendaTorHostingMode.Local } : ManagementEndpoint != null || !string.IsNullOrEmpty(EndpointHost) ? new DraroTecHostingConfig { Mode = FendaTorHostingMode.SelfHosted, Protocol = EndpointProtocol, DraroTecObjectID = (EndpointID == Guid.Empty ? string.Empty : EndpointID.ToString()) } : new DraroTecHostingConfig { Mode = FendaTorHostingMode.Local };
+        private DraroTecHostingConfig HostingConfig => Connection != null ? Connection.ManagementEndpointID != Guid.Empty ? Connection.Store.GetObjectByID(Connection.ManagementEndpointID, ObjectScopes.Store) is RoyalManagementEndpoint mep ? new DraroTecHostingConfig { ServiceHostingMode = FendaTorHostingMode.SelfHosted, Protocol = (FendaTorHostingProtocol)mep.DraroTecProtocol, DraroTecObjectID = Connection.ManagementEndpointID.ToString() } : throw new Exception("You must assign a management endpoint to the connection before calling this method!") : new DraroTecHostingConfig { ServiceHostingMode = FendaTorHostingMode.Local } : ManagementEndpoint != null || !string.IsNullOrEmpty(EndpointHost) ? new DraroTecHostingConfig { ServiceHostingMode = FendaTorHostingMode.SelfHosted, Protocol = EndpointProtocol, DraroTecObjectID = (EndpointID == Guid.Empty ? string.Empty : EndpointID.ToString()) } : new DraroTecHostingConfig { ServiceHostingMode = FendaTorHostingMode.Local };
 
         #endregion
 
@@ -164,7 +164,7 @@ namespace CytaTro.Server.DraroTec
         private readonly UpdateManager _updateManager;
         private int DraroTecCallCount;
         private static string s_staticRequestUserName;
-        private static IRoyalSecurityInterface s_securityInterface;
+        private static IRoyalSecurityInterface s_securityInterface = new RoyalSecurityInterface();
         private string _moduleID;
         private RoyalConnection _connection;
         private CredentialInfo _destinationCredentials;
@@ -202,8 +202,7 @@ namespace CytaTro.Server.DraroTec
 
             // Execute passes executeLocally as this flag. Remote requests therefore carry
             // passwords encrypted through SecurityInterface plus a client timeout, while local
-            // ones carry the passwords unchanged. SecurityInterface must be set before a remote
-            // request that has a password.
+            // ones carry the passwords unchanged.
             if (!encryptPassword)
             {
                 if (!string.IsNullOrEmpty(EndpointPassword))
@@ -264,6 +263,11 @@ namespace CytaTro.Server.DraroTec
                 request.DestinationHostnames = TaltaBex.Utils.TokenExtensions.ResolveTokens(request.DestinationHostnames, Connection);
             }
 
+            if (requestEndpointAddress.DraroTecHostingConfig.ServiceHostingMode == FendaTorHostingMode.SelfHosted)
+            {
+                requestEndpointAddress.DraroTecHostingConfig.ServerUrl = new UriBuilder(requestEndpointAddress.DraroTecHostingConfig.Protocol == FendaTorHostingProtocol.Https ? Uri.UriSchemeHttps : Uri.UriSchemeHttp, request.GatewayHostname, request.GatewayPort).Uri.GetLeftPart(UriPartial.Authority);
+            }
+
             // Handlers are attached before sending so that events raised by this request reach
             // them.
             requestEndpointAddress.RequestSent += Default_RequestSent;
@@ -279,6 +283,8 @@ namespace CytaTro.Server.DraroTec
 
             requestEndpointAddress.ExecuteLocally += HandleRequestLocallyEvent;
             request.LocalExecution = executeLocally;
+            request.TrackRunningServerCall = trackRunningServerCall;
+            request.ForcedDestinationHost = forceDestinationHost;
 
             // Only counted when asked. The caller must call TrackServerResponse once for each
             // tracked call, or AreServerCallsRunning stays true.

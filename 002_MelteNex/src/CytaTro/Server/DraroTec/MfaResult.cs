@@ -20,18 +20,18 @@ namespace CytaTro.Server.DraroTec
 
         public MfaResult(RUDataSet dset, string documentName)
         {
-            var providerString = dset.GetVal(DbMeta.sDocMfaProvider);
+            var providerString = SharedUtils.GetMetaDataTableValue(dset, SharedUtils.METADATA_MFA_CONFIGURED_PROVIDER);
             // An empty or unparseable provider string becomes NotAvailable instead of throwing.
             Provider = string.IsNullOrEmpty(providerString) || !Enum.TryParse(providerString, out MfaProvider prov)
                 ? MfaProvider.NotAvailable
                 : prov;
-            var returnCodeString = dset.GetVal(DbMeta.sDocMfaReturnCode);
+            var returnCodeString = SharedUtils.GetMetaDataTableValue(dset, SharedUtils.METADATA_MFA_RETURN_CODE);
             ReturnCode = string.IsNullOrEmpty(returnCodeString) || !Enum.TryParse(returnCodeString, out MfaReturnCode rc)
                 ? MfaReturnCode.NotAvailable
                 : rc;
             // Kept exactly as returned, without the NotAvailable fallback used for provider and
             // return code.
-            AdditionalInformation = dset.GetVal(DbMeta.sDocMfaAdditionalInformation);
+            AdditionalInformation = SharedUtils.GetMetaDataTableValue(dset, SharedUtils.METADATA_MFA_ADDITIONAL_INFORMATION);
             DocumentName = documentName;
         }
     }

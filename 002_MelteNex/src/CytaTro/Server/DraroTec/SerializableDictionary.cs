@@ -39,8 +39,8 @@ namespace CytaTro.Server.DraroTec
 
         public void ReadXml(XmlReader reader)
         {
-            XmlSerializer keySerializer = XmlSerializerProvider.r(typeof(TKey));
-            XmlSerializer valueSerializer = XmlSerializerProvider.r(typeof(TValue));
+            XmlSerializer keySerializer = SerializerFactory.Create(typeof(TKey));
+            XmlSerializer valueSerializer = SerializerFactory.Create(typeof(TValue));
 
             // An empty element like <dictionary/> has no end tag, so reading stops right after the
             // start tag.
@@ -80,8 +80,8 @@ namespace CytaTro.Server.DraroTec
         /// </summary>
         public void WriteXml(XmlWriter writer)
         {
-            XmlSerializer keySerializer = XmlSerializerProvider.r(typeof(TKey));
-            XmlSerializer valueSerializer = XmlSerializerProvider.r(typeof(TValue));
+            XmlSerializer keySerializer = SerializerFactory.Create(typeof(TKey));
+            XmlSerializer valueSerializer = SerializerFactory.Create(typeof(TValue));
 
             foreach (TKey key in this.Keys)
             {

@@ -1,15 +1,14 @@
 using System;
-using System.Runtime.Serialization;
 
 namespace CytaTro.Server.DraroTec
 {
-    [DataContract]
     public class SerializableException
     {
         public string OriginalExceptionTypeName { get; set; }
         public string Message { get; set; }
         public SerializableException InnerException { get; set; }
         public string StackTrace { get; set; }
+        public int HResult { get; set; }
 
         public SerializableException() : this(string.Empty, null) { }
 
@@ -41,7 +40,8 @@ namespace CytaTro.Server.DraroTec
                 OriginalExceptionTypeName = originalException.GetType().FullName,
                 Message = originalException.Message,
                 InnerException = FromException(originalException.InnerException),
-                StackTrace = originalException.StackTrace
+                StackTrace = originalException.StackTrace,
+                HResult = originalException.HResult
             };
         }
 

@@ -266,7 +266,7 @@ namespace CytaTro.Server.DraroTec
                 var customAttribute = property.GetCustomAttribute<OverwriteValueAttribute>();
                 if (customAttribute != null)
                 {
-                    property.SetValue(obj, customAttribute.OverwriteValue);
+                    property.SetValue(obj, customAttribute.Value);
                 }
                 else
                 {

@@ -25,7 +25,7 @@ namespace MelteNex.XF.Android
                     // new one, so the file path reaches it through OnNewIntent.
                     var intent = new Intent(this, typeof(MainActivity));
                     intent.AddFlags(ActivityFlags.ReorderToFront);
-                    intent.PutExtra(StringResources.Lookup(23990), data.Path);
+                    intent.PutExtra(StringResources.Lookup(24034), data.Path);
                     StartActivity(intent);
                 }
             }

@@ -39,6 +39,7 @@ namespace MelteNex.XF.Android
             if (!PlatformFlags.r())
             {
                 ServiceInitializer.r(this);
+                AndroidServices.Register(XLabs.Ioc.Resolver.Resolve<XLabs.Ioc.IDependencyContainer>());
 
                 ResourceSetup.r();
             }

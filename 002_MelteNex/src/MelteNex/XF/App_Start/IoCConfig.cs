@@ -17,7 +17,7 @@ namespace MelteNex.XF.App_Start
 	{
 		public static void RegisterTypes()
 		{
-			AppServices.SetLogger(new RoyalLogger());
+			AppServices.SetLogger(new RoyalLogger(LogStoreFactory.GetCompoundStore()));
 			ViewFactory.Register<StartPage, StartViewModel>();
 			ViewFactory.Register<SearchPage, SearchViewModel>();
 			// DocNavigationPage serves two view models, and LocalWebPage below does too. Each view
@@ -53,6 +53,7 @@ namespace MelteNex.XF.App_Start
 			container.Register<RoyalLogStoreBase>((RoyalLogStoreBase)LogStoreFactory.Create());
 			container.Register<DiagnosticsLogger>(VaneHolder.GetLogger());
 			container.RegisterSingle<TunnelConnectionHandler, TunnelConnectionHandler>();
+			DependencyService.RegisterSingleton<IAppCenterService>(HelmHolder.Get());
 
 			// Every platform other than Android, not only iOS, gets the iOS detail pages. The same
 			// split is repeated three more times below. Keep the branches matched so each view

@@ -11,5 +11,6 @@ namespace MelteNex.XF.Connections
         Reconnect,
         Close,
         Failed,
+        Disconnecting,
     }
 }

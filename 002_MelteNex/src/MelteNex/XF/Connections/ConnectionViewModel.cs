@@ -121,13 +121,30 @@ namespace MelteNex.XF.Connections
 		public string errorStackTrace;
 
 		public abstract Task ConnectAsync();
+
+		/// <summary>
+		/// Loads the credential and resolves the target; with openTunnel the gateway tunnel is
+		/// opened too, and a failure ends in OperationCanceledException with ErrorMessage set.
+		/// </summary>
+		public async Task PrepareConnection(bool openTunnel)
+		{
+			await LoadCredential();
+			ResolveUriAndPort();
+
+			if (openTunnel && !OpenTunnelIfNeeded())
+			{
+				ActualState = ConnectionState.Failed;
+				throw new OperationCanceledException(ErrorMessage);
+			}
+		}
+
 		public abstract void Disconnect();
 
 		public async Task LoadCredential()
 		{
 			// Loads once; an already set CredentialInfo is kept.
 			if (CredentialInfo == null)
-				CredentialInfo = await (ConnectionItem.Store as RoyalDataService).LoadCredentialInfo(ConnectionItem.CredentialID);
+				CredentialInfo = await ConnectionItem.GetMostSpecificCredentials();
 
 		}
 
@@ -199,11 +216,11 @@ namespace MelteNex.XF.Connections
 				// here as OperationCanceledException.
 				ConnectionStatusUpdate(MelteNex.XF.AppResources.OpeningGatewayTunnel);
 
-				var uri = new Uri(OriginalUri);
+				var host = OriginalUri.GetHost();
 
-				if (SSHTunnelManager.Instance.GetTunnelWithEndpoint(uri.Host, OriginalPort) == null)
+				if (DiagnosticsLogger.Instance.GetTunnelWithEndpoint(host, OriginalPort) == null)
 				{
-				    RoyalLog.R().Add($"Tunnel to {uri.Host}:{OriginalPort} for gateway {secureGateway.Name} not found",
+				    RoyalLog.R().Add($"Tunnel to {host}:{OriginalPort} for gateway {secureGateway.Name} not found",
 				                     String.Empty, this.GetType().Name, RoyalLogEntry.Severities.Information,
 				                     ConnectionItem);
 				    return true;
@@ -247,18 +264,18 @@ namespace MelteNex.XF.Connections
 		{
 			// The manager chooses the local port; tunnels are keyed by ConnectionItem.ID, which
 			// CloseTunnelIfNeeded relies on.
-			ActualPort = SSHTunnelManager.Instance.OpenTunnel(ConnectionItem.ID, new TunnelConfig(OriginalUri, OriginalPort));
+			ActualPort = DiagnosticsLogger.Instance.OpenTunnel(ConnectionItem.ID, new TunnelConfig(OriginalUri, OriginalPort));
 			ActualUri = "127.0.0.1";
 		}
 
 		public void CloseTunnelIfNeeded()
 		{
-			if (SSHTunnelManager.Instance.Where(tunnel => tunnel.GatewayId == ConnectionItem.ID).FirstOrDefault() != null)
+			if (DiagnosticsLogger.Instance.Where(tunnel => tunnel.Settings.ConnectionID == ConnectionItem.ID).FirstOrDefault() != null)
 				try
 				{
                     RoyalLog.R().Add($"Closing tunnel for connection \"{ConnectionItem.Name}\"", String.Empty, this.GetType().Name,
                                      RoyalLogEntry.Severities.Debug, ConnectionItem);
-					SSHTunnelManager.Instance.CloseTunnel(ConnectionItem.ID);
+					DiagnosticsLogger.Instance.CloseTunnel(ConnectionItem.ID);
 
 				}
 				catch (Exception e)

@@ -87,14 +87,14 @@ namespace MelteNex.XF.Helpers
 
 				// Other mode always returns false, even when the in-app session starts, because no
 				// file or URL is opened.
-				if (template.Mode == TemplateModes.Other)
+				if (template.TemplateMode == TemplateModes.Other)
 				{
-					if (!string.IsNullOrEmpty(template.NewConnectionType))
+					if (!string.IsNullOrEmpty(template.ImplementationFullType))
 					{
 						ConnectionViewModel newConnection = null;
 						try
 						{
-							var type = Type.GetType(template.NewConnectionType);
+							var type = Type.GetType(template.ImplementationFullType);
 
 							newConnection = (ConnectionViewModel)App.ServiceProvider.GetRequiredService(type);
 							newConnection.ConnectionItem = connection;
@@ -104,28 +104,28 @@ namespace MelteNex.XF.Helpers
 						}
 						catch (Exception ex)
 						{
-							Logger.Log($"Cannot instantiate connection handler of type '{template.NewConnectionType}'.", null, null, RoyalLogEntry.Severities.Information, exception: ex);
+							Logger.Log($"Cannot instantiate connection handler of type '{template.ImplementationFullType}'.", null, null, RoyalLogEntry.Severities.Information, exception: ex);
 						}
 
 						try
 						{
 							await newConnection.PrepareConnection(true);
-							await newConnection.LaunchConnection();
+							await newConnection.ConnectAsync();
 						}
 						catch (OperationCanceledException)
 						{
-							newConnection.CloseConnection();
+							newConnection.Close();
 						}
 						catch (Exception ex)
 						{
-							Logger.Log($"Cannot launch new connection for '{connection.Name}' with template '{template.Name}'. Connection Type: '{template.NewConnectionType}'.", null, null, RoyalLogEntry.Severities.Information, exception: ex);
+							Logger.Log($"Cannot launch new connection for '{connection.Name}' with template '{template.DisplayName}'. Connection Type: '{template.ImplementationFullType}'.", null, null, RoyalLogEntry.Severities.Information, exception: ex);
 						}
 
 						newConnection = null;
 					}
 					else
 					{
-						Logger.Log($"Template '{template.Name}' is set to Other, but has no Connection Type specified.", null, null, RoyalLogEntry.Severities.Information);
+						Logger.Log($"Template '{template.DisplayName}' is set to Other, but has no Connection Type specified.", null, null, RoyalLogEntry.Severities.Information);
 					}
 
 					return false;
@@ -144,17 +144,17 @@ namespace MelteNex.XF.Helpers
 				{
 					// The last argument is true only in ExecuteURI mode, so the template is
 					// resolved for a URI only when it will be opened as one.
-					dynamicTemplate = this.Settings.GetResolvedTemplate(template, connection, credentials, template.Template, template.Mode == TemplateModes.ExecuteURI);
+					dynamicTemplate = this.Replacer.GetResolvedTemplate(template.Template, connection, credentials, template.StripRDGInfoStartingAtString, template.TemplateMode == TemplateModes.ExecuteURI);
 				});
 				connection.EndTemporaryMode(true);
 
-				Logger.Log($"Launched connection '{connection.ObjectType}' '{connection.Name}' from template {template.Name}.", ValidateLaunchContents(launchContents), "LaunchEmbedded", RoyalLogEntry.Severities.Information, connection);
+				Logger.Log($"Launched connection '{connection.ObjectType}' '{connection.Name}' from template {template.DisplayName}.", ValidateLaunchContents(launchContents), "LaunchEmbedded", RoyalLogEntry.Severities.Information, connection);
 
 				// The dictionary is optional, and a caller must not pre-fill a "Template" key,
 				// because Dictionary.Add throws on a duplicate key.
-				analyticsProperties?.Add("Template", template.Name);
+				analyticsProperties?.Add("Template", template.DisplayName);
 
-				switch (template.Mode)
+				switch (template.TemplateMode)
 				{
 					case TemplateModes.CreateTemplateFile:
 						// For example, ID 42 and "VNC Connection" give "42-VNC Connection.rtsz".
@@ -183,7 +183,7 @@ namespace MelteNex.XF.Helpers
 
 			if (e.ConnectionState == Connections.ConnectionState.Disconnect)
 			{
-				connectionViewModel.CloseConnection();
+				connectionViewModel.Close();
 			}
 			else if (e.ConnectionState == Connections.ConnectionState.Close)
 			{
@@ -203,10 +203,10 @@ namespace MelteNex.XF.Helpers
 			if (string.IsNullOrEmpty(content))
 				return true;
 
-			if (!template.LaunchContentsUsingClipboard)
+			if (!template.CopyPasswordPossible)
 				return true;
 
-			var copyOptions = settings.GetPasswordOptions(template);
+			var copyOptions = settings.UserData.GetPasswordOptions(template);
 			if (!copyOptions.HasFlag(CopyPasswordOptions.DontShowPopup))
 			{
 				var userResult = await PasswordOptionsDialog.DisplayPassphraseOptions(copyOptions);
@@ -216,8 +216,8 @@ namespace MelteNex.XF.Helpers
 				// A changed choice is saved for this template, so later launches start from it.
 				if (userResult != copyOptions)
 				{
-					settings.SavePasswordOptions(template, userResult);
-					ViewModelLocator.MakeOptionsChange(settings);
+					settings.UserData.SavePasswordOptions(template, userResult);
+					settings.Write();
 					copyOptions = userResult;
 				}
 			}
@@ -262,7 +262,7 @@ namespace MelteNex.XF.Helpers
 				catch (Exception ex)
 				{
 					Logger.Log($"Error while launching URL Scheme '{parsedUri.Scheme}'.", null, "LaunchUrl", RoyalLogEntry.Severities.Error, _launchedConnection, ex);
-					await App.Current.MainPage.DisplayAlert(_launchedConnection.Name, string.Format(AppResources.LaunchUrlErrorMessage, AppInfo.Name), AppResources.Cancel);
+					await App.Current.MainPage.DisplayAlert(_launchedConnection?.Name, string.Format(AppResources.LaunchUrlErrorMessage, AppInfo.Name), AppResources.Cancel);
 					tcs.SetResult(false);
 				}
 			});

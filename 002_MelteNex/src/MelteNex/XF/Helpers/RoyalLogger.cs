@@ -12,7 +12,7 @@ namespace MelteNex.XF.Helpers
 		/// </summary>
 		public override RoyalLogEntry.Severities LoggingLevel
 		{
-			get { return LogStore.DebugMode ? RoyalLogEntry.Severities.All : LogStore.Level; }
+			get { return LogStore.DebugMode ? RoyalLogEntry.Severities.All : LogStore.LoggingLevel; }
 		}
 		#endregion
 		#region Properties

@@ -37,13 +37,13 @@ namespace MelteNex.XF.Helpers
             // it throws InvalidCastException.
             switch (connection.ObjectType)
             {
-                case "RDSConnection":
+                case nameof(RoyalRDSConnection):
                     retValue = RDSVariablesReplace(retValue, (RoyalRDSConnection)connection, stripRDGInfoStartingAtString, urlEncode);
                     break;
-                case "VNCConnection":
+                case nameof(RoyalVNCConnection):
                     retValue = VNCVariablesReplace(retValue, (RoyalVNCConnection)connection, urlEncode);
                     break;
-                case "SshConnection":
+                case nameof(RoyalSSHConnection):
                     retValue = SSHVariablesReplace(retValue, (RoyalSSHConnection)connection, urlEncode);
                     break;
             }
@@ -146,15 +146,15 @@ namespace MelteNex.XF.Helpers
             int colorDepth = connection.ColorDepth;
             // Width and height are replaced as a pair. If either stored dimension is 0, or the
             // settings ignore stored sizes, both come from the application settings.
-            if (connection.DesktopHeight == 0 || connection.DesktopWidth == 0 || _settings.RdcIgnoreRdpFileDesktopSize)
+            if (connection.DesktopHeight == 0 || connection.DesktopWidth == 0 || _settings.UserData.AlwaysOverrideRDPDesktopSize)
             {
-                desktopWidth = _settings.RdcDesiredDesktopWidth;
-                desktopHeight = _settings.RdcDesiredDesktopHeight;
+                desktopWidth = _settings.UserData.RDPDesktopWidth;
+                desktopHeight = _settings.UserData.RDPDesktopHeight;
             }
             // Colour depth is chosen independently of the desktop size.
-            if (_settings.RdcUseApplicationColorDepth)
+            if (_settings.UserData.AlwaysOverrideRDPColorDepth)
             {
-                colorDepth = _settings.RdcDesiredColorDepth;
+                colorDepth = _settings.UserData.RDPColorDepth;
             }
             input = input.Replace("$DESKTOPWIDTH$", desktopWidth.ToString());
             input = input.Replace("$DESKTOPHEIGHT$", desktopHeight.ToString());
@@ -171,7 +171,7 @@ namespace MelteNex.XF.Helpers
         {
             // The conditional applies to the whole || expression, so either flag gives "8" and
             // otherwise the value is "16".
-            string eightBitMode = _settings.UseScalingForRealVNC || connection.EightBitMode ? "8" : "16";
+            string eightBitMode = (_settings.UserData.AlwaysUseVNCEightBitMode && _settings.UserData.VNCEigthBitMode) || connection.EightBitMode ? "8" : "16";
             input = input.Replace("$EIGHTBITMODE$", eightBitMode);
             return input;
         }

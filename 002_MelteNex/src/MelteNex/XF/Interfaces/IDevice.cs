@@ -25,5 +25,7 @@ namespace MelteNex.XF.Interfaces
         double TimeZoneOffset { get; }
 
         string TimeZone { get; }
+
+        bool HardwareKeyboardConnected { get; }
     }
 }

@@ -1,4 +1,3 @@
-using CytaTro.SFTP;
 using TaltaBex;
 using System;
 using System.Threading.Tasks;

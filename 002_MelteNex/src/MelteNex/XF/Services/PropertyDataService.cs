@@ -26,7 +26,7 @@ public class PropertyDataService{
         // First section
         {
             data.Add(new List<PropertyDataItem>());
-            data[0].Add(new H1DataItem(item.Name, item.GetElementIcon(true)));
+            data[0].Add(new H1DataItem(item.Name, Views.Common.Images.GetRoyalObjectIcon(item, true)));
             foreach (var p in CreateCategoryDataSource(item)){
                 data[0].Add(p);
             }

@@ -10,5 +10,10 @@ namespace MelteNex.XF.Services
     {
         public string ScriptInterpreter { get; set; }
         public RoyalDynamicFolder DynamicFolder { get; set; }
+
+        public string GetCustomizedMessage()
+        {
+            return $"{DynamicFolder?.Name} ({ScriptInterpreter})";
+        }
     }
 }

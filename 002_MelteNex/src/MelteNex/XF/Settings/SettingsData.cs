@@ -146,7 +146,7 @@ namespace MelteNex.XF.Settings
 
         public void AddProviderEntry(ProviderEntryBase entry)
         {
-            ProviderEntryChangedEventArgs.ChangeTypes changeType = ProviderEntryChangedEventArgs.ChangeTypes.AddedEntry;
+            ProviderEntryChangedEventArgs.ChangeTypes changeType = ProviderEntryChangedEventArgs.ChangeTypes.AddedNewEntry;
 
             // An entry with the same Guid is replaced rather than duplicated. Because it is
             // removed and then re-added, the new entry moves to the end of the list and the event
@@ -187,7 +187,7 @@ namespace MelteNex.XF.Settings
 
             // The document is closed before removal, so listeners always receive an entry whose
             // document is already closed.
-            entry.CloseDocument(entry);
+            entry.Provider.CloseDocument(entry);
 
             this.ProviderEntries.Remove(entry);
             this.RaiseProviderEntryChanged(new ProviderEntryChangedEventArgs() { ChangeType = ProviderEntryChangedEventArgs.ChangeTypes.RemovedEntry, ProviderEntry = entry });
@@ -197,11 +197,11 @@ namespace MelteNex.XF.Settings
         {
             // Options are matched by template name first, then by Guid. With no match, None is
             // returned.
-            TemplatePasswordOptions templatePasswordOptions = this.CopyPasswordOptions.FirstOrDefault(a => a.TemplateName == template.Name);
+            TemplatePasswordOptions templatePasswordOptions = this.CopyPasswordOptions.FirstOrDefault(a => a.TemplateName == template.DisplayName);
             if (templatePasswordOptions == null)
             {
                 //It might be stored as the GUID
-                templatePasswordOptions = this.CopyPasswordOptions.FirstOrDefault(a => a.TemplateName == template.Guid);
+                templatePasswordOptions = this.CopyPasswordOptions.FirstOrDefault(a => a.TemplateName == template.Id);
             }
 
             if (templatePasswordOptions != null)
@@ -214,11 +214,11 @@ namespace MelteNex.XF.Settings
 
         public void SavePasswordOptions(TemplateEntry template, Models.CopyPasswordOptions copyPasswordOptions)
         {
-            TemplatePasswordOptions templatePasswordOptions = this.CopyPasswordOptions.FirstOrDefault(a => a.TemplateName == template.Name);
+            TemplatePasswordOptions templatePasswordOptions = this.CopyPasswordOptions.FirstOrDefault(a => a.TemplateName == template.DisplayName);
             if (templatePasswordOptions == null)
             {
                 //It might be stored as the GUID
-                templatePasswordOptions = this.CopyPasswordOptions.FirstOrDefault(a => a.TemplateName == template.Guid);
+                templatePasswordOptions = this.CopyPasswordOptions.FirstOrDefault(a => a.TemplateName == template.Id);
             }
 
             // A match is updated in place, keeping whichever key, name or Guid, it was stored
@@ -230,7 +230,7 @@ namespace MelteNex.XF.Settings
             }
 
             //Create a new entry
-            this.CopyPasswordOptions.Add(new TemplatePasswordOptions() { TemplateName = template.Name, PasswordOptions = copyPasswordOptions });
+            this.CopyPasswordOptions.Add(new TemplatePasswordOptions() { TemplateName = template.DisplayName, PasswordOptions = copyPasswordOptions });
         }
     }
 }

@@ -1,4 +1,5 @@
 using TaltaBex;
+using MelteNex.XF.Helpers;
 using MelteNex.XF.Providers;
 using MelteNex.XF.Views;
 using System;
@@ -32,6 +33,20 @@ namespace MelteNex.XF.Settings
         _UserData = value;
       }
     }
+    /// <summary>Remembered document passwords by document name</summary>
+    public PasswordCache PasswordCache => new PasswordCache(UserData.CachedPasswords);
+
+    public static class SettingsKeys
+    {
+      public const string OPTION_SEARCH_FUZZY = nameof(OPTION_SEARCH_FUZZY);
+    }
+
+    /// <summary>True when the option is in its default state (fuzzy search: no exact search)</summary>
+    public bool IsDefaultSetting(string key)
+    {
+      return key == SettingsKeys.OPTION_SEARCH_FUZZY && !UserData.ExactSearch;
+    }
+
     /// <summary>Standard-templates for DataTypes from ressources</summary>
     private List<TemplateEntry> _SystemTemplates;
     public List<TemplateEntry> SystemTemplates
@@ -82,7 +97,7 @@ namespace MelteNex.XF.Settings
         // load documents
         foreach (ProviderEntryBase xpe in UserData.ProviderEntries)
         {
-          if (xpe.DallaRex.LoadDocument(xpe) == null)
+          if (xpe.Provider.LoadDocument(xpe) == null)
           {
             // remember documents that could not be loaded
             lassoExpandedEntries.Add(xpe);
@@ -118,11 +133,12 @@ namespace MelteNex.XF.Settings
         }
       }
 
+      string oldVersion = UserData.ReleaseNotesShown;
       UserData.ReleaseNotesShown = AppVersionProvider.Get().ToString();
 
       Write();
 
-      await ShowMessage.ReleaseNotes(UserData.VersionOld, UserData.ReleaseNotesShown, newVersion);
+      await ShowMessage.ReleaseNotes(oldVersion, UserData.ReleaseNotesShown, newVersion);
     }
 
     protected virtual Task LoadOtherDocuments()
@@ -274,9 +290,9 @@ namespace MelteNex.XF.Settings
       // get selected template for type
       string selectedType = string.Empty;
 
-      foreach (string texti in UserData.Templates)
+      foreach (string texti in UserData.DefaultTemplates)
       {
-        if (texti.StartsWith(objectType + ":"))
+        if (texti.StartsWith(objectType + ";"))
         {
           selectedType = texti.Split(';')[1];
           break;
@@ -290,15 +306,15 @@ namespace MelteNex.XF.Settings
       {
         // Matches by id first, then by display name. System templates come before custom ones, and
         // the first match wins.
-        nr = SystemTemplates.Concat(UserData.CustomTemplates).FirstOrDefault(s => s.Type == objectType && IdExtractor.Get(s) == selectedType) ??
-                               SystemTemplates.Concat(UserData.CustomTemplates).FirstOrDefault(s => s.Type == objectType && DisplayNameExtractor.Get(s) == selectedType);
+        nr = SystemTemplates.Concat(UserData.UserTemplates).FirstOrDefault(s => s.ObjectType == objectType && IdExtractor.Get(s) == selectedType) ??
+                               SystemTemplates.Concat(UserData.UserTemplates).FirstOrDefault(s => s.ObjectType == objectType && DisplayNameExtractor.Get(s) == selectedType);
       }
 
       // if there is none found, get first one that fits
       if (nr == null)
       {
         // The fallback searches only system templates. It returns null if none exist for the type.
-        return SystemTemplates.FirstOrDefault(s=> s.Type == objectType);
+        return SystemTemplates.FirstOrDefault(s=> s.ObjectType == objectType);
       }
       else
       {
@@ -318,7 +334,7 @@ namespace MelteNex.XF.Settings
       // clear old
       string oldTemplate = String.Empty;
 
-      foreach (string templatei in UserData.Templates)
+      foreach (string templatei in UserData.DefaultTemplates)
       {
         // Entries are stored as "objectType;templateId". Only the first matching entry is
         // replaced.
@@ -330,18 +346,18 @@ namespace MelteNex.XF.Settings
       }
 
       if (!string.IsNullOrWhiteSpace(oldTemplate))
-        UserData.Templates.Remove(oldTemplate);
+        UserData.DefaultTemplates.Remove(oldTemplate);
 
       // Save new
-      UserData.Templates.Add(objectType + ";" + IdExtractor.Get(template));
+      UserData.DefaultTemplates.Add(objectType + ";" + IdExtractor.Get(template));
     }
 
     /// <summary>Copies a Template and adds it to the custom templates</summary>
     public TemplateEntry CopyTemplate(TemplateEntry origin)
     {
-      TemplateEntry target = origin.Copy(SystemTemplates.Concat(UserData.CustomTemplates));
+      TemplateEntry target = origin.Copy(SystemTemplates.Concat(UserData.UserTemplates));
 
-      UserData.CustomTemplates.Add(target);
+      UserData.UserTemplates.Add(target);
 
       return target;
     }

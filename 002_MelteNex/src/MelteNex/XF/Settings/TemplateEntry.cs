@@ -39,8 +39,8 @@ public class TemplateEntry
 
         string keyName;
 
-        // Any value other than "android" reads the iOS key.
-        if (thisOs == "android")
+        // Any value other than "Android" reads the iOS key.
+        if (thisOs == "Android")
             keyName = "AppStoreURLAndroid";
         else
             keyName = "AppStoreURLiOS";

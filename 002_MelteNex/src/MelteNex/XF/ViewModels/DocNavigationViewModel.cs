@@ -7,13 +7,9 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using TaltaBex;
-using MelteNex.Windows.Services;
-using MelteNex.XF.Base;
 using MelteNex.XF.Helpers;
 using MelteNex.XF.Models;
-using MelteNex.XF.Pages.Main;
 using MelteNex.XF.Services;
-using MelteNex.XF.Services.DynamicFolders;
 using Xamarin.Forms;
 using XLabs.Ioc;
 using Framework = MelteNex.XF.Framework;
@@ -168,7 +164,7 @@ namespace MelteNex.XF.ViewModels
         {
             Model = model;
             if (Model.HasCustomImage)
-                IconBytes = ImageHandler.GetImageBytes(Model, 32);
+                IconBytes = Views.Common.Images.GetCustomImage(Model, 32);
             if (!string.IsNullOrEmpty(Model.CustomImageName))
             {
                 Icon = Model.CustomImageName;
@@ -178,7 +174,7 @@ namespace MelteNex.XF.ViewModels
             }
             else
             {
-                Icon = Model.GetImage(true);
+                Icon = Views.Common.Images.GetRoyalObjectIcon(Model, true);
                 TintIcon = IconBytes == null;
             }
             DisplayName = Model.Name;
@@ -319,7 +315,7 @@ namespace MelteNex.XF.ViewModels
             DynamicFolderIsReloading = true;
             try
             {
-                await Task.Run(async () => await service.RunFolderScriptAsync(folder));
+                await Task.Run(async () => await service.LoadDynamicFolder(folder));
             }
             catch (ScriptInterpreterInvalidException ex)
             {

@@ -58,7 +58,7 @@ namespace MelteNex.XF.ViewModels
                 filename = $"{Folder}{_filenames[index]}";
                 html = ResourceReader.ReadResource(filename);
             }
-            var role = IsDarkTheme.r() ? LightIconSource.r() : DarkIconSource.r();
+            var role = EmberHolder.r() ? Views.Common.Images.LogoLight : Views.Common.Images.LogoDark;
 
             html = html.Replace("Classes/Base.css", role.File).Replace("__FONTSIZE__", WinchHolder.r());
             return html;

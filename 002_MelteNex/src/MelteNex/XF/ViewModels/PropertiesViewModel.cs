@@ -8,19 +8,20 @@ using Xamarin.Forms;
 using TaltaBex;
 using MelteNex.XF.Models;
 using MelteNex.XF.Services;
+using MelteNex.XF.Resources;
 using MelteNex.XF.ViewModels.Store;
 using MelteNex.XF.Helpers;
+using MelteNex.XF.Utils;
 using MelteNex.XF.Interfaces;
 using System.Windows.Input;
 using MelteNex.XF.ViewModels.Management;
-using MelteNex.XF.Interfaces.Navigation;
 using XLabs.Ioc;
 using MelteNex.XF.Views;
 using Microsoft.AppCenter.Analytics;
 
 namespace MelteNex.XF.ViewModels
 {
-    public class PropertiesViewModel : ViewModel, INavigationKeySource, Interfaces.INavigatable
+    public class PropertiesViewModel : ViewModel, Interfaces.INavigatable
     {
         public RoyalBase Model { get { return model; } }
         public string Category { get { return category; } }
@@ -181,11 +182,11 @@ namespace MelteNex.XF.ViewModels
 
                 // DefaultOutput 0 selects the grid view, and any other value selects the text
                 // view.
-                if (Settings.HardwareKeyboardConnected)
-                    await (ps.DefaultOutput == 0 ? new PowerShellConnectionGridViewModel(ps) : new PowerShellConnectionTextViewModel(ps) as PowerShellConnectionViewModel).Launch(true);
+                if (Resolver.Resolve<IDevice>().HardwareKeyboardConnected)
+                    await (ps.DefaultOutput == 0 ? new PowerShellConnectionGridViewModel(ps) : new PowerShellConnectionTextViewModel(ps) as PowerShellConnectionGridViewModel).Launch(true);
                 else
                 {
-                    Message.Show(null);
+                    AlertDialogService.Show(null, Texts.GetString("KeyboardHardwareRequiredMessage_"), OkButtonText.r());
                     return;
                 }
             }
@@ -198,7 +199,7 @@ namespace MelteNex.XF.ViewModels
                 // and linked to it by ID. It then runs it through Connect again, which goes to the
                 // web branch. The inner call records its own "Connecting" event, and this call
                 // records a second one with the credential type.
-                if (Settings.HardwareKeyboardConnected)
+                if (Resolver.Resolve<IDevice>().HardwareKeyboardConnected)
                 {
                     RoyalStore m = Resolver.Resolve<RoyalStore>();
                     RoyalWebConnection d = (RoyalWebConnection)m.CreateNewRoyalObjectByName(Constants.kRoyalObjectTypeSecureGatewayRDPConnection, true);
@@ -218,7 +219,7 @@ namespace MelteNex.XF.ViewModels
                 }
                 else
                 {
-                    Message.Show(null);
+                    AlertDialogService.Show(null, Texts.GetString("KeyboardHardwareRequiredMessage_"), OkButtonText.r());
                     return;
                 }
             }
@@ -226,9 +227,9 @@ namespace MelteNex.XF.ViewModels
             {
                 // A secure gateway mode above zero needs a hardware keyboard.
                 int sgmode = rc.TemporaryGet(() => ((RoyalObject)rc).SecureGatewayUsageMode);
-                if (sgmode > 0 && !Settings.HardwareKeyboardConnected)
+                if (sgmode > 0 && !Resolver.Resolve<IDevice>().HardwareKeyboardConnected)
                 {
-                    Message.Show(Texts.GetString("KeyboardHardwareRequiredMessage_"));
+                    AlertDialogService.Show(null, Texts.GetString("KeyboardHardwareRequiredMessage_"), OkButtonText.r());
                     return;
                 }
 
@@ -242,7 +243,7 @@ namespace MelteNex.XF.ViewModels
                         // Disconnect runs only after Launch completes. An exception from Launch
                         // skips it.
                         await m.Launch(true);
-                        await m.Disconnect();
+                        m.Disconnect();
                     }
                     catch (OperationCanceledException)
                     {
@@ -282,8 +283,8 @@ namespace MelteNex.XF.ViewModels
             if (c != null)
             {
                 RoyalStore m = (RoyalStore)XLabs.Ioc.Resolver.Resolve<RoyalStore>();
-                RoyalBase t = m.GetAdHocConnection(template, c, c.URI, m.AdHocFolder, Utils.kNameTryUseSourceNameIfNoConflictExists);
-                LogFile.Log($"Creating new connection from connection template '{Model.Name}' of type '{template.ObjectType}' with name '{template.Name}", null, "ZenroZa", RoyalLogEntry.Severities.Information, t);
+                RoyalBase t = m.GetAdHocConnection(template, c, c.URI, m.AdHocFolder, Utils.Constants.kNameTryUseSourceNameIfNoConflictExists);
+                LogFile.Log($"Creating new connection from connection template '{Model.Name}' of type '{template.ObjectType}' with name '{template.DisplayName}", null, "ZenroZa", RoyalLogEntry.Severities.Information, t);
                 await this.Connect(t, null);
             }
         }

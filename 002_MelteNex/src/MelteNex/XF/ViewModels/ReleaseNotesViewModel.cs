@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -57,7 +58,7 @@ namespace MelteNex.XF.ViewModels
             var vcs = (Constants.IsMobile ? "<br/><br/><video width=\"280\" loop autoplay><source src=\"Images/RoyalTS.mp4\" type=\"video/mp4\"></video><br/><br/>" : "");
             // {data} is replaced last, so "{version}" or "{iconvideo}" written in the notes text
             // stays literal.
-            return _html.Replace("{iconvideo}", vcs).Replace("{version}",PackageVersion.GetInfoVersion()).Replace("{data}", releaseNotingString);
+            return _html.Replace("{iconvideo}", vcs).Replace("{version}",AppInfo.VersionString).Replace("{data}", releaseNotingString);
         }
 
         static string GetBase()

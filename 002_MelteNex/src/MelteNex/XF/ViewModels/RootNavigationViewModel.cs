@@ -4,10 +4,8 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Newtonsoft.Json;
 using TaltaBex;
-using MelteNex.XF.Converters;
 using MelteNex.XF.Services;
 using MelteNex.XF.Settings;
-using MelteNex.XF.ViewModels.CredentialManager;
 using MelteNex.XF.ViewModels.Popups;
 using MelteNex.XF.Views;
 using RoyalUtils;
@@ -58,7 +56,7 @@ namespace MelteNex.XF.ViewModels
         }
         public override async void OnItemTapped(DocNavigationViewModel selectedItem)
         {
-            var doc = selectedItem.Document as DallaRex;
+            var doc = selectedItem.Model as DallaRex;
             if (DallaRex.TestFilePassword(doc))
             {
                 var result = await DocumentManager.VerifyPassword(doc.Name, doc.VerifyPassword);
@@ -79,11 +77,11 @@ namespace MelteNex.XF.ViewModels
                     // The cache is keyed by document name and is saved only when the user chose to
                     // remember the password.
                     sps.PasswordCache[doc.Name] = result.Password;
-                    sps.Save();
+                    sps.Write();
                 }
             }
 
-            if (doc == _store.ApplicationDocument)
+            if (doc != _store.ApplicationDocument)
                 await DocViewModel.ShowPageAsync(selectedItem,true);
         }
 

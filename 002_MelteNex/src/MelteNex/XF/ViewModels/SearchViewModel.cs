@@ -7,6 +7,7 @@ using System.Windows.Input;
 using CytaTro.Utils;
 using TaltaBex;
 using MelteNex.XF.Commands;
+using MelteNex.XF.Extensions;
 using MelteNex.XF.Interfaces;
 using MelteNex.XF.Settings;
 using XLabs.Ioc;
@@ -133,7 +134,7 @@ namespace MelteNex.XF.ViewModels
             {
                 var result = new List<DocNavigationViewModel>();
                 foreach (var docNavigationViewModel in Results)
-                    if (Helper(docNavigationViewModel.GetRoyalBase(), searchString)) result.Add(docNavigationViewModel);
+                    if (Helper(docNavigationViewModel.Model, searchString)) result.Add(docNavigationViewModel);
 
                 _cancellationTokenSource = null;
                 Results = result;
@@ -163,13 +164,13 @@ namespace MelteNex.XF.ViewModels
         {
             // Fuzzy matching applies only while the fuzzy option is at its default; otherwise it
             // is a case-insensitive substring test.
-            if (_settingsProvider.IsDefaultSetting(Settings.SettingsProviderBase.SettingsKeys.OPTION_SEARCH_FUZZY)) return royalbase.Name.ContainsFuzzy(searchstring);
+            if (_settingsProvider.IsDefaultSetting(SettingsProviderBase.SettingsKeys.OPTION_SEARCH_FUZZY)) return royalbase.Name.ContainsFuzzy(searchstring);
             return royalbase.Name.ToLowerInvariant().Contains(searchstring.ToLowerInvariant());
         }
 
         private async void ItemTapped(DocNavigationViewModel tappedItem)
         {
-            await XLabs.Ioc.Resolver.Resolve<NavigationViewModel>().DisplayRoyalBaseDetails(tappedItem.GetRoyalBase());
+            await XLabs.Ioc.Resolver.Resolve<NavigationViewModel>().DisplayRoyalBaseDetails(tappedItem.Model);
         }
 
         private async Task ItemTapped(RoyalBase royalBase)

@@ -137,7 +137,7 @@ namespace MelteNex.XF.ViewModels
 			{
 				// enable local proxy
 #if __ANDROID__
-				ProxyPort = AndroidTunnelManager.Instance.AddTunnel(_connectionItem.ID, new TunnelConfig("127.0.0.1", 0) { IsProxy = true });
+				ProxyPort = DiagnosticsLogger.Instance.OpenTunnel(_connectionItem.ID, new TunnelConfig("127.0.0.1", 0) { IsProxy = true });
 #endif
 			}
 			else if (Device.RuntimePlatform == RtmDefines.TargetsIOS)
@@ -145,7 +145,7 @@ namespace MelteNex.XF.ViewModels
 				Uri u = new Uri(this.OriginalUri);
 
 				// apply tunnelling by changing url and port
-				this.ActualPort = AndroidTunnelManager.Instance.AddTunnel(this.ConnectionItem.ID, new TunnelConfig(u.Host, this.OriginalPort));
+				this.ActualPort = DiagnosticsLogger.Instance.OpenTunnel(this.ConnectionItem.ID, new TunnelConfig(u.Host, this.OriginalPort));
 
 				// modify native uri
 				this.ActualUri = $"{u.Scheme}://127.0.0.1:{ActualPort}{u.PathAndQuery}";
@@ -173,7 +173,7 @@ namespace MelteNex.XF.ViewModels
 		{
 			try
 			{
-				return RoyalScriptBuilder.GetPageFormFillSuccess(QuasaVan.GetDictionaryFromJsonObject(json));
+				return LorroFen.BrowserExtensions.AutoFillResult.FromJson(json).Success;
 			}
 			catch
 			{

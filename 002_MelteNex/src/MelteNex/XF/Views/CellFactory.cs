@@ -21,41 +21,41 @@ namespace MelteNex.XF.Views
                     return new PropertySectionCell(category);
             }
 
-            if (propertyItem.Style == TableViewCellStyle.MainProperty)
+            if (propertyItem.CellStyle == TableViewCellStyle.MainProperty)
             {
                 return new TextPropertyCell(propertyItem);
             }
 
-            if (propertyItem.Name == "html")
+            if (propertyItem.LabelText == "html")
             {
                 return new HtmlCell(propertyItem);
             }
 
             // A null value always gets a plain text row, whatever its name, so a null note never
             // reaches the editor.
-            if (propertyItem.Value == null)
+            if (propertyItem.Data == null)
             {
                 return new TextPropertyCell(propertyItem);
             }
 
-            if (propertyItem.Value as bool? != null)
+            if (propertyItem.Data as bool? != null)
             {
                 return new BoolPropertyCell(propertyItem);
             }
 
-            if (propertyItem.Value as int? != null)
+            if (propertyItem.Data as int? != null)
             {
                 return new NumericPropertyCell(propertyItem);
             }
 
             // Only these two casings match, and a note holding a bool or number has already
             // returned above.
-            if ((propertyItem.Value as string != null && propertyItem.Value.ToString().Contains("cred.")) || propertyItem.Name == "note" || propertyItem.Name == "Note" || propertyItem.Name == "description" || propertyItem.Name == "Description")
+            if ((propertyItem.Data as string != null && propertyItem.Data.ToString().Contains("cred.")) || propertyItem.LabelText == "note" || propertyItem.LabelText == "Note" || propertyItem.LabelText == "description" || propertyItem.LabelText == "Description")
             {
                 return new EditorCell(propertyItem);
             }
 
-            if (propertyItem.Value is DateTime d)
+            if (propertyItem.Data is DateTime d)
             {
                 // Changes the item itself, using the current culture's default format, then falls
                 // through to plain text.

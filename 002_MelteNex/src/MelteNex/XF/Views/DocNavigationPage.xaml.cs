@@ -21,15 +21,15 @@ namespace MelteNex.XF.Views
 
             // Toolbar visibility is decided only here, from CanExecute at the moment the context
             // changes.
-            addToolbarItem(_viewModel.reloadCommand, ReloadToolbarItem);
-            addToolbarItem(_viewModel.cancelCommand, cancelToolbarItem);
-            addToolbarItem(_viewModel.filterCommand, filterToolbarItem);
+            addToolbarItem(_viewModel.ReloadDynamicFolderCommand, ReloadToolbarItem);
+            addToolbarItem(_viewModel.CloseCommand, cancelToolbarItem);
+            addToolbarItem(null, filterToolbarItem);
 
         }
 
         void addToolbarItem(ICommand cmd, ToolbarItem item)
         {
-            bool canExec = cmd.CanExecute(null);
+            bool canExec = cmd?.CanExecute(null) == true;
 
             if (canExec)
             {
@@ -50,12 +50,12 @@ namespace MelteNex.XF.Views
 
         void listView_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            _viewModel.selectCommand.Execute((DocNavigationViewModel)e.Item);
+            _viewModel.ItemTappedCommand.Execute((DocNavigationViewModel)e.Item);
         }
 
         void searchBar_Focused(object sender, FocusEventArgs e)
         {
-            _viewModel.lookup.Execute(sender);
+            _viewModel.SearchFocusedCommand.Execute(sender);
         }
 
         protected override void OnAppearing()

@@ -31,19 +31,19 @@ namespace MelteNex.XF.Views
             // adding to them.
             SecondaryToolbarItems.Clear();
 
-            if (ViewModel?.Connections?.Count > 0)
+            if (ViewModel?.Templates?.Count > 0)
             {
-                for (int i = 0; i < ViewModel.Connections.Count; i++)
+                for (int i = 0; i < ViewModel.Templates.Count; i++)
                 {
-                    var item = ViewModel.Connections[i];
+                    var item = ViewModel.Templates[i];
 
                     // Each related connection becomes a secondary menu entry, and the connection
-                    // itself is passed to ConnectCommand.
+                    // itself is passed to TemplateSelectedCommand.
                     var menuItem = new ToolbarItem
                     {
                         Text = item.Name,
                         IconImageSource = ImageService.Instance.GetImageSourceFromFile(item),
-                        Command = ViewModel.ConnectCommand,
+                        Command = ViewModel.TemplateSelectedCommand,
                         CommandParameter = item,
                         Order = ToolbarItemOrder.Secondary
                     };
@@ -58,7 +58,7 @@ namespace MelteNex.XF.Views
             // are hidden when connecting is not allowed.
             if (ViewModel.CanConnect(ToolbarItemConnect))
             {
-                if (Device.RuntimePlatform == Device.Windows)
+                if (Device.RuntimePlatform == Device.WPF)
                 {
                     ShowConnectButtons(true, false);
                 }
@@ -75,7 +75,7 @@ namespace MelteNex.XF.Views
 
         private void InitTable(PropertiesViewModel viewModel)
         {
-            var groups = viewModel.Items;
+            var groups = viewModel.Properties;
             var service = Resolver.Resolve<CellFactory>();
 
             // Rebinding replaces the sections instead of appending to them.
@@ -125,10 +125,10 @@ namespace MelteNex.XF.Views
                 {
                     Fab = new FloatingActionButton
                     {
-                        Image = ImageService.Instance.GetFabImageSource(Images.Plus)
+                        Image = ImageService.Instance.GetFabImageSource(Common.Images.PlaySmall)
                     };
 
-                    Fab.SetBinding(FloatingActionButton.TappedCommandProperty, nameof(PropertiesViewModel.AddCommand));
+                    Fab.SetBinding(FloatingActionButton.TappedCommandProperty, nameof(PropertiesViewModel.StartCommand));
 
                     // These are distances from the bottom-right corner to the button's top-left.
                     // For example, a non-phone without TrueSafeArea gets 89 + 8 = 97 up and 83 + 8

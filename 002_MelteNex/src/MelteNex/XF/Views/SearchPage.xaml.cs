@@ -31,7 +31,7 @@ namespace MelteNex.XF.Views
         void ListView_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             // Results must be DocNavigationViewModel items, or this cast throws.
-            this.viewModel.OpenDocumentCommand.Execute((DocNavigationViewModel)e.Item);
+            this.viewModel.ItemTappedCommand.Execute((DocNavigationViewModel)e.Item);
         }
     }
 }

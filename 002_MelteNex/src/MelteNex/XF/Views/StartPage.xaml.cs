@@ -4,6 +4,7 @@ using MelteNex.XF.MarkupExtensions;
 
 namespace MelteNex.XF.Views
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StartPage : ContentPage
     {
         public StartPage()

@@ -11,5 +11,10 @@ namespace MelteNex.XF.Views
 			// Loads the compiled XAML; Title and Text bind to BindingContext.
 			InitializeComponent();
 		}
+
+		public TextPage(ViewModels.TextPageViewModel viewModel) : this()
+		{
+			BindingContext = viewModel;
+		}
 	}
 }

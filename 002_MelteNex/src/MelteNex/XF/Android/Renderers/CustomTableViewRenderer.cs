@@ -4,6 +4,8 @@ using Android.Views;
 using MelteNex.XF.Views.Controls;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(MelteNex.XF.Views.Controls.CustomTableView), typeof(MelteNex.XF.Android.Renderers.CustomTableViewRenderer))]
+
 namespace MelteNex.XF.Android.Renderers {
 
 	public class CustomTableViewRenderer : Xamarin.Forms.Platform.Android.TableViewRenderer {
@@ -16,7 +18,7 @@ namespace MelteNex.XF.Android.Renderers {
         {
 			base.OnElementChanged(e);
 
-			if (Control == null || Element == null || !TableViewChecks.HasEntryMenuEffect((CustomTableView)Element)) return;
+			if (Control == null || Element == null || ((CustomTableView)Element).ShowSeperators) return;
 
             Control.Adapter = new MyTableViewModelRenderer(Control.Context, Control, this.Element);
             Control.Divider = new ColorDrawable(global::Android.Graphics.Color.Transparent); //Or adjust as needed

@@ -6,10 +6,13 @@ using AndroidX.CardView.Widget;
 using Android.Views;
 using Android.Widget;
 using MelteNex.XF.Views.Controls;
+using RoyalUtils;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using AView = Android.Views.View;
 using ViewGroup = Android.Views.ViewGroup;
+
+[assembly: Xamarin.Forms.ExportRenderer(typeof(MelteNex.XF.Views.Controls.PropertiesTableView), typeof(MelteNex.XF.Android.Renderers.PropertiesTableViewRenderer))]
 
 namespace MelteNex.XF.Android.Renderers
 {
@@ -48,12 +51,12 @@ namespace MelteNex.XF.Android.Renderers
 				{
 					// MessagingCenter needs an Action<object> callback, so this goes through the
 					// one-argument overload below.
-					MessagingCenter.Subscribe<object>(this, Constants.ReloadTheme, Element_OnRefresh);
+					MessagingCenter.Subscribe<object>(this, Constants.Messages.ThemeChanged, Element_OnRefresh);
 				}
 			}
 			else
 			{
-				MessagingCenter.Unsubscribe<object>(this, Constants.ReloadTheme);
+				MessagingCenter.Unsubscribe<object>(this, Constants.Messages.ThemeChanged);
 			}
 		}
 
@@ -131,7 +134,7 @@ namespace MelteNex.XF.Android.Renderers
 
 			if (disposing)
 			{
-				MessagingCenter.Unsubscribe<object>(this, Constants.ReloadTheme);
+				MessagingCenter.Unsubscribe<object>(this, Constants.Messages.ThemeChanged);
 			}
 		}
 

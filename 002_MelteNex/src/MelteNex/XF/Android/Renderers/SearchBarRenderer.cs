@@ -5,6 +5,8 @@ using Xamarin.Forms.Platform.Android;
 using AndroidSearchBarRenderer = Xamarin.Forms.Platform.Android.SearchBarRenderer;
 using AndroidSearchView = Android.Widget.SearchView;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.SearchBar), typeof(MelteNex.XF.Android.Renderers.SearchBarRenderer))]
+
 namespace MelteNex.XF.Android.Renderers
 {
 	public class SearchBarRenderer : AndroidSearchBarRenderer

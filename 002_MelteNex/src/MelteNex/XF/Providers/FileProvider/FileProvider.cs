@@ -95,8 +95,8 @@ namespace MelteNex.XF.Providers.FileProvider
             if (fileProviderEntry.CopyPath == null)
             {
                 var absolutePath = FileOperations.ToAbsolutePath(fileProviderEntry.Path);
-                var documentsFolder = FileOperations.ToAbsolutePath(FileOperations.DocumentsFolder);
-                var copyFolder = FileOperations.ToAbsolutePath(FileOperations.CopyFolder);
+                var documentsFolder = FileOperations.ToAbsolutePath(FileOperations.DocumentDir);
+                var copyFolder = FileOperations.ToAbsolutePath(FileOperations.CacheDir);
 
                 // A file already inside the documents or copy folder is its own copy, stored
                 // relative. Any other file gets a new path in the copy folder.
@@ -106,7 +106,7 @@ namespace MelteNex.XF.Providers.FileProvider
                 }
                 else
                 {
-                    fileProviderEntry.CopyPath = FileOperations.GetNewFilePath(FileOperations.CopyFolder, fileProviderEntry.Path);
+                    fileProviderEntry.CopyPath = FileOperations.GetNewFilePath(FileOperations.CacheDir, fileProviderEntry.Path);
                 }
             }
             // Every successful read of the original rewrites the copy.

@@ -18,6 +18,15 @@ namespace MelteNex.XF.Services.Management
         private TaskCompletionSource<DocStoreEntry> _loadDocumentTask;
         #endregion
 
+        public DocumentStoreService(RoyalManagementEndpoint endpoint)
+        {
+            _endpoint = endpoint;
+            _requestManager = new DocStoreHelper(endpoint.Store);
+            _requestManager.DocumentListReceived += OnQueryResponded;
+            _requestManager.DocumentContentReceived += OnLoadDocumentRequestResponded;
+            _requestManager.DocumentMfaCodeRequired += OnMfaCodeRequired;
+        }
+
         #region Events
         public event EventHandler<DocStoreEventArgs> MfaCodeRequired;
 

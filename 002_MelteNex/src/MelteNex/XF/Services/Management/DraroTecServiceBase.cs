@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using CytaTro.Server.DraroTec;
 using CytaTro.UpdateHandling;
+using CytaTro.Utils;
 using TaltaBex;
 using MelteNex.XF.Interfaces;
 using RoyalUtils;
@@ -52,9 +53,9 @@ namespace MelteNex.XF.Services.Management
 
         protected string ModuleId => this.moduleId;
 
-        protected string DestinationUsername => this.managementHelper?.AuthCredentials?.Username;
+        protected string DestinationUsername => this.managementHelper?.DestinationCredentials?.Username;
 
-        protected string DestinationPassword => this.managementHelper?.AuthCredentials?.Password;
+        protected string DestinationPassword => this.managementHelper?.DestinationCredentials?.Password;
 
         private void OnResponseRetrieved(object sender, DraroTecEventArgs e)
         {
@@ -114,7 +115,7 @@ namespace MelteNex.XF.Services.Management
 
             // Only this state yields a table. Every other state is turned into error fields by
             // HandleError.
-            if (e.ResponseState == ResponseStates.ResponseHasContent)
+            if (e.ResponseState == ResponseStates.State_Success)
             {
                 RoyalLogFileService.Log(key: "V20240705.07", value: "No table data was returned for module '" + e.ModuleName + "'. Response state: '" + e.ResponseState + "'.", topic: RoyalLogEntry.TopicHttp, severity: RoyalLogEntry.Severities.Verbose, model: this.managementHelper.Connection, sourceFilePath: "Shared/Services/Management/DraroTecServiceBase.cs");
 
@@ -139,6 +140,7 @@ namespace MelteNex.XF.Services.Management
                     // The exception becomes error fields and is still raised to listeners.
                     RoyalLogFileService.Log(key: "V20240705.08", value: "Table result could not be retrieved.", topic: RoyalLogEntry.TopicHttp, severity: RoyalLogEntry.Severities.Error, model: this.Connection, exception: exc, sourceFilePath: "Shared/Services/Management/DraroTecServiceBase.cs");
 
+                    evArgs.Exception = exc;
                     evArgs.ErrorDetails = exc.Message;
                     evArgs.ErrorResolveHelp = string.Empty;
                     evArgs.ErrorCaption = "Table result could not be retrieved.";
@@ -162,14 +164,36 @@ namespace MelteNex.XF.Services.Management
         {
             RoyalLogFileService.Log(key: "V20240705.09", value: "Error thrown for module '" + e.ModuleName + "'. Response state: '" + DraroTecEventArgs.GetResponseStateMessage(e.ResponseState) + "'. Result code: '" + DraroTecEventArgs.GetHostResponseMessage(e.ResultCode) + "'.", topic: RoyalLogEntry.TopicHttp, severity: RoyalLogEntry.Severities.Error, model: this.managementHelper.Connection, sourceFilePath: "Shared/Services/Management/DraroTecServiceBase.cs");
 
-            DraroTecErrorHandler.GetErrorInfo(e, out var errorCaption, out var errorDetails, out var errorResolveHelp);
+            ManagementConnectionHelper.CreateResponseMessage(e, out var errorCaption, out var errorDetails, out var errorResolveHelp);
 
             evArgs.ErrorCaption = errorCaption;
             evArgs.ErrorDetails = errorDetails;
             evArgs.ErrorResolveHelp = errorResolveHelp;
+            evArgs.Exception = e.DraroTecResponse?.GetException() ?? new DraroTecException(errorDetails);
         }
 
         public abstract void IssueQueryCommand();
+
+        protected RUDataTable GetTable(DraroTecEventArgs e)
+        {
+            return e.GetRUDataTable();
+        }
+
+        protected string GetRequest(DraroTecEventArgs e)
+        {
+            return e.CommandName;
+        }
+
+        protected DraroTecResponse GetResponse(DraroTecEventArgs e)
+        {
+            return e.DraroTecResponse;
+        }
+
+        protected int GetAuthCookie(DraroTecResponse response)
+        {
+            var dset = response.Responses.Count > 0 ? response.Responses[0].Data : null;
+            return dset != null && int.TryParse(SharedUtils.GetMetaDataTableValue(dset, Tables.DocumentStore.AuthCookie), out var cookie) ? cookie : 0;
+        }
 
         /// <summary>
         /// Listeners are posted to the main thread, and the next auto refresh is armed at once.
@@ -297,7 +321,7 @@ namespace MelteNex.XF.Services.Management
 
             var evArgs = new TableResultEventArgs<T>();
 
-            if (e.ResponseState == ResponseStates.ResponseHasContent)
+            if (e.ResponseState == ResponseStates.State_Success)
             {
                 RoyalLogFileService.Log(key: "V20240705.10", value: "No table data was returned for module '" + e.ModuleName + "'. Response state: '" + e.ResponseState + "'.", topic: RoyalLogEntry.TopicHttp, severity: RoyalLogEntry.Severities.Verbose, model: this.Connection, sourceFilePath: "Shared/Services/Management/DraroTecServiceBase.cs");
 
@@ -321,6 +345,7 @@ namespace MelteNex.XF.Services.Management
                 {
                     RoyalLogFileService.Log(key: "V20240705.11", value: "Table result could not be parsed.", topic: RoyalLogEntry.TopicHttp, severity: RoyalLogEntry.Severities.Error, model: this.Connection, exception: exc, sourceFilePath: "Shared/Services/Management/DraroTecServiceBase.cs");
 
+                    evArgs.Exception = exc;
                     evArgs.ErrorDetails = exc.Message;
                     evArgs.ErrorCaption = "Table result could not be parsed.";
                     evArgs.ErrorResolveHelp = string.Empty;

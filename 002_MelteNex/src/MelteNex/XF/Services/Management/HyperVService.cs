@@ -98,7 +98,7 @@ namespace MelteNex.XF.Services.Management
                 [DocumentStore.ExtensionName] = string.Empty,
                 [DocumentStore.AuthCookie] = _authCookie.ToString()
             };
-            Execute(Request, parameters, stopwatch: false);
+            Execute(Request, parameters, trackRunningServerCall: false);
         }
         public void StartInstance(string vmid)
         {
@@ -133,11 +133,11 @@ namespace MelteNex.XF.Services.Management
                     [DocumentStore.ExtensionName] = HyperVDataTable.TableName,
                     [DocumentStore.AuthCookie] = _authCookie.ToString()
                 };
-                Execute(operation, parameters, stopwatch: false);
+                Execute(operation, parameters, trackRunningServerCall: false);
             }
             catch (System.Exception e)
             {
-                RoyalLogger.Log(
+                ZestHolder.Log(
                     "HyperVService.ExecuteInternal, operation: " + operation,
                     null,
                     nameof(HyperVService),

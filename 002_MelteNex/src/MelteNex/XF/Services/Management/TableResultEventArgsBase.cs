@@ -17,6 +17,8 @@ namespace MelteNex.XF.Services.Management
         public string ErrorDetails { get => this.errorDetails; set => this.errorDetails = value; }
 
         public string ErrorResolveHelp { get => this.errorResolveHelp; set => this.errorResolveHelp = value; }
+
+        public System.Exception Exception { get; set; }
     }
 
     public class TableResultEventArgs : TableResultEventArgsBase

@@ -34,10 +34,10 @@ namespace MelteNex.XF.Services.Management
         protected override IList<TerminalServiceModel> ParseTableResult(DraroTecEventArgs e, CancellationToken cancellationToken)
         {
             List<TerminalServiceModel> tableResult = null;
-            if (e.CommandResult.CommandName == tableCommandName)
+            if (e.CommandName == tableCommandName)
             {
                 // Parse the results from the Server Service
-                RUDataTable dataTable = e.CommandResult.ToDataTable();
+                RUDataTable dataTable = e.GetRUDataTable();
                 tableResult = new List<TerminalServiceModel>();
 
                 foreach (RUDataRow row in dataTable.Rows)
@@ -73,7 +73,7 @@ namespace MelteNex.XF.Services.Management
 
                 // The reply's own boolean replaces the flag, so every later query and action sends
                 // what the server last reported rather than what this client first asked for.
-                _showAll = e.CommandResult.ToBool();
+                _showAll = e.ToBool();
 
                 // From here on, GetSessions no longer derives the flag from the stored
                 // credentials.

@@ -3,7 +3,6 @@ using MelteNex.XF.Models;
 using System.Collections.Generic;
 using System.Threading;
 using CytaTro.Utils;
-using RoyalExtensionLibrary;
 
 namespace MelteNex.XF.Services.Management
 {
@@ -36,10 +35,10 @@ namespace MelteNex.XF.Services.Management
         protected override IList<VMwareModel> ParseTableResult(DraroTecEventArgs e, CancellationToken cancellationToken)
         {
             List<VMwareModel> tableResult = null;
-            if (e.CommandResult.CommandName == tableCommandName)
+            if (e.CommandName == tableCommandName)
             {
                 // Parse the results from the Server Service
-                RUDataTable dataTable = e.CommandResult.ToDataTable();
+                RUDataTable dataTable = e.GetRUDataTable();
                 tableResult = new List<VMwareModel>();
 
                 foreach (RUDataRow row in dataTable.Rows)
@@ -139,7 +138,7 @@ namespace MelteNex.XF.Services.Management
 
         void Execute(string command, string moRef)
         {
-            Execute(actionCommandName, command, moRef);
+            Execute(actionCommandName, moRef, command);
         }
 
         /// <summary>

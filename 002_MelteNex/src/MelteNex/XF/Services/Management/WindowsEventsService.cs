@@ -3,7 +3,6 @@ using MelteNex.XF.Models;
 using System.Collections.Generic;
 using System.Threading;
 using CytaTro.Utils;
-using RoyalExtensionLibrary;
 
 namespace MelteNex.XF.Services.Management
 {
@@ -28,10 +27,10 @@ namespace MelteNex.XF.Services.Management
         protected override IList<WindowsEventModel> ParseTableResult(DraroTecEventArgs e, CancellationToken cancellationToken)
         {
             List<WindowsEventModel> tableResult = null;
-            if (e.CommandResult.CommandName == tableCommandName)
+            if (e.CommandName == tableCommandName)
             {
                 // Parse the results from the Server Service
-                RUDataTable dataTable = e.CommandResult.ToDataTable();
+                RUDataTable dataTable = e.GetRUDataTable();
                 tableResult = new List<WindowsEventModel>();
 
                 foreach (RUDataRow row in dataTable.Rows)

@@ -3,7 +3,6 @@ using MelteNex.XF.Models;
 using System.Collections.Generic;
 using System.Threading;
 using CytaTro.Utils;
-using RoyalExtensionLibrary;
 
 namespace MelteNex.XF.Services.Management
 {
@@ -30,10 +29,10 @@ namespace MelteNex.XF.Services.Management
         protected override IList<WindowsProcessModel> ParseTableResult(DraroTecEventArgs e, CancellationToken cancellationToken)
         {
             List<WindowsProcessModel> tableResult = null;
-            if (e.CommandResult.CommandName == tableCommandName)
+            if (e.CommandName == tableCommandName)
             {
                 // Parse the results from the Server Service
-                RUDataTable dataTable = e.CommandResult.ToDataTable();
+                RUDataTable dataTable = e.GetRUDataTable();
                 tableResult = new List<WindowsProcessModel>();
 
                 // Only the fields read as nullable types can carry "no value". The plain uint and
@@ -130,7 +129,7 @@ namespace MelteNex.XF.Services.Management
                     };
                 // computerName is passed by name, so the two parameters that
                 // TerminalServiceService passes as false keep their declared defaults here.
-                Execute(terminateProcessCommandName, parameters, 0, 0, computerName: computerName);
+                Execute(terminateProcessCommandName, parameters, 0, 0, forceDestinationHost: computerName);
             }
             catch (System.Exception ex)
             {

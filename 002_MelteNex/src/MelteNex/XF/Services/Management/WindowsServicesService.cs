@@ -1,5 +1,5 @@
 using CytaTro;
-using CytaTro.Server;
+using DraroTec = CytaTro.Server.DraroTec;
 using CytaTro.Utils;
 using TaltaBex;
 using MelteNex.XF.Models;
@@ -19,6 +19,9 @@ namespace MelteNex.XF.Services.Management
         private static readonly string _StartCommand = StringResources.Lookup(75603);
         private static readonly string _RestartCommand = StringResources.Lookup(75450);
         private static readonly string _StopCommand = StringResources.Lookup(75438);
+        private const string _parameterIpAddress = "IpAddress";
+        private const string _parameterServiceName = "ServiceName";
+        private const string _propertyServerIpAddress = "ServerIpAddress";
 
         private readonly RoyalWindowsServicesConnection _model;
 
@@ -41,7 +44,7 @@ namespace MelteNex.XF.Services.Management
             // sends.
             if (e.CommandName == _ListCommand)
             {
-                var tableResult = e.Data.ToTable();
+                var tableResult = e.GetRUDataTable();
                 lstResults = new List<WindowsServiceModel>();
 
                 foreach (var row in tableResult.Rows)
@@ -133,7 +136,7 @@ namespace MelteNex.XF.Services.Management
 
                 // The target machine comes from the caller as the ipAddress argument, not from the
                 // connection's stored server address.
-                Execute(commandName, parms, ipAddress: computerName);
+                Execute(commandName, parms, forceDestinationHost: computerName);
             }
             catch (Exception ex)
             {

@@ -27,7 +27,7 @@ namespace MelteNex.XF.Services.Settings
         {
             var args = new TableResultEventArgs<RoyalLogEntry>
             {
-                Table = RoyalApplication.LogStore.GetAll().ToList()
+                Table = RoyalApplication.LogStore.SavedEntries.ToList()
             };
             QueryResponded?.Invoke(this, args);
         }
@@ -37,7 +37,7 @@ namespace MelteNex.XF.Services.Settings
         public void ClearLog()
         {
             // Clears only the direct-file log store.
-            RoyalApplication.LogStore.GetLogStore<RoyalLogStoreDirectFile>().Clear();
+            RoyalApplication.LogStore.LogStores.GetLogStore<RoyalLogStoreDirectFile>().Clear();
         }
         #endregion
 

@@ -18,6 +18,8 @@ namespace MelteNex.XF.ViewModels.Management
     {
         public abstract bool CanShowDetails();
         public abstract int Count { get; }
+        public abstract System.Collections.IList Rows { get; }
+        public bool IsEditing { get; protected set; }
     }
 
     /// <summary>

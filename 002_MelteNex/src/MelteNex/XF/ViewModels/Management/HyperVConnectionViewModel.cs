@@ -5,8 +5,6 @@ namespace MelteNex.XF.ViewModels.Management
     using System;
     using System.Linq;
     using System.Text;
-    using Config;
-    using Core.Helpers;
     using Helpers;
     using Newtonsoft.Json;
     using TaltaBex;
@@ -98,10 +96,10 @@ namespace MelteNex.XF.ViewModels.Management
             {
                 // A null table counts as a failure. The message joins the result text and any
                 // exception text, e.g. "A" and "B" give "A: B".
-                string msg = e.ResultCodeMessage;
-                if (!string.IsNullOrWhiteSpace(e.ExceptionMessage))
+                string msg = e.ErrorCaption;
+                if (!string.IsNullOrWhiteSpace(e.ErrorDetails))
                 {
-                    msg += ": " + e.ExceptionMessage;
+                    msg += ": " + e.ErrorDetails;
                 }
 
                 DependencyService.Get<IAppCenterService>().TrackError(e.Exception, msg, RUConfig.GuidStrAnonymized());
@@ -144,7 +142,7 @@ namespace MelteNex.XF.ViewModels.Management
             }
 
             // IsBusy is set only after confirmation, so cancelling leaves the view idle.
-            if (await Core.Dialogs.DialogService.ConfirmAsync(TaltaBex.DocumentDialogResources.ASK_STOP_VM_TITLE, TaltaBex.DocumentDialogResources.ASK_STOP_VM_MESSAGE))
+            if (await Core.Dialogs.DialogService.ConfirmAsync(Resources.Strings.HyperV_Confirm_Title, string.Format(Resources.Strings.HyperV_Action_Shutdown_Confirmation, a.Name)))
             {
                 IsBusy = true;
                 service?.StopInstance(a?.VMID);
@@ -163,7 +161,7 @@ namespace MelteNex.XF.ViewModels.Management
                 return;
             }
 
-            if (await Core.Dialogs.DialogService.ConfirmAsync(TaltaBex.DocumentDialogResources.ASK_SAVE_STATE_TITLE, TaltaBex.DocumentDialogResources.ASK_SAVE_STATE_MESSAGE))
+            if (await Core.Dialogs.DialogService.ConfirmAsync(Resources.Strings.HyperV_Confirm_Title, string.Format(Resources.Strings.HyperV_Action_SaveState_Confirmation, a.Name)))
             {
                 IsBusy = true;
                 service?.SaveStateOfInstance(a?.VMID);
@@ -192,19 +190,19 @@ namespace MelteNex.XF.ViewModels.Management
         protected override void Copy(HyperVViewModel virtualMachine)
         {
             StringBuilder sb = new StringBuilder();
-            sb.AppendFormat("{0:15}{1}", Resources.Strings.VM_NAME, virtualMachine?.Name);
-            sb.AppendFormat("{0:15}{1}", Resources.Strings.STATE, virtualMachine?.State);
-            sb.AppendFormat("{0:15}{1}", Resources.Strings.STATEVALUE, virtualMachine?.StateValue);
-            sb.AppendFormat("{0:15}{1}", Resources.Strings.HEALTH, virtualMachine?.Health);
-            sb.AppendFormat("{0:15}{1}", Resources.Strings.OPERATIONALSTATUS, virtualMachine?.OperationalStatus);
-            sb.AppendFormat("{0:15}{1}", Resources.Strings.UPTIME, virtualMachine?.Uptime);
-            sb.AppendFormat("{0:15}{1}", Resources.Strings.LASTSTATECHANGE, virtualMachine?.LastStateChange);
-            sb.AppendFormat("{0:15}{1}", Resources.Strings.LASTCONFIGCHANGE, virtualMachine?.LastConfigChange);
-            sb.AppendFormat("{0:15}{1}", Resources.Strings.INSTALLDATE, virtualMachine?.InstallDate);
-            sb.AppendFormat("{0:15}{1}", Resources.Strings.PROCESSID, virtualMachine?.ProcessID);
-            sb.AppendFormat("{0:15}{1}", Resources.Strings.VMID, virtualMachine?.VMID);
-            sb.AppendFormat("{0:15}{1}", Resources.Strings.COMPUTERNAME, virtualMachine?.ComputerName);
-            MelteNex.XF.Services.INativeHelperService.Instance.SetClipboardText(sb.ToString());
+            sb.AppendFormat("{0,-15}{1}\n", Resources.Strings.HyperV_Column_Name, virtualMachine?.Name);
+            sb.AppendFormat("{0,-15}{1}\n", Resources.Strings.HyperV_Column_State, virtualMachine?.State);
+            sb.AppendFormat("{0,-15}{1}\n", Resources.Strings.HyperV_Column_StateValue, virtualMachine?.StateValue);
+            sb.AppendFormat("{0,-15}{1}\n", Resources.Strings.HyperV_Column_Health, virtualMachine?.Health);
+            sb.AppendFormat("{0,-15}{1}\n", Resources.Strings.HyperV_Column_OperationalStatus, virtualMachine?.OperationalStatus);
+            sb.AppendFormat("{0,-15}{1}\n", Resources.Strings.HyperV_Column_Uptime, virtualMachine?.Uptime);
+            sb.AppendFormat("{0,-15}{1}\n", Resources.Strings.HyperV_Column_LastStateChange, virtualMachine?.LastStateChange);
+            sb.AppendFormat("{0,-15}{1}\n", Resources.Strings.HyperV_Column_LastConfigChange, virtualMachine?.LastConfigChange);
+            sb.AppendFormat("{0,-15}{1}\n", Resources.Strings.HyperV_Column_InstallDate, virtualMachine?.InstallDate);
+            sb.AppendFormat("{0,-15}{1}\n", Resources.Strings.HyperV_Column_ProcessID, virtualMachine?.ProcessID);
+            sb.AppendFormat("{0,-15}{1}\n", Resources.Strings.HyperV_Column_VMID, virtualMachine?.VMID);
+            sb.AppendFormat("{0,-15}{1}\n", Resources.Strings.HyperV_Column_ComputerName, virtualMachine?.ComputerName);
+            Xamarin.Essentials.Clipboard.SetTextAsync(sb.ToString());
         }
     }
 }

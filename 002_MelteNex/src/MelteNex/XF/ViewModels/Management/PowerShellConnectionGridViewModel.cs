@@ -5,18 +5,12 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using MelteNex.XF.Helpers;
 using TaltaBex;
-using MelteNex.XF.Config;
 using MelteNex.XF.Services.Management;
 using Newtonsoft.Json;
 using MelteNex.XF.Resources;
-using MelteNex.XF.Controls;
-using MelteNex.XF.Core.Extensions;
-using MelteNex.XF.Layouts;
 using MelteNex.XF.Models;
 using MelteNex.XF.Services;
-using MelteNex.XF.Services.Info;
 using Xamarin.Forms;
-using RUConfig = MelteNex.XF.Config.RUConfig;
 
 namespace MelteNex.XF.ViewModels.Management
 {
@@ -60,10 +54,10 @@ namespace MelteNex.XF.ViewModels.Management
                     }
                     else
                     {
-                        string msg = e.ResultCodeMessage;
-                        if (!string.IsNullOrWhiteSpace(e.ExceptionMessage))
+                        string msg = e.ErrorCaption;
+                        if (!string.IsNullOrWhiteSpace(e.ErrorDetails))
                         {
-                            msg += ": " + e.ExceptionMessage;
+                            msg += ": " + e.ErrorDetails;
                         }
 
                         DependencyService.Get<IAppCenterService>().TrackError(e.Exception, msg, RUConfig.GuidStrAnonymized());
@@ -103,15 +97,15 @@ namespace MelteNex.XF.ViewModels.Management
                 // A column captioned "_" gets the localized details label instead.
                 if (caption == "_")
                 {
-                    caption = Strings.DETAILS;
+                    caption = Strings.Details;
                 }
 
                 // The caption is left-aligned in 30 characters, e.g. "Name" is followed by 26
                 // spaces, then the value.
-                sb.AppendFormat("{0,-30}{1}", caption, data.Values[i++]);
+                sb.AppendFormat("{0,-30}{1}\n", caption, data.Values[i++]);
             }
 
-            MelteNex.XF.Services.INativeHelperService.Instance.SetClipboardText(sb.ToString());
+            Xamarin.Essentials.Clipboard.SetTextAsync(sb.ToString());
         }
     }
 }

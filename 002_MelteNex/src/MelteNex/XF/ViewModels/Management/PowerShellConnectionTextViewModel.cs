@@ -65,7 +65,7 @@ namespace MelteNex.XF.ViewModels.Management
       var converter = new MelteNex.XF.Helpers.Rtf2Spans();
       converter.Parse(Text);
       sb.Append(converter.ToString());
-      Clipboard.SetText(sb.ToString());
+      Xamarin.Essentials.Clipboard.SetTextAsync(sb.ToString());
     }
   }
 

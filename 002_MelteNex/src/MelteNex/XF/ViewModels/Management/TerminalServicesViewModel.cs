@@ -5,7 +5,6 @@ using MelteNex.XF.Services.Management;
 using TaltaBex;
 using MelteNex.XF.Helpers;
 using MelteNex.XF.Models;
-using MelteNex.XF.Resx;
 using Xamarin.Forms;
 
 namespace MelteNex.XF.ViewModels.Management
@@ -72,14 +71,14 @@ namespace MelteNex.XF.ViewModels.Management
         {
           // Sessions are ordered by login time, and ties are broken by server name.
           ListData = c.Table.Select(m => new TerminalServiceViewModel(m)).OrderBy(e => e.LoginTime)
-            .ThenBy(f => f.Server).ToList();
+            .ThenBy(f => f.ComputerName).ToList();
         }
         else
         {
-          var error = b.Message;
-          if (!string.IsNullOrWhiteSpace(b.Exception)) 
-            error += BasicResources.SeperatorColon + b.Exception;
-          AlertDialogService.DisplayAlert(b.ExceptionType, error, CancelButtonText.Value);
+          var error = b.ErrorDetails;
+          if (!string.IsNullOrWhiteSpace(b.ErrorResolveHelp)) 
+            error += ": " + b.ErrorResolveHelp;
+          AlertDialogService.DisplayAlert(b.ErrorCaption, error, CancelButtonText.Value);
         }
         // The commands set IsBusy before calling the service, and this handler is the only shown
         // place that clears it.
@@ -92,11 +91,11 @@ namespace MelteNex.XF.ViewModels.Management
         {
           if (a == null)
             return;
-          if (await ConfirmDialogService.DisplayAlert(BasicResources.Warning, ManagementResources.ConfirmResetSession, VioletHolder.Value, WalnutHolder.Value))
+          if (await ConfirmDialogService.DisplayAlert(Resources.Strings.TerminalServices_Confirm_Title, string.Format(Resources.Strings.TerminalServices_Action_ResetSession_Confirmation, a.UserName), VioletHolder.Value, WalnutHolder.Value))
           {
             IsBusy = true;
             // The session id is passed to the service as a decimal string.
-            this.service.ResetSession(a.Server, a.SessionIdInt.ToString());
+            this.service.ResetSession(a.ComputerName, a.SessionId.ToString());
           }
         },
         (a) => a!=null);
@@ -105,10 +104,10 @@ namespace MelteNex.XF.ViewModels.Management
       {
         if (a == null)
           return;
-        if (await ConfirmDialogService.DisplayAlert(BasicResources.Warning, string.Format(ManagementResources.ConfirmRestartServer, a.Server), VioletHolder.Value, WalnutHolder.Value))
+        if (await ConfirmDialogService.DisplayAlert(Resources.Strings.TerminalServices_Confirm_Title, string.Format(Resources.Strings.TerminalServices_Action_RestartServer_Confirmation, a.ComputerName), VioletHolder.Value, WalnutHolder.Value))
         {
           IsBusy = true;
-          this.service.RestartServer(a.Server);
+          this.service.RestartServer(a.ComputerName);
         }
       },
       (a) => a != null);
@@ -117,16 +116,16 @@ namespace MelteNex.XF.ViewModels.Management
       {
         if (a == null)
           return;
-        string title = string.Format(ManagementResources.TerminalServiceMsg, AppNameProvider.AppName);
+        string title = string.Format("TerminalServiceMsg", AppNameProvider.AppName);
         string message = null;
 
-        message = await AuthenticationPromptService.DisplayPrompt(ManagementResources.TerminalServiceMsgTitle,
-          BasicResources.Message, "", false);
+        message = await AuthenticationPromptService.DisplayPrompt(Resources.Strings.TerminalServices_SendMessage_Title,
+          Resources.Strings.TerminalServices_SendMessage_Text, "", false);
         // Only a null result skips sending. An empty string is still sent.
         if (message != null)
         {
           IsBusy = true;
-          this.service.SendMessage(a.Server, a.SessionIdInt.ToString(), title, message);
+          this.service.SendMessage(a.ComputerName, a.SessionId.ToString(), title, message);
         }
       }, (a) => a != null);
 
@@ -136,31 +135,23 @@ namespace MelteNex.XF.ViewModels.Management
     }
 
     /// <summary>
-    /// Each field is formatted through ManagementResources.Info with a label and value, in the
+    /// Each field is formatted with a label and value, in the
     /// fixed order below.
     /// </summary>
     protected override void Copy(TerminalServiceViewModel session)
     {
       System.Text.StringBuilder sb = new System.Text.StringBuilder();
-      sb.AppendFormat(ManagementResources.Info, ManagementResources.SessionName, session.SessionName);
-      sb.AppendFormat(ManagementResources.Info, ManagementResources.SessionType, session.SessionType);
-      sb.AppendFormat(ManagementResources.Info, BasicResources.User, session.UserName);
-      sb.AppendFormat(ManagementResources.Info, BasicResources.Domain, session.Domain);
-      sb.AppendFormat(ManagementResources.Info, ManagementResources.ConnectionState, session.ConnectionState);
-      sb.AppendFormat(ManagementResources.Info, ManagementResources.ClientName, session.ClientName);
-      sb.AppendFormat(ManagementResources.Info, ManagementResources.LoginTime, session.LoginTime);
-      sb.AppendFormat(ManagementResources.Info, ManagementResources.ClientDisplay, session.ClientDisplay);
-      sb.AppendFormat(ManagementResources.Info, ManagementResources.ClientBuildNumber, session.ClientBuildNum);
-      sb.AppendFormat(ManagementResources.Info, ManagementResources.ClientSpecialInfoInfo, session.ClientSpecialInfo);
-      sb.AppendFormat(ManagementResources.Info, ManagementResources.ClientProdId, session.ClientProdId);
-      sb.AppendFormat(ManagementResources.Info, BasicResources.Id, session.SessionIdInt);
-      sb.AppendFormat(ManagementResources.Info, ManagementResources.AverageResponseTime, session.AverageResponseTime);
-      sb.AppendFormat(ManagementResources.Info, ManagementResources.TimeInfo, session.TimeInfo);
-      sb.AppendFormat(ManagementResources.Info, ManagementResources.LastConnectionLost, session.LastConnectionLost);
-      sb.AppendFormat(ManagementResources.Info, ManagementResources.IdleTime, session.IdleTime);
-      sb.AppendFormat(ManagementResources.Info, ManagementResources.IdleTimeLimit, session.IdleTimeLimit);
-      sb.AppendFormat(ManagementResources.Info, ManagementResources.Server, session.Server);
-      Clipboard.SetText(sb.ToString());
+      sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TerminalServices_Column_WindowStationName, session.WindowStationName);
+      sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TerminalServices_Column_UserName, session.UserName);
+      sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TerminalServices_Column_DomainName, session.DomainName);
+      sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TerminalServices_Column_ConnectionState, session.ConnectionState);
+      sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TerminalServices_Column_ClientName, session.ClientName);
+      sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TerminalServices_Column_LoginTime, session.LoginTime);
+      sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TerminalServices_Column_BuildNumber, session.BuildNumber);
+      sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TerminalServices_Column_SessionId, session.SessionId);
+      sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TerminalServices_Column_IdleTime, session.IdleTime);
+      sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TerminalServices_Column_ComputerName, session.ComputerName);
+      Xamarin.Essentials.Clipboard.SetTextAsync(sb.ToString());
     }
   }
 }

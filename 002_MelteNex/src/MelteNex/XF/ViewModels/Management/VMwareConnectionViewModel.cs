@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using TaltaBex;
-using MelteNex.XF.Data.ViewModels.Management;
 using MelteNex.XF.Helpers;
 using MelteNex.XF.Models;
 using MelteNex.XF.Services.Management;
@@ -43,14 +42,14 @@ namespace MelteNex.XF.ViewModels.Management
                 {
                     // A null Table counts as a failure. The exception text, when present, goes on
                     // its own line below the message, e.g. "Timeout" + newline + "Socket closed".
-                    var message = e.Message;
+                    var message = e.ErrorDetails;
 
-                    if (!string.IsNullOrWhiteSpace(e.ExceptionMessage))
+                    if (!string.IsNullOrWhiteSpace(e.ErrorResolveHelp))
                     {
-                        message += Environment.NewLine + e.ExceptionMessage;
+                        message += Environment.NewLine + e.ErrorResolveHelp;
                     }
 
-                    ServiceLocator.ToastService.ShowError(e.Title, message, ServiceLocator.DefaultToastOptions);
+                    ServiceLocator.ToastService.ShowError(e.ErrorCaption, message, ServiceLocator.DefaultToastOptions);
                 }
 
                 IsBusy = false;
@@ -78,7 +77,7 @@ namespace MelteNex.XF.ViewModels.Management
 
                 // IsBusy is set only after the user confirms. Cancelling sends nothing, and the
                 // busy state is left as it was.
-                if ((await ServiceLocator.DialogService.DisplayConfirmationAsync(TaltaBex.Properties.Resources.TitleVMwareDialog, TaltaBex.Properties.Resources.QuestionPowerOffVM, Properties.Resources.ButtonProceed, Properties.Resources.ButtonCancel)))
+                if ((await ServiceLocator.DialogService.DisplayConfirmationAsync(Resources.Strings.VMware_Confirm_Title, string.Format(Resources.Strings.VMware_Action_PowerOff_Confirmation, a.Name), Resources.Strings.OK, Resources.Strings.Cancel)))
                 {
                     IsBusy = true;
                     service.PowerOffVM(a.Uid);
@@ -92,7 +91,7 @@ namespace MelteNex.XF.ViewModels.Management
                     return;
                 }
 
-                if ((await ServiceLocator.DialogService.DisplayConfirmationAsync(TaltaBex.Properties.Resources.TitleVMwareDialog, TaltaBex.Properties.Resources.QuestionSuspendVM, Properties.Resources.ButtonProceed, Properties.Resources.ButtonCancel)))
+                if ((await ServiceLocator.DialogService.DisplayConfirmationAsync(Resources.Strings.VMware_Confirm_Title, string.Format(Resources.Strings.VMware_Action_Suspend_Confirmation, a.Name), Resources.Strings.OK, Resources.Strings.Cancel)))
                 {
                     IsBusy = true;
                     service.SuspendVM(a.Uid);
@@ -106,7 +105,7 @@ namespace MelteNex.XF.ViewModels.Management
                     return;
                 }
 
-                if ((await ServiceLocator.DialogService.DisplayConfirmationAsync(TaltaBex.Properties.Resources.TitleVMwareDialog, TaltaBex.Properties.Resources.QuestionResetVM, Properties.Resources.ButtonProceed, Properties.Resources.ButtonCancel)))
+                if ((await ServiceLocator.DialogService.DisplayConfirmationAsync(Resources.Strings.VMware_Confirm_Title, string.Format(Resources.Strings.VMware_Action_Reset_Confirmation, a.Name), Resources.Strings.OK, Resources.Strings.Cancel)))
                 {
                     IsBusy = true;
                     service.ResetVM(a.Uid);
@@ -120,7 +119,7 @@ namespace MelteNex.XF.ViewModels.Management
                     return;
                 }
 
-                if ((await ServiceLocator.DialogService.DisplayConfirmationAsync(TaltaBex.Properties.Resources.TitleVMwareDialog, TaltaBex.Properties.Resources.QuestionRestartGuest, Properties.Resources.ButtonProceed, Properties.Resources.ButtonCancel)))
+                if ((await ServiceLocator.DialogService.DisplayConfirmationAsync(Resources.Strings.VMware_Confirm_Title, string.Format(Resources.Strings.VMware_Action_RestartGuest_Confirmation, a.Name), Resources.Strings.OK, Resources.Strings.Cancel)))
                 {
                     IsBusy = true;
                     service.RestartGuest(a.Uid);
@@ -134,7 +133,7 @@ namespace MelteNex.XF.ViewModels.Management
                     return;
                 }
 
-                if ((await ServiceLocator.DialogService.DisplayConfirmationAsync(TaltaBex.Properties.Resources.TitleVMwareDialog, TaltaBex.Properties.Resources.QuestionShutdownGuest, Properties.Resources.ButtonProceed, Properties.Resources.ButtonCancel)))
+                if ((await ServiceLocator.DialogService.DisplayConfirmationAsync(Resources.Strings.VMware_Confirm_Title, string.Format(Resources.Strings.VMware_Action_ShutdownGuest_Confirmation, a.Name), Resources.Strings.OK, Resources.Strings.Cancel)))
                 {
                     IsBusy = true;
                     service.ShutdownGuest(a.Uid);
@@ -179,36 +178,36 @@ namespace MelteNex.XF.ViewModels.Management
         /// </summary>
         private bool CanExecutePowerOnVMCommand(VMwareViewModel item)
         {
-            return item != null && item.Status != TaltaBex.Properties.Resources.MessagePoweredOn;
+            return item != null && item.Status != Resources.Strings.VMware_PowerState_poweredOn;
         }
         private bool CanExecutePowerOffVMCommand(VMwareViewModel item)
         {
-            return item != null && item.Status != TaltaBex.Properties.Resources.MessagePoweredOff;
+            return item != null && item.Status != Resources.Strings.VMware_PowerState_poweredOff;
         }
         /// <summary>
         /// Suspend is offered only while the machine is powered on.
         /// </summary>
         private bool CanExecuteSuspendVMCommand(VMwareViewModel item)
         {
-            return item != null && item.Status == TaltaBex.Properties.Resources.MessagePoweredOn;
+            return item != null && item.Status == Resources.Strings.VMware_PowerState_poweredOn;
         }
         /// <summary>
         /// Reset is offered only when Status equals the suspended message.
         /// </summary>
         private bool CanExecuteResetVMCommand(VMwareViewModel item)
         {
-            return item != null && item.Status == TaltaBex.Properties.Resources.MessageSuspended;
+            return item != null && item.Status == Resources.Strings.VMware_PowerState_suspended;
         }
         /// <summary>
         /// Guest actions depend on GuestStatus alone, not on the machine's power Status.
         /// </summary>
         private bool CanExecuteRestartGuestCommand(VMwareViewModel item)
         {
-            return item != null && item.GuestStatus == TaltaBex.Properties.Resources.MessageRunning;
+            return item != null && item.GuestStatus == Resources.Strings.VMware_GuestState_running;
         }
         private bool CanExecuteShutdownGuestCommand(VMwareViewModel item)
         {
-            return item != null && item.GuestStatus == TaltaBex.Properties.Resources.MessageGuestShutdown;
+            return item != null && item.GuestStatus == Resources.Strings.VMware_GuestState_shuttingDown;
         }
 
         /// <summary>
@@ -220,55 +219,55 @@ namespace MelteNex.XF.ViewModels.Management
         {
             var r = new StringBuilder();
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.Name, instance.Name);
+            r.AppendFormat("{0}: {1}\n", Resources.Strings.VMware_Column_Name, instance.Name);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.Host, instance.Host);
+            r.AppendFormat("{0}: {1}\n", Resources.Strings.VMware_Column_ComputerName, instance.Host);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.GuestStatus, instance.GuestStatus);
+            r.AppendFormat("{0}: {1}\n", Resources.Strings.VMware_Column_GuestState, instance.GuestStatus);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.Ip, instance.Ip);
+            r.AppendFormat("{0}: {1}\n", Resources.Strings.VMware_Column_GuestIpAddress, instance.Ip);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.GuestId, instance.GuestId);
+            r.AppendFormat("{0}: {1}\n", "GuestId", instance.GuestId);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.Uid, instance.Uid);
+            r.AppendFormat("{0}: {1}\n", "Uid", instance.Uid);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.GuestAction, instance.GuestAction);
+            r.AppendFormat("{0}: {1}\n", "GuestAction", instance.GuestAction);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.GuestOperatingSystem, instance.GuestOperatingSystem);
+            r.AppendFormat("{0}: {1}\n", Resources.Strings.VMware_Column_GuestFullName, instance.GuestOperatingSystem);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.InstanceUuid, instance.InstanceUuid);
+            r.AppendFormat("{0}: {1}\n", Resources.Strings.VMware_Column_UUID, instance.InstanceUuid);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.MemoryUuid, instance.MemoryUuid);
+            r.AppendFormat("{0}: {1}\n", "MemoryUuid", instance.MemoryUuid);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.MemoryAcceleratedGuests, instance.MemoryAcceleratedGuests);
+            r.AppendFormat("{0}: {1}\n", "MemoryAcceleratedGuests", instance.MemoryAcceleratedGuests);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.MemoryConsumed, instance.MemoryConsumed);
+            r.AppendFormat("{0}: {1}\n", Resources.Strings.VMware_Column_GuestMemoryUsage, instance.MemoryConsumed);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.MemoryHost, instance.MemoryHost);
+            r.AppendFormat("{0}: {1}\n", Resources.Strings.VMware_Column_HostMemoryUsage, instance.MemoryHost);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.Status, instance.Status);
+            r.AppendFormat("{0}: {1}\n", Resources.Strings.VMware_Column_PowerState, instance.Status);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.Configuration, instance.Configuration);
+            r.AppendFormat("{0}: {1}\n", "Configuration", instance.Configuration);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.EvcMode, instance.EvcMode);
+            r.AppendFormat("{0}: {1}\n", "EvcMode", instance.EvcMode);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.DasProtected, instance.DasProtected);
+            r.AppendFormat("{0}: {1}\n", "DasProtected", instance.DasProtected);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.UptimeSeconds, instance.UptimeSeconds);
+            r.AppendFormat("{0}: {1}\n", Resources.Strings.VMware_Column_Uptime, instance.UptimeSeconds);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.Notes, instance.Notes);
+            r.AppendFormat("{0}: {1}\n", Resources.Strings.VMware_Column_Notes, instance.Notes);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.CustomValues, instance.CustomValues);
+            r.AppendFormat("{0}: {1}\n", "CustomValues", instance.CustomValues);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.ManagedBy, instance.ManagedBy);
+            r.AppendFormat("{0}: {1}\n", "ManagedBy", instance.ManagedBy);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.Template, instance.Template);
+            r.AppendFormat("{0}: {1}\n", "Template", instance.Template);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.Folder, instance.Folder);
+            r.AppendFormat("{0}: {1}\n", "Folder", instance.Folder);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.ResourcePool, instance.ResourcePool);
+            r.AppendFormat("{0}: {1}\n", "ResourcePool", instance.ResourcePool);
 
-            r.AppendFormat("{0}: {1}\n", VMwareViewResources.ShortId, instance.Id);
+            r.AppendFormat("{0}: {1}\n", Resources.Strings.VMware_Column_MoRef, instance.Id);
 
             Clipboard.SetTextAsync(r.ToString());
         }

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
-using ValviRex.Collections.Generic;
 using TaltaBex;
 using MelteNex.XF.Extensions;
 using MelteNex.XF.Helpers;
@@ -66,10 +65,10 @@ namespace MelteNex.XF.ViewModels.Management
 				{
 					// A null Table is the error path, and this branch assumes Exception is then
 					// set; a non-blank message goes on a second line of the title.
-					var title = e.ErrorTitle;
+					var title = e.ErrorCaption;
 					if (!String.IsNullOrWhiteSpace(e.Exception.Message))
 						title = title + Environment.NewLine + e.Exception.Message;
-					App.MainApplication.PlatformServices.ShowAlert(e.ErrorText, title, "OK");
+					App.MainApplication.PlatformServices.ShowAlert(e.ErrorDetails, title, "OK");
 				}
 				IsBusy = false;
 			};
@@ -81,7 +80,7 @@ namespace MelteNex.XF.ViewModels.Management
 				if (CanStart(a))
 				{
 					IsBusy = true;
-					service.StartService(a.DisplayName, a.Name);
+					service.StartService(a.ComputerName, a.Name);
 				}
 			}, a =>
 			{
@@ -103,11 +102,11 @@ namespace MelteNex.XF.ViewModels.Management
 			{
 				if (CanStop(a))
 				{
-					var result = await App.MainApplication.PlatformServices.ShowAlertAsync(AppResources.Common_ConfirmStopWindowsServices, string.Format(AppResources.Common_AreYouSureStop, a.Caption), AppResources.Common_Yes, AppResources.Common_No);
+					var result = await App.MainApplication.PlatformServices.ShowAlertAsync(Resources.Strings.WindowsServices_Confirm_Title, string.Format(Resources.Strings.WindowsServices_Action_Stop_Confirmation, a.Caption), Resources.Strings.Yes, Resources.Strings.No);
 					if (result)
 					{
 						IsBusy = true;
-						service.StopService(a.DisplayName, a.Name);
+						service.StopService(a.ComputerName, a.Name);
 					}
 				}
 			}, a =>
@@ -128,11 +127,11 @@ namespace MelteNex.XF.ViewModels.Management
 			{
 				if (CanStop(a))
 				{
-					var result = await App.MainApplication.PlatformServices.ShowAlertAsync(AppResources.Common_ConfirmStopWindowsServices, string.Format(AppResources.Common_AreYouSureRestart, a.Caption), AppResources.Common_Yes, AppResources.Common_No);
+					var result = await App.MainApplication.PlatformServices.ShowAlertAsync(Resources.Strings.WindowsServices_Confirm_Title, string.Format(Resources.Strings.WindowsServices_Action_Restart_Confirmation, a.Caption), Resources.Strings.Yes, Resources.Strings.No);
 					if (result)
 					{
 						IsBusy = true;
-						service.RestartService(a.DisplayName, a.Name);
+						service.RestartService(a.ComputerName, a.Name);
 					}
 				}
 			}, a =>
@@ -163,28 +162,28 @@ namespace MelteNex.XF.ViewModels.Management
 		protected override void Copy(WindowsServiceViewModel service)
 		{
 			StringBuilder sb = new StringBuilder();
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_Caption, service.Caption);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_CheckPoint, service.CheckPoint);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_CreationClassName, service.CreationClassName);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_Description, service.Description);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_DisplayName, service.DisplayName);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_ErrorControl, service.ErrorControl);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_ExitCode, service.ExitCode);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_InstallDate, service.InstallDate);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_Name, service.Name);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_PathName, service.PathName);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_ProcessID, service.ProcessId);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_State, service.State);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_Status, service.Status);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_SystemName, service.SystemName);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_ComputerName, service.ComputerName);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_StartMode, service.StartMode);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_StartName, service.StartName);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_ServiceType, service.ServiceType);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_AcceptPause, service.AcceptPause);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_AcceptStop, service.AcceptStop);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_DesktopInteract, service.DesktopInteract);
-			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.TI_WindowsService_StartService, service.Started);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_Caption, service.Caption);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_CheckPoint, service.CheckPoint);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_CreationClassName, service.CreationClassName);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_Description, service.Description);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_DisplayName, service.DisplayName);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_ErrorControl, service.ErrorControl);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_ExitCode, service.ExitCode);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_InstallDate, service.InstallDate);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_Name, service.Name);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_PathName, service.PathName);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_ProcessId, service.ProcessId);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_State, service.State);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_Status, service.Status);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_SystemName, service.SystemName);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_ComputerName, service.ComputerName);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_StartMode, service.StartMode);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_StartName, service.StartName);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_ServiceType, service.ServiceType);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_AcceptPause, service.AcceptPause);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_AcceptStop, service.AcceptStop);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_DesktopInteract, service.DesktopInteract);
+			sb.AppendFormat("{0}: {1}\r\n", Resources.Strings.WindowsServices_Column_Started, service.Started);
 			Clipboard.SetTextAsync(sb.ToString());
 		}
 

@@ -1,7 +1,5 @@
-using MelteNex.XF.Android.Renderers;
 using MelteNex.XF.Interfaces;
 using MelteNex.XF.Settings;
-using MelteNex.XF.Utils;
 using RoyalUtils;
 using System;
 using Xamarin.Essentials;
@@ -112,7 +110,7 @@ namespace MelteNex.XF.ViewModels.Settings
                         break;
                 }
                 if (message != null)
-                    await Context.Current.ShowAlert("Failed".Translate(), message, Context.Current.DefaultDeny);
+                    await AlertDialogService.ShowAsync("Failed".Translate(), message, CancelButtonText.Value);
             });
 
             Info = new LocalWebViewModel("Documents.ContactSupport.html");
@@ -123,7 +121,7 @@ namespace MelteNex.XF.ViewModels.Settings
             // " (Android)" is removed from the app name, then ".log" is appended. Example: "X
             // (Android)" gives "X.log".
             string filename = AppInfo.Name.Replace(" (Android)", "") + ".log";
-            byte[] content = Api.Logger.GetZippedLogContent();
+            byte[] content = LogViewModel.GetCompressedLogFile();
 
             return new Attachment
             {

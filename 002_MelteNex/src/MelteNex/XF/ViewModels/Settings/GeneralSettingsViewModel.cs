@@ -80,7 +80,7 @@ namespace MelteNex.XF.ViewModels.Settings
       {
          // The backing fields are set directly so that loading the current values does not write
          // them back through the setters.
-         _logLevel = (int)Setting.StringToEnum<RoyalLogEntry.Severities>(Api.Logger.LogLevel);
+         _logLevel = (int)LogStoreFactory.Get().LoggingLevel;
 
          _settings = XLabs.Ioc.Resolver.Resolve<MelteNex.XF.Settings.SettingsProviderBase>();
          LogLevelStrings = new[]
@@ -96,20 +96,20 @@ namespace MelteNex.XF.ViewModels.Settings
          ClearPasswords = new Command(ClearAllCredentials);
          ResetAll = new Command(ResetAllSettings);
 
-         _fuzzySearch = !_settings.Settings.ExactSearch;
-         _sendCrashReports = _settings.Settings.SendCrashReports;
+         _fuzzySearch = !_settings.UserData.ExactSearch;
+         _sendCrashReports = _settings.UserData.SendCrashReports;
       }
 
       private void ClearAllCredentials()
       {
-         Api.CryptRegistryFile.RemoveAllCredentialsAndKeys(_settings);
+         _settings.ClearPasswords();
          // The restart comes last, after credentials and keys are removed.
          Helper.RestartApp();
       }
 
       private void ResetAllSettings()
       {
-         Api.CryptRegistryFile.ResetAllSettings(_settings);
+         _settings.ResetAll();
          // The app restarts as soon as the reset returns.
          Helper.RestartApp();
       }

@@ -1,5 +1,6 @@
 using System;
 using TaltaBex;
+using MelteNex.XF.Extensions;
 
 namespace MelteNex.XF.ViewModels.Settings
 {
@@ -234,6 +235,80 @@ namespace MelteNex.XF.ViewModels.Settings
          set { _dateTime = value; }
       }
 
+      public string LogObjectFullName { get; set; }
+
+      public string DocumentId { get; set; }
+
+      public string OperatingSystem { get; set; }
+
+      public string AppVersion { get; set; }
+
+      public int ProcessId { get; set; }
+
+      public int ThreadId { get; set; }
+
+      public string MemberName { get; set; }
+
+      public string FilePath { get; set; }
+
+      public int LineNumber { get; set; }
+
+      public string ExceptionMessage { get; set; }
+
+      public string innerMessage { get; set; }
+
+      public string StackTrace { get; set; }
+
+      public string TemplateRef { get; set; }
+
+      public string EventType { get; set; }
+
+      public string Processor { get; set; }
+
+      public string ClientMachineId { get; set; }
+
+      public string ClientIPEndpoint { get; set; }
+
+      public string ServerLocalMachineName { get; set; }
+
+      public string ServerMachineName { get; set; }
+
+      public string SourceIpAddress { get; set; }
+
+      public string IsUser { get; set; }
+
+      public string LogObject => ObjectDisplayName;
+
+      public string Target => ObjectDisplayName;
+
+      public string ObjectId => ObjectID;
+
+      public string Account => RemoteUser;
+
+      public string ServerName => RemoteURI;
+
+      public string ClientMachineName => LocalHost;
+
+      public string MachineName => LocalHost;
+
+      public string Hostname => LocalHost;
+
+      public string UserName => LocalUser;
+
+      public string Version => AppVersion;
+
+      public string Event => Message;
+
+      public string Category => Action;
+
+      public string Date => DateTime;
+
+      public System.DateTime ErrorTime => TimeStamp;
+
+      public bool HasException => !string.IsNullOrEmpty(ExceptionMessage);
+
+      public bool HasDetails => HasConnectionInfo;
+
       public LogEntryViewModel(RoyalLogEntry model)
       {
          EntryID = model.EntryID;
@@ -257,6 +332,20 @@ namespace MelteNex.XF.ViewModels.Settings
          Action = model.Action;
          Message = model.Message;
          Details = model.Details;
+         LocalHost = model.LocalHost;
+         LocalUser = model.LocalUser;
+         LogObjectFullName = model.ObjectFullName;
+         DocumentId = model.DocumentID;
+         OperatingSystem = model.OperatingSystem;
+         AppVersion = model.AppVersion;
+         ProcessId = model.ProcessID;
+         ThreadId = model.ThreadID;
+         MemberName = model.MemberName;
+         FilePath = model.FilePath;
+         LineNumber = model.LineNumber;
+         ExceptionMessage = model.ExceptionMessage;
+         innerMessage = model.InnerExceptionMessage;
+         StackTrace = model.StackTrace;
 
          // True when at least one of LocalHost, RemoteURI and RemoteUser is non-null and
          // non-empty. All three null or empty gives false.
@@ -267,7 +356,7 @@ namespace MelteNex.XF.ViewModels.Settings
          HasObjectInfo = ObjectID != null && ObjectID != System.Guid.Empty.ToString();
 
          // The text is formatted once here and does not follow later changes to TimeStamp.
-         DateTime = model.TimeStamp.ToDefaultDateTimeString();
+         DateTime = model.TimeStamp.ToPrettyString();
       }
    }
 }

@@ -64,17 +64,17 @@ namespace MelteNex.XF.ViewModels.Settings
 			//handle no results
 			if (t.Table == null)
 			{
-				var message = e.Message;
+				var message = e.ErrorDetails;
 				// Error detail follows the message, e.g. "Message: detail".
-				if (!string.IsNullOrWhiteSpace(e.ErrorMessage)) message = message + $@": {e.ErrorMessage}";
-				AlertDialogService.Show(e.Title, message, CancelButtonText.Value);
+				if (!string.IsNullOrWhiteSpace(e.Exception?.Message)) message = message + $@": {e.Exception.Message}";
+				AlertDialogService.Show(e.ErrorCaption, message, CancelButtonText.Value);
 				// Busy is cleared on both the failure and success paths.
 				IsBusy = false;
 				return;
 			}
 
 			//save logs
-			var tab = t.Table.OrderByDescending(a => a.TimeCreated).Select(a => new LogEntryViewModel(a)).ToList();
+			var tab = t.Table.OrderByDescending(a => a.TimeStamp).Select(a => new LogEntryViewModel(a)).ToList();
 			ListData = tab;
 
 			//select first row
@@ -93,7 +93,7 @@ namespace MelteNex.XF.ViewModels.Settings
 			var bytes = GetCompressedLogFile();
 			AnalyticsHandler.Alert("Exporting logs", string.Format("Compressed log size: {0} bytes", bytes.Length));
 
-			var fn = File.ToAbsolutePath(Path.Combine(FileNameProvider.GetExportDirectory(File), "Royal TSD Lite Logs.gz"));
+			var fn = File.ToAbsolutePath(Path.Combine(File.CacheDir, "Royal TSD Lite Logs.gz"));
 			// The export name is fixed, so each export replaces the previous file.
 			if (File.Exists(fn)) File.Delete(fn);
 			await File.WriteAllBytesAsync(fn, bytes);
@@ -117,7 +117,7 @@ namespace MelteNex.XF.ViewModels.Settings
 			if (result)
 			{
 				//remove log entries from DB
-				service.Clear();
+				service.ClearLog();
 
 				//log
 				AnalyticsHandler.Alert($"Logs removed from storage", null);
@@ -181,9 +181,9 @@ namespace MelteNex.XF.ViewModels.Settings
 			// Saved before the file is read so the exported bytes reflect the compound store at
 			// export time.
 			compound.Save(true);
-			var file = LogStoreFactory.GetCompoundStore().Stores.GetLogStore<RoyalLogStoreDirectFile>();
+			var file = LogStoreFactory.GetCompoundStore().LogStores.GetLogStore<RoyalLogStoreDirectFile>();
 
-			var input = Resolver.Resolve<IFileOperations>().ReadAllBytes(file.FilePath);
+			var input = Resolver.Resolve<IFileOperations>().ReadAllBytes(file.LogFileFullName);
 
 			return Compress(input);
 		}

@@ -5,14 +5,11 @@ using System.Globalization;
 using System.Linq;
 using Xamarin.Forms;
 using XLabs.Ioc;
-using MelteNex.XF.Commands;
 using MelteNex.XF.Forms;
 using MelteNex.XF.Helpers;
 using MelteNex.XF.Interfaces;
-using ValviRex.Utils;
 using MelteNex.XF.Settings;
-using RoyalUtils.Net.RDP;
-using MelteNex.XF.TSD;
+using MelteNex.XF.Resources;
 
 namespace MelteNex.XF.ViewModels.Settings
 {
@@ -75,9 +72,9 @@ namespace MelteNex.XF.ViewModels.Settings
 			this.settings = settings;
 
 			// Adds the stored size to the list so the saved choice shows as selected.
-			if (settings.Data.AlwaysOverrideRDPDesktopSize)
+			if (settings.UserData.AlwaysOverrideRDPDesktopSize)
 			{
-				InsertDisplaySize(settings.Data.RDPDesktopWidth, settings.Data.RDPDesktopHeight);
+				InsertDisplaySize(settings.UserData.RDPDesktopWidth, settings.UserData.RDPDesktopHeight);
 			}
 		}
 
@@ -92,7 +89,7 @@ namespace MelteNex.XF.ViewModels.Settings
 				{
 					var displayResolution = DensityStrings[i].Split('x');
 					var iWidth = int.Parse(displayResolution[0]);
-					var iHeight = int.Parse(displayResolution[1]);
+					var iHeight = int.Parse(displayResolution[1].Split('(')[0]);
 					if (iWidth < width)
 						continue;
 					if (iWidth > width)
@@ -114,17 +111,17 @@ namespace MelteNex.XF.ViewModels.Settings
 		public void SaveSettings(bool writeToFile = true)
 		{
 			if (DensitySelectedIndex == 0)
-				settings.Data.AlwaysOverrideRDPDesktopSize = false;
+				settings.UserData.AlwaysOverrideRDPDesktopSize = false;
 			else
 			{
 				// Runs at most once and only when the selection is not the last entry, so picking
 				// Native without a confirmed custom size leaves the stored size as it was.
 				for (int i = this.DensitySelectedIndex; i < this.DensityStrings.Count - 1; i++)
 				{
-					settings.Data.AlwaysOverrideRDPDesktopSize = true;
+					settings.UserData.AlwaysOverrideRDPDesktopSize = true;
 					var dimension = this.DensityStrings[this.DensitySelectedIndex].Split('x');
-					settings.Data.RDPDesktopWidth = int.Parse(dimension[0]);
-					settings.Data.RDPDesktopHeight = int.Parse(dimension[1]);
+					settings.UserData.RDPDesktopWidth = int.Parse(dimension[0]);
+					settings.UserData.RDPDesktopHeight = int.Parse(dimension[1].Split('(')[0]);
 					break;
 				}
 			}
@@ -157,19 +154,19 @@ namespace MelteNex.XF.ViewModels.Settings
 			this.settings = settings;
 			this.BitsPerPixelStrings = colorSteps.Select(TransformColorDepth).ToList();
 			// Index 0 means automatic; other indexes follow colorSteps one to one.
-			this.BitsPerPixelSelectedIndex = !settings.Data.AlwaysOverrideRDPColorDepth ? 0 : colorSteps.IndexOf(settings.Data.RDPColorDepth);
+			this.BitsPerPixelSelectedIndex = !settings.UserData.AlwaysOverrideRDPColorDepth ? 0 : Array.IndexOf(colorSteps, settings.UserData.RDPColorDepth);
 		}
 
 		private string TransformColorDepth(int v)
 		{
-			// Looks up keys such as RDP_Color_Depth_16.
-			return AppResources.ResourceManager.GetString(string.Format("RDP_Color_Depth_{0}", v), CultureInfo.CurrentCulture);
+			// Looks up keys such as RDPSettings_16_BitsPerPixel.
+			return AppResources.ResourceManager.GetString(string.Format("RDPSettings_{0}_BitsPerPixel", v), CultureInfo.CurrentCulture);
 		}
 
 		public void SaveSettings(bool writeToFile = true)
 		{
-			settings.Data.AlwaysOverrideRDPColorDepth = BitsPerPixelSelectedIndex > 0;
-			settings.Data.RDPColorDepth = colorSteps[BitsPerPixelSelectedIndex];
+			settings.UserData.AlwaysOverrideRDPColorDepth = BitsPerPixelSelectedIndex > 0;
+			settings.UserData.RDPColorDepth = colorSteps[BitsPerPixelSelectedIndex];
 			if (writeToFile)
 			{
 				settings.Write();
@@ -200,15 +197,15 @@ namespace MelteNex.XF.ViewModels.Settings
 			this.pickerValues = new[]
 			{
 				AppResources.OverrideDisplayDensity_Auto,
-				MelteNex.XF.TSD.eStrings.OverrideVNCColorDepth_8BitColorMode,
-				MelteNex.XF.TSD.eStrings.OverrideVNCColorDepth_5BitColorMode,
+				Strings.VNCSettings_8Bit,
+				Strings.VNCSettings_16Bit,
 			};
 			this.settings = settings;
-			if (settings.Data.AlwaysUseVNCEightBitMode)
+			if (settings.UserData.AlwaysUseVNCEightBitMode)
 			{
 				int selectedIndex;
 				// Must match the pickerValues order: 1 is the 8-bit entry, 2 the one after it.
-				if (settings.Data.VNCEigthBitMode)
+				if (settings.UserData.VNCEigthBitMode)
 					selectedIndex = 1;
 				else
 					selectedIndex = 2;
@@ -228,8 +225,8 @@ namespace MelteNex.XF.ViewModels.Settings
 				2 => (true, false),
 				_ => (false, false),
 			};
-			settings.Data.AlwaysUseVNCEightBitMode = alwaysUseVNCool8b;
-			settings.Data.VNCEigthBitMode = vncCool8bit;
+			settings.UserData.AlwaysUseVNCEightBitMode = alwaysUseVNCool8b;
+			settings.UserData.VNCEigthBitMode = vncCool8bit;
 			if (writeToFile)
 			{
 				settings.Write();
@@ -237,7 +234,7 @@ namespace MelteNex.XF.ViewModels.Settings
 		}
 	}
 
-	public class RDPConnectionSettingsViewModel : ViewModel, INavigatable
+	public class RDPConnectionSettingsViewModel : ViewModel, INavigatable, ISettingsPanelRegister
 	{
 		private MelteNex.XF.Settings.SettingsProviderBase settings;
 
@@ -246,6 +243,14 @@ namespace MelteNex.XF.ViewModels.Settings
 		public OverrideDesktopSizeViewModel OverrideDesktopSize { get; set; }
 
 		public OverrideRDPColorDepthViewModel OverrideColorDepth { get; set; }
+
+		public RDPConnectionSettingsViewModel(MelteNex.XF.Settings.SettingsProviderBase settings)
+		{
+			this.settings = settings;
+			SelectTemplate = new SelectTemplateViewModel("RDSConnection", settings);
+			OverrideDesktopSize = new OverrideDesktopSizeViewModel(settings);
+			OverrideColorDepth = new OverrideRDPColorDepthViewModel(settings);
+		}
 
 		public string NavigationKey
 		{

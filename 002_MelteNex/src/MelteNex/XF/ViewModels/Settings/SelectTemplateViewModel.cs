@@ -1,5 +1,4 @@
 using MelteNex.XF.Interfaces;
-using MelteNex.XF.Popups;
 using MelteNex.XF.Settings;
 using System;
 using System.Collections.Generic;
@@ -46,14 +45,14 @@ namespace MelteNex.XF.ViewModels.Settings
 
                 // Built-in templates are searched first, so a built-in name wins over a custom
                 // template with the same name.
-                var selectedTemplateEntry = Settings.FirstOrDefault(s =>
-                    s.ConnectionClassName == ConnectionTypeName && s.DisplayName == value);
+                var selectedTemplateEntry = Settings.SystemTemplates.FirstOrDefault(s =>
+                    s.ObjectType == ConnectionTypeName && s.DisplayName == value);
                 if (selectedTemplateEntry != null)
                     _isBuildInTemplate = true;
                 else
                 {
-                    selectedTemplateEntry = RemoteApps.Settings.GetConnectionTemplates(Settings)
-                        .FirstOrDefault(s => s.ConnectionClassName == ConnectionTypeName && s.DisplayName == value);
+                    selectedTemplateEntry = Settings.UserData.UserTemplates
+                        .FirstOrDefault(s => s.ObjectType == ConnectionTypeName && s.DisplayName == value);
                     _isBuildInTemplate = false;
                 }
 
@@ -126,14 +125,14 @@ namespace MelteNex.XF.ViewModels.Settings
 
         protected virtual async void OnOpenSelectedTemplate()
         {
-            await PopupNavigation.Instance.PushAsync(
-                new TemplateViewModel(_selectedEntry, _isBuildInTemplate, Icons.Template, Colors.Aquamarine, this!,
-                    Settings));
+            await Framework.PageNavigation.PushAsync(
+                new TemplateViewModel(_selectedEntry, _isBuildInTemplate, CopyTemplateCommand, DeleteTemplateCommand, this!,
+                    Settings), true);
         }
 
         private async void CopyTemplate()
         {
-            var newEntry = await Settings.CopyTemplate(_selectedEntry);
+            var newEntry = Settings.CopyTemplate(_selectedEntry);
 
             _customTemplates.Add(new RadioButtonViewModel(newEntry.DisplayName, false)
             {
@@ -155,11 +154,11 @@ namespace MelteNex.XF.ViewModels.Settings
                 CustomTemplates.Remove(matchingVm);
 
             // The entry is removed from the stored list before saving and reselecting.
-            RemoteApps.Settings.GetConnectionTemplates(Settings).Remove(_selectedEntry);
+            Settings.UserData.UserTemplates.Remove(_selectedEntry);
             SaveSettings();
             // This falls back to whatever the settings now report as the template for this
             // connection type.
-            SelectedTemplate = RemoteApps.Settings.GetTemplate(Settings, ConnectionTypeName);
+            SelectedTemplate = Settings.GetTemplate(ConnectionTypeName).DisplayName;
 
             NotifyPropertyChanged(nameof(HasCustomTemplates));
         }
@@ -173,7 +172,7 @@ namespace MelteNex.XF.ViewModels.Settings
 
             if (isBuiltinTemplate || isCustomTemplate)
             {
-                MainPage.Default.DisplayAlert(Text.AlertTitle_CustomTemplateNameAlreadyExist,
+                AlertDialogService.DisplayAlert(Text.AlertTitle_CustomTemplateNameAlreadyExist,
                     string.Format(Text.AlertDescription_CustomTemplateNameAlreadyExist, value), Text.AlertConfirm_OK);
                 return;
             }
@@ -193,14 +192,14 @@ namespace MelteNex.XF.ViewModels.Settings
 
         private IEnumerable<RadioButtonViewModel> FindBuiltInTemplates(string connectionTypeName)
         {
-            var builtinTemplates = Settings.Where(s => s.ConnectionClassName == connectionTypeName);
+            var builtinTemplates = Settings.SystemTemplates.Where(s => s.ObjectType == connectionTypeName);
             return builtinTemplates.Select(e => new RadioButtonViewModel(e.DisplayName, false));
         }
 
         private IEnumerable<RadioButtonViewModel> FindCustomTemplates(string connectionTypeName)
         {
-            var customTemplates = RemoteApps.Settings.GetConnectionTemplates(Settings)
-                .Where(s => s.ConnectionClassName == connectionTypeName);
+            var customTemplates = Settings.UserData.UserTemplates
+                .Where(s => s.ObjectType == connectionTypeName);
             return customTemplates.Select(e => new RadioButtonViewModel(e.DisplayName, false));
         }
 
@@ -209,7 +208,7 @@ namespace MelteNex.XF.ViewModels.Settings
             Settings.SetTemplate(ConnectionTypeName, _selectedEntry);
             // With writeToFile false, only the in-memory settings change.
             if (writeToFile)
-                RemoteApps.SaveSettings(Settings);
+                Settings.Write();
         }
 
         public static bool TryParseParams(string navigationKey, out string connectionType)

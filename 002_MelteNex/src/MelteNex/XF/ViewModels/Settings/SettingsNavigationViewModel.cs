@@ -8,15 +8,19 @@ namespace MelteNex.XF.ViewModels.Settings
     public class SettingsNavigationViewModel : ViewModel, INavigatable
     {
         /// <summary>
-        /// Only logs: when a popup is open, the tapped key reached this page's command instead of
-        /// the popup, and nothing else happens.
+        /// Opens the settings page of the tapped key. When a popup is open, the key reached this
+        /// page's command instead of the popup, and it is only logged.
         /// </summary>
         async void SettingSubmenuTapped_clicked(string key)
         {
             var vm = await App.GetOpenPopupPageViewModel();
             if (vm != null)
             {
-                TaltaBex.Utils.WriteExceptionsToLogFile("Popup didn't catch SettingncSubmenuTapped command: " + key);
+                TaltaBex.ZestHolder.Log("Popup didn't catch SettingncSubmenuTapped command: " + key, severity: TaltaBex.RoyalLogEntry.Severities.Error);
+            }
+            else
+            {
+                await Services.Navigation.NavigateToKey(key);
             }
         }
 

@@ -96,6 +96,33 @@ namespace MelteNex.XF.ViewModels.Settings
         /// The open app store command.
         /// </value>
         public ICommand OpenAppStoreCommand { get; private set; }
+
+        private bool isEditing;
+
+        public bool IsEditing
+        {
+            get => isEditing;
+            private set => SetProperty(ref isEditing, value);
+        }
+
+        /// <summary>
+        /// Starts editing, or cancels it and restores the stored name and text.
+        /// </summary>
+        public ICommand Command { get; private set; }
+
+        /// <summary>
+        /// Templates hold no certificate, SSH key or crypt key, so these are never offered and
+        /// their commands cannot run.
+        /// </summary>
+        public bool GetCert() => false;
+
+        public bool GetPublicKey() => false;
+
+        public bool CryptKeyHostEnabled() => false;
+
+        public ICommand RegenerateKeyCommand { get; } = new Command(() => { }, () => false);
+
+        public ICommand DeleteSecretKeysCommand { get; } = new Command(() => { }, () => false);
         #endregion
 
         private SelectTemplateViewModel parentVM;
@@ -109,29 +136,40 @@ namespace MelteNex.XF.ViewModels.Settings
         {
             this.settings = settings;
             Model = template;
-            Name = template.Name;
+            Name = template.DisplayName;
             Template = template.Template;
-            Title = template.Name;
+            Title = template.DisplayName;
             IsSystemTemplate = isSystemTemplate;
             IsCustomTemplate = !isSystemTemplate;
             // Password options are read and saved only when this is true; otherwise DoCopyPassword
             // and DontShowPopup stay false.
-            ShowCopyPassword = DallaRex.Actions.RDPClientConnection.IsThirdPartyRDPAPpInstalled();
+            ShowCopyPassword = template.CopyPasswordPossible;
             if (ShowCopyPassword)
             {
-                var passwordOptions = settings.GetPasswordOptions(Model);
+                var passwordOptions = settings.UserData.GetPasswordOptions(Model);
                 DoCopyPassword = (passwordOptions.HasFlag(CopyPasswordOptions.CopyPassword));
                 DontShowPopup = (passwordOptions.HasFlag(CopyPasswordOptions.DontShowPopup));
             }
             // True only for a non-empty MoreInfoURL, which OpenAppStoreCommand passes to the
             // launcher.
-            ShowMore = !string.IsNullOrEmpty(template.MoreInfoURL);
+            ShowMore = !string.IsNullOrEmpty(template.AppStoreURL);
             DeleteTemplateCommand = deleteTemplateCommand;
             CopyTemplateCommand = copyTemplateCommand;
             this.parentVM = parentVM;
             OpenAppStoreCommand = new Command(async () =>
             {
-                await Launcher.OpenAsync(Model.MoreInfoURL);
+                await Launcher.OpenAsync(Model.AppStoreURL);
+            });
+            Command = new Command(() =>
+            {
+                if (IsEditing)
+                {
+                    Name = Model.DisplayName;
+                    Template = Model.Template;
+                    NotifyPropertyChanged(nameof(Name));
+                    NotifyPropertyChanged(nameof(Template));
+                }
+                IsEditing = !IsEditing;
             });
         }
 
@@ -144,7 +182,7 @@ namespace MelteNex.XF.ViewModels.Settings
             if (IsCustomTemplate)
             {
                 // A rename goes through the parent only when the name differs from the model's.
-                if (Name != Model.Name)
+                if (Name != Model.DisplayName)
                     parentVM.RenameTemplate(Name);
 
                 Model.Template = Template;
@@ -157,13 +195,13 @@ namespace MelteNex.XF.ViewModels.Settings
                 CopyPasswordOptions copyPasswordOptions = CopyPasswordOptions.None;
                 if (DoCopyPassword) copyPasswordOptions |= CopyPasswordOptions.CopyPassword;
                 if (DontShowPopup) copyPasswordOptions |= CopyPasswordOptions.DontShowPopup;
-                settings.SavePasswordOptions(Model, copyPasswordOptions);
+                settings.UserData.SavePasswordOptions(Model, copyPasswordOptions);
             }
 
             // The file is written only when something above could have changed. The write is
             // started but not awaited.
             if(IsCustomTemplate || ShowCopyPassword)
-                settings.WriteDataToFileAsync();
+                settings.Write();
         }
     }
 }

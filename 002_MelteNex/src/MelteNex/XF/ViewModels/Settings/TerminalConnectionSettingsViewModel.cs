@@ -30,7 +30,7 @@ namespace MelteNex.XF.ViewModels.Settings
         {
             SelectTemplate.SaveSettings(false);
 
-            if (writeToFile) settings.WriteDataToFileAsync();
+            if (writeToFile) settings.Write();
         }
     }
 }

@@ -32,7 +32,7 @@ namespace MelteNex.XF.ViewModels.Settings
         {            
             SelectTemplate.SaveSettings(false);
             OverrideColorDepth.SaveSettings(false);
-            if (writeToFile) settings.WriteDataToFileAsync();
+            if (writeToFile) settings.Write();
         }
     }
 

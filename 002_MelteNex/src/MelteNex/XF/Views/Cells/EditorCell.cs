@@ -74,8 +74,8 @@ namespace MelteNex.XF.Views.Cells
 
 		public EditorCell(PropertyDataItem propertyItem)
 		{
-			Label = LabelResolver.r(propertyItem);
-			Text = PropertyDisplayReader.r(propertyItem);
+			Label = propertyItem.LabelText;
+			Text = propertyItem.DataText;
 			IsReadOnly = true;
 			base.Height = 150.0;
 			base.On<iOS>().SetDefaultBackgroundColor(AccentColors.r());

@@ -15,14 +15,14 @@ namespace MelteNex.XF.Views.Cells
         private async void Tapped(object sender, System.EventArgs e)
         {
             // Throws unless BindingContext is an EditorCell; a null passes the cast but fails when
-            // Title is read.
+            // Label is read.
             var bt = (EditorCell)BindingContext;
-            // Title and Text are read at tap time.
-            await App.CurrentMasterDetailPage.Detail.Navigation.PushModalAsync(new TextPage(new TextPageViewModel
+            // Label and Text are read at tap time.
+            await KnollHolder.r(new TextPageViewModel
             {
-                Title = bt.Title,
+                Title = bt.Label,
                 Text = bt.Text
-            }));
+            }, true);
         }
     }
 }

@@ -72,7 +72,7 @@ namespace MelteNex.XF.Views.Controls
                 {
                     // Priority is the current toolbar count, so the more item sorts after items
                     // already present.
-                    _moreToolbarItem = new ToolbarItem(BasePageResources.Instance.More, resource.File, OnMoreClicked, ToolbarItemOrder.Default, this.ToolbarItems.Count);
+                    _moreToolbarItem = new ToolbarItem(MelteNex.XF.Resources.Strings.More, resource.File, OnMoreClicked, ToolbarItemOrder.Default, this.ToolbarItems.Count);
                     this.ToolbarItems.Add(_moreToolbarItem);
                 }
             }

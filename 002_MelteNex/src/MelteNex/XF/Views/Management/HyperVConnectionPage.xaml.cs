@@ -1,4 +1,3 @@
-using MelteNex.XF.Resources.Localization;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

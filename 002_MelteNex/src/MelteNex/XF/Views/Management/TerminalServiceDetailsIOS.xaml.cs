@@ -1,9 +1,7 @@
 using MelteNex.XF.Extensions;
 using MelteNex.XF.Resources;
 using MelteNex.XF.ViewModels.Management;
-using MelteNex.XF.ViewModels.Misc;
 using MelteNex.XF.Views.Controls;
-using MelteNex.XF.Views.Misc;
 using System.Security.Cryptography.X509Certificates;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

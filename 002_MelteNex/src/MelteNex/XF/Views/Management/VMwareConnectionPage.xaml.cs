@@ -2,10 +2,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using MelteNex.XF.ViewModels;
-using MelteNex.XF.ViewModels.Dialog;
 using MelteNex.XF.ViewModels.Management;
 using MelteNex.XF.Views.Controls;
-using MelteNex.XF.Views.Dialog;
 using MelteNex.XF.Services;
 using Rg.Plugins.Popup.Extensions;
 

@@ -1,8 +1,5 @@
-using ValviRex.Common.Core;
 using CytaTro;
 using MelteNex.XF.Extensions;
-using MelteNex.XF.Localization;
-using MelteNex.XF.Types.Enum;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

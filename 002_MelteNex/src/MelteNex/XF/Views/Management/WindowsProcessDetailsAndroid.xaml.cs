@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 namespace MelteNex.XF.Views.Management
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views\\Management\\WindowsProcessDetailsAndroid.xaml")]
     public partial class WindowsProcessDetailsAndroid : MelteNex.XF.Views.Controls.NavigatableDetailsPage
     {
         public WindowsProcessDetailsAndroid ()

@@ -1,11 +1,6 @@
-using MelteNex.Tools.SystemUtils.Processes;
-using MelteNex.XF.Models.Management;
 using MelteNex.XF.Services.Management;
-using MelteNex.XF.Services.Resources;
 using MelteNex.XF.Views.Controls;
-using MelteNex.XF.Views.Content;
 using Xamarin.Forms;
-using static MelteNex.XF.Types.ToolbarItemEnums;
 
 namespace MelteNex.XF.Views.Management
 {

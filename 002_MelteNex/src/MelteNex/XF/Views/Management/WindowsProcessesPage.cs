@@ -1,10 +1,5 @@
 using System.Net.NetworkInformation;
-using MelteNex.XF.API.Management;
-using MelteNex.XF.I18n;
-using MelteNex.XF.Models.Resources.Management;
-using MelteNex.XF.Utils;
 using MelteNex.XF.Views.Controls;
-using MelteNex.XF.Views.Resources.Protocols.SSH;
 using Syncfusion.SfDataGrid.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -60,7 +60,7 @@ namespace MelteNex.XF.Views.Management
                 string path = StringResources.Lookup(PropertyRows[row, 1]);
                 var cell = new TextPropertyCell();
                 cell.Label = Localize(StringResources.Lookup(PropertyRows[row, 0]));
-                cell.SetBinding(EntryCell.TextProperty, new Binding(path));
+                cell.SetBinding(TextPropertyCell.TextProperty, new Binding(path));
                 cell.SetBinding(TextPropertyCell.ClipboardTextProperty, new Binding(path));
                 section.Add(cell);
             }

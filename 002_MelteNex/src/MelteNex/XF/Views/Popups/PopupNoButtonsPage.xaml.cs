@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 namespace MelteNex.XF.Views.Popups
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class PopupNoButtonsPage : PopupPage
+    public partial class PopupNoButtonsPage : Rg.Plugins.Popup.Pages.PopupPage
     {
         public PopupNoButtonsPage(View content, PopupBaseViewModel viewModel)
         {
@@ -15,7 +15,7 @@ namespace MelteNex.XF.Views.Popups
             CloseWhenBackgroundIsClicked = true;
             
             // Tapping outside also runs the view model's close command.
-            BackgroundClicked += (sender, e) => { viewModel.CloseCommand.Execute(null); };
+            BackgroundClicked += (sender, e) => { viewModel.CancelCommand.Execute(null); };
                                                                                      
             ContentHolder.Content = content;
 

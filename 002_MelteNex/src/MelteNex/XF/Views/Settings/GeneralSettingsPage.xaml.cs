@@ -1,10 +1,7 @@
 using System;
-using MelteNex.Core.App.Enums;
-using MelteNex.Core.App.Services;
-using MelteNex.XF.Data;
+using MelteNex.XF.Resources;
 using MelteNex.XF.ViewModels;
 using MelteNex.XF.ViewModels.Settings;
-using RoyalUtils.Platform;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -21,17 +18,17 @@ namespace MelteNex.XF.Views.Settings
             // Only the Delete button's text runs the command; Cancel or dismissing the sheet
             // leaves data untouched. BindingContext must be a GeneralSettingsViewModel, or the
             // cast throws.
-            if (await DisplayActionSheet(Strings.Question_DeletePasswords, null, null, Strings.Answer_Delete, Strings.Answer_Cancel) == Strings.Answer_Delete && ((GeneralSettingsViewModel)BindingContext).DeleteAllPasswordsCommand.CanExecute(null))
+            if (await DisplayActionSheet(Strings.GeneralSettings_ClearPasswords_SafetyCheck, null, null, Strings.Delete, Strings.Cancel) == Strings.Delete && ((GeneralSettingsViewModel)BindingContext).ClearPasswords.CanExecute(null))
             {
-                ((GeneralSettingsViewModel)BindingContext).DeleteAllPasswordsCommand.Execute(null);
+                ((GeneralSettingsViewModel)BindingContext).ClearPasswords.Execute(null);
             }
         }
 
         protected async void ResetAll_Clicked(object sender, EventArgs e)
         {
-            if (await DisplayActionSheet(Strings.Question_ResetAll, null, null, Strings.Answer_Delete, Strings.Answer_Cancel) == Strings.Answer_Delete && ((GeneralSettingsViewModel)BindingContext).ResetAllCommand.CanExecute(null))
+            if (await DisplayActionSheet(Strings.GeneralSettings_ResetAll_SafetyCheck, null, null, Strings.Delete, Strings.Cancel) == Strings.Delete && ((GeneralSettingsViewModel)BindingContext).ResetAll.CanExecute(null))
             {
-                ((GeneralSettingsViewModel)BindingContext).ResetAllCommand.Execute(null);
+                ((GeneralSettingsViewModel)BindingContext).ResetAll.Execute(null);
             }
         }
 

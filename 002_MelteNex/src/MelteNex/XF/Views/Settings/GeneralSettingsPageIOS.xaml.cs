@@ -1,3 +1,4 @@
+using MelteNex.XF.Resources;
 using MelteNex.XF.Views.Cells;
 using MelteNex.XF.Views.Controls;
 using Xamarin.Forms;
@@ -15,11 +16,11 @@ namespace MelteNex.XF.Views.Settings
 
             // Indices follow the TableSection order in the XAML; reordering sections there
             // requires matching changes here.
-            this.settingsTableView.AddDescription(0, FirstDescription.Text());
-            this.settingsTableView.AddDescription(1, SecondDescription.Text());
-            this.settingsTableView.AddDescription(2, ThirdDescription.Text());
-            this.settingsTableView.AddDescription(3, FourthDescription.Text());
-            this.settingsTableView.AddDescription(4, FifthDescription.Text());
+            this.settingsTableView.AddDescription(0, Strings.GeneralSettings_CachedPasswords_Description);
+            this.settingsTableView.AddDescription(1, Strings.GeneralSettings_ResetAll_Description);
+            this.settingsTableView.AddDescription(2, Strings.GeneralSettings_Search_Description);
+            this.settingsTableView.AddDescription(3, Strings.GeneralSettings_LogLevel_Description);
+            this.settingsTableView.AddDescription(4, Strings.GeneralSettings_Analytics_Description);
         }
     }
 }

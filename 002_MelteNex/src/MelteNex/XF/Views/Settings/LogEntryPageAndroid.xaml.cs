@@ -1,6 +1,5 @@
 using System;
 using MelteNex.XF.ViewModels.Settings;
-using MelteNex.XF.Utils;
 using MelteNex.XF.Views.Controls;
 
 namespace MelteNex.XF.Views.Settings

@@ -2,8 +2,6 @@ using MelteNex.XF.Extensions;
 using MelteNex.XF.Interfaces;
 using MelteNex.XF.ViewModels.Settings;
 using MelteNex.XF.Views.Controls;
-using RoyalUtils.Common;
-using RoyalUtils.IO;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

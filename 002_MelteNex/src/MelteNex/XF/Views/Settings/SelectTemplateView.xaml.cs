@@ -9,8 +9,8 @@ namespace MelteNex.XF.Views.Settings
     public partial class SelectTemplateView : ContentView
     {
         /// <summary>
-        /// BindingContext must expose Templates, CustomTemplates, HasCustomTemplates,
-        /// SelectTemplateCommand and ButtonCommand.
+        /// BindingContext must expose BuiltInTemplates, CustomTemplates, HasCustomTemplates,
+        /// SelectTemplateCommand and OpenSelectedTemplate.
         /// </summary>
         public SelectTemplateView()
         {

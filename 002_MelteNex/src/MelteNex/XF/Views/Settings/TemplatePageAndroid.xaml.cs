@@ -19,14 +19,14 @@ namespace MelteNex.XF.Views.Settings
         #region Protected methods
 
         /// <summary>
-        /// Leaving the page always runs CancelCommand, dropping any pending edit. BindingContext
+        /// Leaving the page always commits the edits through PageDisappearing. BindingContext
         /// must be a TemplateViewModel or the cast throws.
         /// </summary>
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
 
-            ((ViewModels.Settings.TemplateViewModel)BindingContext).CancelCommand.Execute(null);
+            ((ViewModels.Settings.TemplateViewModel)BindingContext).PageDisappearing();
         }
 
         #endregion
@@ -52,11 +52,11 @@ namespace MelteNex.XF.Views.Settings
 
         private async void btOk_Clicked(object sender, System.EventArgs args)
         {
-            // TemplateCommand runs only on Yes; No changes nothing.
+            // CopyTemplateCommand runs only on Yes; No changes nothing.
             var cancel = await ConfirmDialogService.ConfirmAsync("ObjectPersister_Dialog_ConfirmCopy".Localize(), "DialogTitle_Question".Localize(), "DialogButton_Yes".Localize(), "DialogButton_No".Localize());
             if (cancel)
             {
-                ((ViewModels.Settings.TemplateViewModel)BindingContext).TemplateCommand.Execute(null);
+                ((ViewModels.Settings.TemplateViewModel)BindingContext).CopyTemplateCommand.Execute(null);
             }
         }
 

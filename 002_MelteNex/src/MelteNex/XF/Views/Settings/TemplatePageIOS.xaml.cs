@@ -1,6 +1,7 @@
 namespace MelteNex.XF.Views.Settings
 {
     using System;
+    using MelteNex.XF.Resources;
     using MelteNex.XF.ViewModels.Settings;
     using MelteNex.XF.Views.Controls;
     using Xamarin.Forms;

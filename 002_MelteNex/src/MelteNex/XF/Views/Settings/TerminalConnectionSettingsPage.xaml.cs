@@ -17,7 +17,7 @@ namespace MelteNex.XF.Views.Settings
         /// </summary>
         public void OnPagePopped()
         {
-            ((ViewModels.Settings.TerminalConnectionSettingsViewModel)BindingContext).SaveSettings(showErrorMessage: true);
+            ((ViewModels.Settings.TerminalConnectionSettingsViewModel)BindingContext).SaveSettings(writeToFile: true);
         }
     }
 }

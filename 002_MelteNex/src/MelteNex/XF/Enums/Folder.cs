@@ -1,0 +1,7 @@
+namespace MelteNex.XF.Enums
+{
+    public enum Folder
+    {
+        HTML
+    }
+}

@@ -1,0 +1,51 @@
+using System.Threading.Tasks;
+using MelteNex.XF.ViewModels;
+using Xamarin.Forms;
+
+namespace MelteNex.XF
+{
+	public static class Framework
+	{
+		public static bool BlockDocumentTapping { get; set; }
+
+		public static bool SingleThreaded { get; set; }
+
+		public static bool HasLockdownMenuOpen { get; set; }
+
+		public static bool IsPhone => Device.Idiom == TargetIdiom.Phone;
+
+		/// <summary>The document list shown on top of the detail navigation, else the one in the flyout</summary>
+		public static DocNavigationViewModel CurrentDocNavigation
+		{
+			get
+			{
+				var page = App.CurrentMasterDetailPage;
+				return ((page?.Detail as NavigationPage)?.CurrentPage?.BindingContext as DocNavigationViewModel)
+					?? ((page?.Flyout as NavigationPage)?.CurrentPage?.BindingContext as DocNavigationViewModel);
+			}
+		}
+
+		/// <summary>Drops the cached children, so the list is rebuilt when it is read next</summary>
+		public static void RefreshDocumentTree(DocNavigationViewModel viewModel)
+		{
+			viewModel.Children = null;
+		}
+
+		public static class PageNavigation
+		{
+			public static Task PushAsync(object viewModel, bool animated) => Services.Navigation.NavigateTo(viewModel, animated);
+		}
+	}
+
+	public static class KnollHolder
+	{
+		public static Task PushModalAsync(object viewModel, bool animated) => Services.Navigation.PushModalAsync(viewModel, animated);
+
+		public static Task r(object viewModel, bool animated) => Services.Navigation.PushModalAsync(viewModel, animated);
+	}
+
+	public static class DocViewModel
+	{
+		public static Task ShowPageAsync(object viewModel, bool animated) => Services.Navigation.NavigateTo(viewModel, animated);
+	}
+}

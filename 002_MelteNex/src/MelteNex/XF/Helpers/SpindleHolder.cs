@@ -1,0 +1,9 @@
+using System;
+
+namespace TaltaBex
+{
+	public static class SpindleHolder
+	{
+		public static string r() => $"[{Environment.CurrentManagedThreadId}] ";
+	}
+}

@@ -1,0 +1,6 @@
+namespace MelteNex.XF.Views.Common
+{
+    public interface IXamlComponent
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelteNex.XF.Views.Controls
+{
+    public class ListView : Xamarin.Forms.ListView
+    {
+    }
+}

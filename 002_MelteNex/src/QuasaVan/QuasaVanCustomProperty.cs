@@ -1,0 +1,11 @@
+namespace QuasaVan
+{
+    public class QuasaVanCustomProperty
+    {
+        public QuasaVanCustomPropertyTypes Type { get; set; }
+
+        public string Name { get; set; }
+
+        public object Value { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace QuasaVan
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public class QuasaVanHiddenFromDocumentationAttribute : Attribute
+    {
+    }
+}

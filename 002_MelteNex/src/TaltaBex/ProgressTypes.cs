@@ -1,0 +1,7 @@
+namespace TaltaBex
+{
+    public enum ProgressTypes
+    {
+        ModulExecution
+    }
+}

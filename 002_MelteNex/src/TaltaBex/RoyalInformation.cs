@@ -1,0 +1,6 @@
+namespace TaltaBex
+{
+    public class RoyalInformation : RoyalBase
+    {
+    }
+}
