@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using Android.Content;
 using MelteNex.XF.Android;
+using MelteNex.XF.ViewModels;
 using Xamarin.Forms;
 
 public static class Program
@@ -43,6 +44,11 @@ public static class Program
         }
 
         Console.WriteLine($"{indent}{page.GetType().FullName} \"{page.Title}\" {page.BindingContext?.GetType().FullName}");
+        if (page.BindingContext is DocNavigationViewModel documents)
+        {
+            PrintItems(documents, indent + "    - ");
+        }
+
         if (page is FlyoutPage flyout)
         {
             Print(flyout.Flyout, indent + "  flyout: ");
@@ -54,6 +60,15 @@ public static class Program
             {
                 Print(stacked, indent + "  ");
             }
+        }
+    }
+
+    private static void PrintItems(DocNavigationViewModel item, string indent)
+    {
+        foreach (DocNavigationViewModel child in item.Children ?? new DocNavigationViewModel[0])
+        {
+            Console.WriteLine(indent + child.DisplayName);
+            PrintItems(child, indent.Replace("- ", "  - "));
         }
     }
 }
