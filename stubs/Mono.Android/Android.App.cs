@@ -10,6 +10,8 @@ namespace Android.App
 {
     public enum Result
     {
+        Canceled = 0,
+        Ok = -1
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
@@ -179,6 +181,10 @@ namespace Android.Content
     public class Intent : Java.Lang.Object, IParcelable
     {
         readonly Dictionary<string, object> extras = new Dictionary<string, object>();
+
+        public Intent()
+        {
+        }
 
         public Intent(Context packageContext, Type type)
         {

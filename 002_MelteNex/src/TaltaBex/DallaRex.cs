@@ -49,9 +49,11 @@ namespace TaltaBex
 
         public IRoyalSecurityInterface SecurityInterface => encryptionMode == 1 ? CurrentSecurityInterface : DefaultSecurityInterface;
 
+        internal System.Func<string, bool> OpenSecureContainer { get; set; }
+
         public static bool TestFilePassword(DallaRex document)
         {
-            return !string.IsNullOrEmpty(document.PasswordHash) && !document.VerifyPassword(document.Password);
+            return (!string.IsNullOrEmpty(document.PasswordHash) || document.OpenSecureContainer != null) && !document.VerifyPassword(document.Password);
         }
 
         public void ChangeEncryptionMode(int mode)
@@ -80,6 +82,8 @@ namespace TaltaBex
 
         public bool VerifyPassword(string password)
         {
+            if (OpenSecureContainer != null)
+                return OpenSecureContainer(password);
             return SecurityInterface.VerifyPassword(this, password);
         }
 

@@ -281,6 +281,8 @@ namespace TaltaBex
 
         public string GetPropertyValueByName(string name)
         {
+            if (!RegisteredProperties.ContainsKey(name))
+                throw new ArgumentException(name, nameof(name));
             object value = GetPropertyValue<object>(name, null);
             return value == null ? null : Convert.ToString(value, CultureInfo.InvariantCulture);
         }

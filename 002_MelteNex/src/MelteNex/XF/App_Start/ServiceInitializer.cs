@@ -74,7 +74,6 @@ namespace MelteNex.XF
 		{
 			App.locationArg = path;
 			RecentDocuments.AddRecentDocument(path);
-			((App.CurrentMasterDetailPage?.Flyout as NavigationPage)?.CurrentPage?.BindingContext as RootNavigationViewModel)?.Refresh();
 		}
 	}
 

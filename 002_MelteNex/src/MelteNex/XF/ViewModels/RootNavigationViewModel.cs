@@ -44,6 +44,7 @@ namespace MelteNex.XF.ViewModels
             HasChildren = _store.DallaRexs.Count > 0;
             DisplayName = "Connections";
             OpenFileCommand = new Command(DocumentManager.Open);
+            Resolver.Resolve<SettingsProviderBase>().UserData.ProviderEntryChanged += (sender, e) => Refresh();
         }
         /// <summary>
         /// Reinitializes the list of documents.

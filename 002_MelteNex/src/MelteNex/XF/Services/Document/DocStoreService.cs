@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using CytaTro.Server.DraroTec;
+using QuasaVan;
 using QuasaVan.Document;
 using TaltaBex;
 
@@ -15,11 +17,34 @@ namespace MelteNex.XF.Services.Document
             byte[] content = getContent();
             if (content == null)
                 return null;
-            string json;
+            if (content.Length < 2 || content[0] != 'P' || content[1] != 'K')
+                return new QuasaVanDocumentImporter(QuasaVanDocumentImporter.Deserialize(GetText(content)), null).ImportAsNewDocument(store, fileName).ImportedDocument;
+            DallaRex document = new QuasaVanDocumentImporter(new QuasaVanDocument(), null).ImportAsNewDocument(store, fileName).ImportedDocument;
+            document.OpenSecureContainer = password =>
+            {
+                SecureContainerConfiguration container;
+                try
+                {
+                    container = document.SecurityInterface.GetSecureContainerFromRawData(content, password);
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
+                document.OpenSecureContainer = null;
+                document.Password = password;
+                document.ReEncryptPasswords();
+                QuasaVanDocument json = QuasaVanDocumentImporter.DeserializeAndPrepareForImport(GetText(container.ContainerItems.First(i => i.ItemType == SecureContainerItemTypes.ConfigurationFile).ItemContent), document);
+                new QuasaVanDocumentImporter(json, null).Import(document);
+                return true;
+            };
+            return document;
+        }
+
+        static string GetText(byte[] content)
+        {
             using (StreamReader reader = new StreamReader(new MemoryStream(content), true))
-                json = reader.ReadToEnd();
-            QuasaVanDocumentImporter importer = new QuasaVanDocumentImporter(QuasaVanDocumentImporter.Deserialize(json), null);
-            return importer.ImportAsNewDocument(store, fileName).ImportedDocument;
+                return reader.ReadToEnd();
         }
 
         public static bool IsEncodedFilename(string fileName)
