@@ -166,8 +166,7 @@ internal class DiagnosticsLogger : IEnumerable<SSHTunnel>
     {
         LogStore?.Add(new RoyalLogEntry
         {
-            Message = "SSH tunnel log",
-            Details = e.LogMessage ?? string.Empty,
+            Message = e.LogMessage ?? string.Empty,
             Action = ((SSHTunnel)sender).Settings.Name ?? string.Empty,
             Severity = RoyalLogEntry.Severities.Debug
         });

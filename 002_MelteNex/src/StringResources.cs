@@ -1,7 +1,7 @@
 using System.Globalization;
 
 /// <summary>
-/// The text table behind these ids is not part of this code; each id stands for itself.
+/// Each id stands for itself.
 /// </summary>
 public static class StringResources
 {

@@ -45,22 +45,16 @@ namespace Android.App
 
         public LayoutInflater LayoutInflater { get; }
 
-        public bool IsFinishing { get; private set; }
-
-        public List<(Android.Content.Intent Intent, int RequestCode)> StartedForResult { get; } = new List<(Android.Content.Intent, int)>();
-
         public virtual void SetTheme(int resid)
         {
         }
 
         public virtual void Finish()
         {
-            IsFinishing = true;
         }
 
         public virtual void StartActivityForResult(Android.Content.Intent intent, int requestCode)
         {
-            StartedForResult.Add((intent, requestCode));
         }
 
         protected virtual void OnCreate(Bundle savedInstanceState)
@@ -423,8 +417,6 @@ namespace Android.OS
 
         public static string Id => Unknown;
 
-        public static string Display => Unknown;
-
         public static string Hardware => Unknown;
 
         public static string Manufacturer => Unknown;
@@ -468,9 +460,9 @@ namespace Android.Util
     {
         public float Density { get; } = 1f;
 
-        public int WidthPixels { get; set; }
+        public int WidthPixels { get; }
 
-        public int HeightPixels { get; set; }
+        public int HeightPixels { get; }
     }
 
     public class ArrayMap : Java.Lang.Object
@@ -493,6 +485,8 @@ namespace Android.Text
     public enum InputTypes
     {
         ClassText = 0x1,
+        ClassNumber = 0x2,
+        TextVariationUri = 0x10,
         TextVariationPassword = 0x80,
     }
 

@@ -31,13 +31,9 @@ namespace Android.Graphics
         {
         }
 
-        public int Width { get; private set; }
-
-        public int Height { get; private set; }
-
         public static Bitmap CreateBitmap(int width, int height, Config config)
         {
-            return new Bitmap { Width = width, Height = height };
+            return new Bitmap();
         }
 
         public sealed class Config : Java.Lang.Object

@@ -57,8 +57,6 @@ namespace Android.Views
 
     public class View : Java.Lang.Object
     {
-        bool enabled = true;
-
         public View(Context context)
         {
             Context = context;
@@ -78,11 +76,7 @@ namespace Android.Views
 
         public Java.Lang.Object Tag { get; set; }
 
-        public virtual bool Enabled
-        {
-            get => enabled;
-            set => enabled = value;
-        }
+        public virtual bool Enabled { get; set; } = true;
 
         public ViewStates Visibility { get; set; }
 
@@ -327,16 +321,12 @@ namespace Android.Views
 
     public sealed class ViewTreeObserver : Java.Lang.Object
     {
-        readonly List<IOnPreDrawListener> preDrawListeners = new List<IOnPreDrawListener>();
-
         public void AddOnPreDrawListener(IOnPreDrawListener listener)
         {
-            preDrawListeners.Add(listener);
         }
 
         public void RemoveOnPreDrawListener(IOnPreDrawListener victim)
         {
-            preDrawListeners.Remove(victim);
         }
 
         public interface IOnPreDrawListener
@@ -401,28 +391,20 @@ namespace Android.Views
 
         public View DecorView { get; }
 
-        public WindowManagerFlags Flags { get; private set; }
-
-        public Color StatusBarColor { get; private set; }
-
         public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask)
         {
-            Flags = (Flags & ~mask) | (flags & mask);
         }
 
         public void AddFlags(WindowManagerFlags flags)
         {
-            SetFlags(flags, flags);
         }
 
         public void ClearFlags(WindowManagerFlags flags)
         {
-            SetFlags(0, flags);
         }
 
         public void SetStatusBarColor(Color color)
         {
-            StatusBarColor = color;
         }
     }
 
@@ -435,8 +417,6 @@ namespace Android.Views
     public interface IMenuItem
     {
         Java.Lang.ICharSequence TitleFormatted { get; }
-
-        bool IsEnabled { get; }
 
         IMenuItem SetEnabled(bool enabled);
     }

@@ -30,7 +30,6 @@ namespace Android.Webkit
     public class WebView : Android.Views.ViewGroup
     {
         readonly List<string> history = new List<string>();
-        readonly Dictionary<string, Java.Lang.Object> javascriptInterfaces = new Dictionary<string, Java.Lang.Object>();
         int index = -1;
         WebViewClient client;
 
@@ -57,12 +56,10 @@ namespace Android.Webkit
 
         public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName)
         {
-            javascriptInterfaces[interfaceName] = obj;
         }
 
         public void RemoveJavascriptInterface(string name)
         {
-            javascriptInterfaces.Remove(name);
         }
 
         public void LoadUrl(string url)

@@ -272,12 +272,6 @@ namespace Android.Widget
 
         public event EventHandler<ItemClickEventArgs> ItemClick;
 
-        public bool PerformItemClick(View view, int position, long id)
-        {
-            ItemClick?.Invoke(this, new ItemClickEventArgs(this, position));
-            return ItemClick != null;
-        }
-
         public class ItemClickEventArgs : EventArgs
         {
             internal ItemClickEventArgs(AdapterView parent, int position)
@@ -347,33 +341,18 @@ namespace Android.Widget
 
         public int HorizontalOffset { get; set; }
 
-        public IListAdapter Adapter { get; private set; }
-
-        public bool IsShowing { get; private set; }
-
         public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
 
         public void SetAdapter(IListAdapter adapter)
         {
-            Adapter = adapter;
         }
 
         public void Show()
         {
-            IsShowing = true;
         }
 
         public void Dismiss()
         {
-            IsShowing = false;
-        }
-
-        public bool PerformItemClick(int position)
-        {
-            if (!IsShowing)
-                return false;
-            ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, position));
-            return true;
         }
     }
 }

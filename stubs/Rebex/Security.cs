@@ -75,10 +75,7 @@ namespace Rebex.Security.Cryptography
 
         public HashingAlgorithm(HashingAlgorithmId id)
         {
-            Id = id;
         }
-
-        public HashingAlgorithmId Id { get; }
 
         public HashingAlgorithmKeyMode KeyMode { get; set; }
 

@@ -1,6 +1,5 @@
 // Stand-in for the paid Rebex library: the key-algorithm plug-in points the SSH code calls (SSH.NET has these algorithms built in).
 using System;
-using System.Collections.Generic;
 using Rebex.Net;
 
 namespace Rebex.Security.Cryptography
@@ -18,12 +17,8 @@ namespace Rebex.Security.Cryptography
 
     public static class AsymmetricKeyAlgorithm
     {
-        static readonly List<Func<string, object>> Factories = new List<Func<string, object>>();
-
         public static void Register(Func<string, object> factory)
         {
-            lock (Factories)
-                Factories.Add(factory);
         }
     }
 

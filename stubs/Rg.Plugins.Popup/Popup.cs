@@ -37,13 +37,6 @@ namespace Rg.Plugins.Popup.Pages
         public bool CloseWhenBackgroundIsClicked { get; set; } = true;
 
         public event EventHandler BackgroundClicked;
-
-        public void SendBackgroundClick()
-        {
-            BackgroundClicked?.Invoke(this, EventArgs.Empty);
-            if (CloseWhenBackgroundIsClicked)
-                _ = PopupNavigation.Instance.RemovePageAsync(this);
-        }
     }
 }
 
@@ -56,8 +49,6 @@ namespace Rg.Plugins.Popup.Services
         Task PushAsync(PopupPage page, bool animate = true);
 
         Task PopAsync(bool animate = true);
-
-        Task PopAllAsync(bool animate = true);
 
         Task RemovePageAsync(PopupPage page, bool animate = true);
     }
@@ -87,12 +78,6 @@ namespace Rg.Plugins.Popup.Services
                 if (stack.Count == 0)
                     throw new IndexOutOfRangeException("No Page in PopupStack");
                 return RemovePageAsync(stack[stack.Count - 1], animate);
-            }
-
-            public async Task PopAllAsync(bool animate = true)
-            {
-                while (stack.Count > 0)
-                    await PopAsync(animate);
             }
 
             public Task RemovePageAsync(PopupPage page, bool animate = true)

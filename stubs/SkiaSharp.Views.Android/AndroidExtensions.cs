@@ -1,4 +1,4 @@
-// Stand-in for the SkiaSharp.Views.Android conversion the Android head calls; the bitmap keeps the size, no pixels are copied.
+// Stand-in for the SkiaSharp.Views.Android conversion the Android head calls; no pixels are copied.
 namespace SkiaSharp.Views.Android
 {
     public static class AndroidExtensions

@@ -7,11 +7,11 @@ using Xamarin.Forms;
 
 namespace Syncfusion.SfDataGrid.XForms
 {
-    public enum ColumnSizer { None, Star, Auto, SizeToHeader, SizeToCells, LastColumnFill }
+    public enum ColumnSizer { None, Star, Auto, SizeToHeader }
 
-    public enum VerticalOverScrollMode { Bounce, None }
+    public enum VerticalOverScrollMode { None }
 
-    public enum SelectionMode { None, Single, SingleDeselect, Multiple }
+    public enum SelectionMode { None, SingleDeselect }
 
     public class Columns : ObservableCollection<GridColumn>
     {
@@ -31,9 +31,8 @@ namespace Syncfusion.SfDataGrid.XForms
         public object ItemsSource { get => GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
         public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
-        public SelectionMode SelectionMode { get; set; } = SelectionMode.Single;
+        public SelectionMode SelectionMode { get; set; }
         public ColumnSizer ColumnSizer { get; set; }
-        public double RowHeight { get; set; } = 48;
 
         public Columns Columns { get; } = new Columns();
         public DataGridStyle GridStyle { get; set; } = new DataGridStyle();
@@ -52,6 +51,8 @@ namespace Syncfusion.SfDataGrid.XForms
         public event EventHandler<GridUnboundColumnEventArgs> QueryUnboundColumnValue;
         public event EventHandler<GridDoubleTappedEventArgs> GridDoubleTapped;
         public event EventHandler<GridLongPressedEventArgs> GridLongPressed;
+
+        private const double RowHeight = 48;
 
         private bool _syncing;
 

@@ -1,4 +1,4 @@
-// Stand-in for the Xamarin.Essentials members the app calls; what it is given is kept so a caller can read it back.
+// Stand-in for the Xamarin.Essentials members the app calls; the launcher and the clipboard keep what they were given.
 using System;
 using System.IO;
 using System.Collections.Generic;
@@ -87,18 +87,9 @@ namespace Xamarin.Essentials
 
     public static class Preferences
     {
-        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
-
         public static bool Get(string key, bool defaultValue)
         {
-            lock (values)
-                return values.TryGetValue(key, out object value) && value is bool b ? b : defaultValue;
-        }
-
-        public static void Set(string key, bool value)
-        {
-            lock (values)
-                values[key] = value;
+            return defaultValue;
         }
     }
 
@@ -126,7 +117,7 @@ namespace Xamarin.Essentials
     {
         public static DevicePlatform Platform => DevicePlatform.Android;
 
-        public static string VersionString => Environment.OSVersion.Version.ToString();
+        public static string VersionString => global::Android.OS.Build.VERSION.Release;
     }
 
     public enum NetworkAccess

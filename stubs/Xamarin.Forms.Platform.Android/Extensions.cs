@@ -29,7 +29,9 @@ namespace Xamarin.Forms.Platform.Android
     {
         public static InputTypes ToInputType(this Keyboard self)
         {
-            return InputTypes.ClassText;
+            if (self == Keyboard.Numeric)
+                return InputTypes.ClassNumber;
+            return self == Keyboard.Url ? InputTypes.ClassText | InputTypes.TextVariationUri : InputTypes.ClassText;
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Xamarin.Forms Android renderer base classes the Android head derives from; they follow their element and draw nothing.
+// Stand-in for the Xamarin.Forms Android renderer base classes the Android head derives from; they draw nothing.
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -29,22 +29,11 @@ namespace Xamarin.Forms.Platform.Android
         {
         }
 
-        public TElement Element { get; private set; }
+        public TElement Element { get; }
 
         public AViewGroup ViewGroup => this;
 
         protected bool AutoPackage { get; set; } = true;
-
-        public void SetElement(TElement element)
-        {
-            TElement oldElement = Element;
-            if (oldElement != null)
-                oldElement.PropertyChanged -= OnElementPropertyChanged;
-            Element = element;
-            if (element != null)
-                element.PropertyChanged += OnElementPropertyChanged;
-            OnElementChanged(new ElementChangedEventArgs<TElement>(oldElement, element));
-        }
 
         public virtual SizeRequest GetDesiredSize(int widthConstraint, int heightConstraint)
         {
@@ -58,13 +47,6 @@ namespace Xamarin.Forms.Platform.Android
 
         protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && Element != null)
-                Element.PropertyChanged -= OnElementPropertyChanged;
-            base.Dispose(disposing);
         }
     }
 

@@ -9,7 +9,7 @@ namespace RoyalUtils
         public static class Messages
         {
             /// <summary>Sent when the app theme changes, so views restyle themselves</summary>
-            public const string ThemeChanged = "ThemeChanged";
+            public const string ThemeChanged = MelteNex.XF.Services.Message.ThemeChanged;
         }
     }
 }

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 namespace CytaTro.Utils.MimeRo
 {
     /// <summary>
-    /// The palettes the app builds its theme from. Their colour data is not part of this code, so
-    /// each palette starts without colours.
+    /// The palettes the app builds its theme from.
     /// </summary>
     public sealed class MimeRoStore
     {

@@ -1,5 +1,6 @@
 using AndroidX.Core.Content;
 using MelteNex.XF.Android;
+using MelteNex.XF.Views.Controls;
 using Xamarin.Forms;
 
 namespace MelteNex.XF.Themes
@@ -11,13 +12,8 @@ namespace MelteNex.XF.Themes
     {
         public static Color AppThemeColor => Color.FromUint((uint)ContextCompat.GetColor(ActivityHolder.r(), MelteNex.XF.Android.Resource.Color.app_theme));
 
-        public static Color BgColor1 => ResourceColor("PageBackgroundColor");
+        public static Color BgColor1 => UIConstants.HeaderBackgroundColor;
 
-        public static Color PrimaryColor => ResourceColor("CellBackgroundColor");
-
-        static Color ResourceColor(string key)
-        {
-            return Application.Current != null && Application.Current.Resources.TryGetValue(key, out var value) && value is Color color ? color : Color.Default;
-        }
+        public static Color PrimaryColor => UIConstants.CellBackgroundColor;
     }
 }

@@ -92,7 +92,6 @@ namespace MelteNex.XF
 			if (newVersion == null)
 				return Task.CompletedTask;
 
-			ZestHolder.Log($"Release notes {newVersion}: {oldVersion} -> {shownVersion}", severity: RoyalLogEntry.Severities.Information);
 			pendingVersion = newVersion;
 			return App.CurrentMasterDetailPage == null ? Task.CompletedTask : ShowPending();
 		}

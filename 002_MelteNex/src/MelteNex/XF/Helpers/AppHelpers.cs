@@ -4,19 +4,12 @@ using Xamarin.Essentials;
 
 namespace MelteNex.XF.Helpers
 {
-	/// <summary>Licence state of the app; the app is not the pro version unless it is set so.</summary>
+	/// <summary>Licence state of the app; the app is not the pro version.</summary>
 	public static class ProHelper
 	{
-		private static bool isPro;
-
 		public static bool IsPro()
 		{
-			return isPro;
-		}
-
-		internal static void SetPro(bool value)
-		{
-			isPro = value;
+			return false;
 		}
 	}
 

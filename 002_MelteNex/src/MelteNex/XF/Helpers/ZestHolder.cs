@@ -112,7 +112,7 @@ namespace TaltaBex
 	}
 
 	/// <summary>
-	/// Analytics: events reach App Center only while the user allows crash reports.
+	/// Analytics: events are sent only while the user allows crash reports.
 	/// </summary>
 	public interface IAppCenterService
 	{

@@ -11,10 +11,5 @@ namespace MelteNex.XF.Views
 			// Loads the compiled XAML; Title and Text bind to BindingContext.
 			InitializeComponent();
 		}
-
-		public TextPage(ViewModels.TextPageViewModel viewModel) : this()
-		{
-			BindingContext = viewModel;
-		}
 	}
 }

@@ -247,7 +247,7 @@ namespace MelteNex.XF.ViewModels.Settings
 		public RDPConnectionSettingsViewModel(MelteNex.XF.Settings.SettingsProviderBase settings)
 		{
 			this.settings = settings;
-			SelectTemplate = new SelectTemplateViewModel("RDSConnection", settings);
+			SelectTemplate = new SelectTemplateViewModel(nameof(TaltaBex.RoyalRDSConnection), settings);
 			OverrideDesktopSize = new OverrideDesktopSizeViewModel(settings);
 			OverrideColorDepth = new OverrideRDPColorDepthViewModel(settings);
 		}

@@ -1,4 +1,3 @@
-using MelteNex.XF.MarkupExtensions;
 using MelteNex.XF.Resources;
 using MelteNex.XF.ViewModels.Store;
 using Xamarin.Forms;
@@ -18,8 +17,8 @@ namespace MelteNex.XF.Views.Cells
         public static readonly BindableProperty FormattedTextColorProperty = BindableProperty.Create(nameof(FormattedTextColor), typeof(Color), typeof(TextPropertyCell), Color.Default);
 
         public static string MenuCopyText => Strings.Copy;
-        public static string MenuRevertText => new StringExtension { Text = nameof(MenuRevertText) }.ProvideValue(null);
-        public static string MenuUnrevertText => new StringExtension { Text = nameof(MenuUnrevertText) }.ProvideValue(null);
+        public static string MenuRevertText => Texts.GetString(nameof(MenuRevertText));
+        public static string MenuUnrevertText => Texts.GetString(nameof(MenuUnrevertText));
 
         public string Label
         {

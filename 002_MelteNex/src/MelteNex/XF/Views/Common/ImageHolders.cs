@@ -79,5 +79,5 @@ public static class WinchHolder
 
 public static class AccentColors
 {
-	public static Color r() => Application.Current.Resources.TryGetValue("CellBackgroundColor", out object color) ? (Color)color : Color.Default;
+	public static Color r() => MelteNex.XF.Views.Controls.UIConstants.CellBackgroundColor;
 }

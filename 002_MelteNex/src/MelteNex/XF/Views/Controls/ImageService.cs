@@ -39,7 +39,7 @@ namespace MelteNex.XF.Views.Controls
     public static class FileSystemDetail
     {
         /// <summary>
-        /// Whether the device reserves screen edges (iOS safe area).
+        /// Whether the device reserves screen edges (safe area).
         /// </summary>
         public static bool IsAtLeast(FileSystem feature) => feature == FileSystem.TrueSafeArea && Device.RuntimePlatform == Device.iOS;
     }
