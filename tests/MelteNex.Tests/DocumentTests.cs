@@ -86,6 +86,7 @@ namespace MelteNex.Tests
         {
             string path = WriteFile("path-doc.json", Encoding.UTF8.GetBytes(Json("PathDoc")));
             OpenWith(path);
+            Assert.Equal(path, App.locationArg);
             DallaRex doc = Document("PathDoc");
             Assert.NotNull(doc);
             Assert.Equal(path, doc.FileName);

@@ -94,36 +94,5 @@ namespace MelteNex.Tests
             Assert.Contains(memory.Entries, e => e.Message == warning);
             Assert.DoesNotContain(memory.Entries, e => e.Message == debug);
         }
-
-        [Fact]
-        public void LaunchFileActivityHandsThePathToTheApp()
-        {
-            string name = "Office " + Guid.NewGuid().ToString("N");
-            string path = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N") + ".json");
-            File.WriteAllText(path, "{\"Name\":\"" + name + "\",\"Objects\":[{\"Type\":\"Folder\",\"Name\":\"Servers\",\"Objects\":"
-                + "[{\"Type\":\"RemoteDesktopConnection\",\"Name\":\"Build server\",\"ComputerName\":\"127.0.0.1\"}]}]}");
-            var settings = Resolver.Resolve<SettingsProviderBase>();
-            try
-            {
-                var launch = new LaunchFileActivity { Intent = new Intent("android.intent.action.VIEW", Android.Net.Uri.Parse("file://" + path)) };
-                launch.PerformCreate(null);
-                Intent started = Assert.Single(launch.StartedActivities);
-
-                fixture.Activity.PerformNewIntent(started);
-                fixture.Activity.PerformResume();
-
-                Assert.Equal(path, App.locationArg);
-                var document = Assert.Single(Resolver.Resolve<RoyalStore>().DallaRexs, d => d.Name == name);
-                Assert.Equal(path, document.FileName);
-                Assert.Contains(settings.UserData.ProviderEntries.OfType<FileProviderEntry>(), e => e.Path == path);
-            }
-            finally
-            {
-                foreach (var entry in settings.UserData.ProviderEntries.OfType<FileProviderEntry>().Where(e => e.Path == path).ToList())
-                    settings.UserData.RemoveProviderEntry(entry);
-                settings.Write();
-                File.Delete(path);
-            }
-        }
     }
 }
