@@ -19,7 +19,7 @@ namespace MelteNex.XF.ViewModels.Settings
         public TerminalConnectionSettingsViewModel(SettingsProviderBase settings)
         {
             this.settings = settings;
-            SelectTemplate = new SelectTemplateViewModel("SSHTerminal Connection", settings);
+            SelectTemplate = new SelectTemplateViewModel(nameof(TaltaBex.RoyalSSHConnection), settings);
         }
 
         /// <summary>
