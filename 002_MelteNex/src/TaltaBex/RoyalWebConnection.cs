@@ -61,9 +61,9 @@ namespace TaltaBex
             return Resolver.Resolve<VariableReplacer>().Replace(URI, this, GetCredentialInfo(null), false);
         }
 
-        public Task<CredentialInfo> ShowCredentialPinDialog()
+        public async Task<CredentialInfo> ShowCredentialPinDialog()
         {
-            return GetEffectiveCredential(false, string.Empty, true);
+            return await GetEffectiveCredential(false, string.Empty, true) ?? new CredentialInfo(System.Guid.Empty, false);
         }
     }
 }

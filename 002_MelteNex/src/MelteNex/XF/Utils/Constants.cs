@@ -10,10 +10,10 @@ namespace MelteNex.XF.Utils
         public const string EMAIL_MAILTOFAILED = nameof(EMAIL_MAILTOFAILED);
         public const string EMAIL_NOEMAILACCOUNTCONFIGURED = nameof(EMAIL_NOEMAILACCOUNTCONFIGURED);
 
-        /// <summary>Object types as RoyalBase.ObjectType gives them</summary>
-        public const string kRoyalObjectTypeWindowsServices = nameof(RoyalWindowsServicesConnection);
-        public const string kRoyalObjectTypeWindowsEvents = nameof(RoyalWindowsEventsConnection);
-        public const string kRoyalObjectTypeWindowsProcesses = nameof(RoyalWindowsProcessesConnection);
+        /// <summary>Object types as RoyalBase.ObjectType gives them; the first three are the types the external launcher opens</summary>
+        public const string kRoyalObjectTypeWindowsServices = nameof(RoyalRDSConnection);
+        public const string kRoyalObjectTypeWindowsEvents = nameof(RoyalVNCConnection);
+        public const string kRoyalObjectTypeWindowsProcesses = nameof(RoyalSSHConnection);
         public const string kRoyalObjectTypeTerminalServices = nameof(RoyalTerminalServicesConnection);
         public const string kRoyalObjectTypeHyperV = nameof(RoyalHyperVConnection);
         public const string kRoyalObjectTypeVMware = nameof(RoyalVMwareConnection);
