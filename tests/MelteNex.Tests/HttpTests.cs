@@ -157,8 +157,8 @@ namespace MelteNex.Tests
             Assert.Equal("fast", Encoding.UTF8.GetString(result.Data));
         }
 
-        private static string Feed(int major, int minor, int build, int revision) =>
-            $"<?xml version=\"1.0\" encoding=\"utf-8\"?><VelneVia><DownloadUrl>https://example.invalid/setup-{major}.{minor}.exe</DownloadUrl>" +
+        private static string Feed(int major, int minor, int build, int revision, string host = "https://example.invalid/") =>
+            $"<?xml version=\"1.0\" encoding=\"utf-8\"?><VelneVia><DownloadUrl>{host}setup-{major}.{minor}.exe</DownloadUrl>" +
             $"<ReleaseNotes>notes {major}.{minor}</ReleaseNotes><Major>{major}</Major><Minor>{minor}</Minor>" +
             $"<Build>{build}</Build><MinorRevision>{revision}</MinorRevision></VelneVia>";
 
@@ -203,6 +203,33 @@ namespace MelteNex.Tests
             }
             Assert.Equal(2, queries.Count);
             Assert.All(queries, q => Assert.StartsWith("?r=", q));
+        }
+
+        [Fact]
+        public async Task UpdateDownloadWritesTheServedSetupFile()
+        {
+            byte[] setup = Encoding.UTF8.GetBytes("setup-5.2");
+            string host = null;
+            using var server = new LoopbackServer((c, _) => c.Request.Url.AbsolutePath switch
+            {
+                "/v5.xml" => LoopbackServer.Reply(c, Feed(5, 2, 500, 0, host)),
+                "/setup-5.2.exe" => LoopbackServer.Reply(c, setup),
+                _ => LoopbackServer.Reply(c, "missing", 404),
+            });
+            host = server.BaseUrl;
+            var manager = new UpdateManager(new Version(5, 1, 500, 0), server.BaseUrl + "v{0}.xml", server.BaseUrl + "beta{0}.xml");
+            var available = new TaskCompletionSource<VelneVia>(TaskCreationOptions.RunContinuationsAsynchronously);
+            var downloaded = new TaskCompletionSource<UpdateEventArgs>(TaskCreationOptions.RunContinuationsAsynchronously);
+            manager.UpdateAvailable += (s, e) => available.TrySetResult(e.VersionInfo);
+            manager.UpdateDownloadCompleted += (s, e) => downloaded.TrySetResult(e);
+            manager.UpdateDownloadFinished += (s, e) => downloaded.TrySetException(e.VersionInfo.LastException ?? new Exception("finished without a file"));
+
+            manager.CheckForUpdate(isManualCheck: true, includeBetaVersion: false, versionToSkip: 0);
+            manager.StartUpdateDownload(await available.Task.WaitAsync(Bound));
+            await downloaded.Task.WaitAsync(Bound);
+
+            Assert.Equal(setup, File.ReadAllBytes(manager.DownloadFileLocation));
+            File.Delete(manager.DownloadFileLocation);
         }
 
         [Fact]

@@ -24,19 +24,16 @@ namespace MelteNex.Tests
         private static readonly string[] ITermExtraSlots = { "Background Color", "Foreground Color", "Cursor Color",
             "Cursor Text Color", "Bold Color", "Selection Color", "Selected Text Color" };
 
-        private static string ITermFile(bool bothSpellings, string ansi4Red = "0")
+        private static string ITermFile()
         {
             var sb = new StringBuilder("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<!DOCTYPE plist PUBLIC \"-//Apple//DTD PLIST 1.0//EN\" " +
                 "\"http://www.apple.com/DTDs/PropertyList-1.0.dtd\">\n<plist version=\"1.0\">\n<dict>\n");
             var names = Enumerable.Range(0, 16).Select(i => $"Ansi {i} Color").Concat(ITermExtraSlots);
-            if (bothSpellings)
-            {
-                names = names.Concat(ITermExtraSlots.Select(n => n + " Color"));
-            }
             foreach (string name in names)
             {
-                sb.Append(name == "Ansi 4 Color" ? ITermEntry(name, ansi4Red, "0", "1")
+                sb.Append(name == "Ansi 4 Color" ? ITermEntry(name, "0", "0", "1")
                     : name == "Ansi 1 Color" ? ITermEntry(name, "1", "0.5", "0.2")
+                    : name == "Background Color" ? ITermEntry(name, "0", "0.5", "0")
                     : ITermEntry(name, "0.1", "0.1", "0.1")).Append('\n');
             }
             return sb.Append("</dict>\n</plist>\n").ToString();
@@ -45,10 +42,11 @@ namespace MelteNex.Tests
         [Fact]
         public void ITermPlistGivesComponentsInRedGreenBlueOrder()
         {
-            TerminalPalette palette = Import(new iTermColorsImporter(), ITermFile(bothSpellings: true));
+            TerminalPalette palette = Import(new iTermColorsImporter(), ITermFile());
 
             Assert.Equal("#0000FF", palette.Blue.DefaultColor);
             Assert.Equal("#FF8033", palette.Red.DefaultColor);
+            Assert.Equal("#008000", palette.Background.DefaultColor);
             Assert.Equal("#1A1A1A", palette.SelectionForeground.DefaultColor);
         }
 
@@ -68,15 +66,17 @@ namespace MelteNex.Tests
         }
 
         [Fact]
-        public void PuttyColoursGiveSlotsByIndex()
+        public void PuttyColoursGiveNormalAndBoldPairsInPuttyOrder()
         {
             string content = string.Join("\n", Enumerable.Range(0, 22).Select(i =>
-                $"Colour{i}=" + (i == 10 ? "0,0,238" : i == 18 ? "92,92,255" : $"{i},{i},{i}")));
+                $"Colour{i}=" + (i == 8 ? "187,0,0" : i == 14 ? "0,0,187" : i == 15 ? "85,85,255" : $"{i},{i},{i}")));
 
             TerminalPalette palette = Import(new PuTTYColorsImporter(), content);
 
-            Assert.Equal("#0000EE", palette.Blue.DefaultColor);
-            Assert.Equal("#5C5CFF", palette.BrightBlue.DefaultColor);
+            Assert.Equal("#BB0000", palette.Red.DefaultColor);
+            Assert.Equal("#0000BB", palette.Blue.DefaultColor);
+            Assert.Equal("#5555FF", palette.BrightBlue.DefaultColor);
+            Assert.Equal("#070707", palette.BrightBlack.DefaultColor);
             Assert.Equal("#010101", palette.BoldForeground.DefaultColor);
             Assert.Equal("#151515", palette.BrightWhite.DefaultColor);
         }

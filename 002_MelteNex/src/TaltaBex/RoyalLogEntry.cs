@@ -504,15 +504,15 @@ namespace TaltaBex
 		}
 
 		/// <summary>
-		/// Members take implicit values from Activity = 0 up to Verbose = 5, so inserting or
-		/// reordering members changes the number behind existing ones.
+		/// Ordered from the fewest entries to the most: an entry is kept when its severity is not
+		/// above the logging level. Members take implicit values from Activity = 0 up to Verbose = 5.
 		/// </summary>
 		public enum Severities
 		{
 			Activity,
-			Information,
-			Warning,
 			Error,
+			Warning,
+			Information,
 			Debug,
 			Verbose,
 			All

@@ -1,11 +1,13 @@
+using Xamarin.Essentials;
+
 namespace CytaTro.UpdateHandling
 {
     /// <summary>
-    /// Folders written with environment variables, expanded where they are used.
+    /// Folders of the running platform; a folder written with environment variables is expanded where it is used.
     /// </summary>
     public static class FilesystemPath
     {
-        public const string DownloadsFolderWindows = @"%USERPROFILE%\Downloads";
+        public static readonly string DownloadsFolderWindows = FileSystem.CacheDirectory;
 
         public const string DraroTecCachingPath = @"%ProgramData%\DraroTec";
     }

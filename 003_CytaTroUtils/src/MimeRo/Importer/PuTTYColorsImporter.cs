@@ -88,85 +88,85 @@ namespace CytaTro.Utils.MimeRo.Importer
                     },
                     Red = new Color
                     {
-                        DefaultColor = GetColor(colors, @"Colour7"),
+                        DefaultColor = GetColor(colors, @"Colour8"),
                         Name = @"Red",
                         TerminalMapping = @"Color 1"
                     },
                     Green = new Color
                     {
-                        DefaultColor = GetColor(colors, @"Colour8"),
+                        DefaultColor = GetColor(colors, @"Colour10"),
                         Name = @"Green",
                         TerminalMapping = @"Color 2"
                     },
                     Yellow = new Color
                     {
-                        DefaultColor = GetColor(colors, @"Colour9"),
+                        DefaultColor = GetColor(colors, @"Colour12"),
                         Name = @"Yellow",
                         TerminalMapping = @"Color 3"
                     },
                     Blue = new Color
                     {
-                        DefaultColor = GetColor(colors, @"Colour10"),
+                        DefaultColor = GetColor(colors, @"Colour14"),
                         Name = @"Blue",
                         TerminalMapping = @"Color 4"
                     },
                     Magenta = new Color
                     {
-                        DefaultColor = GetColor(colors, @"Colour11"),
+                        DefaultColor = GetColor(colors, @"Colour16"),
                         Name = @"Magenta",
                         TerminalMapping = @"Color 5"
                     },
                     Cyan = new Color
                     {
-                        DefaultColor = GetColor(colors, @"Colour12"),
+                        DefaultColor = GetColor(colors, @"Colour18"),
                         Name = @"Cyan",
                         TerminalMapping = @"Color 6"
                     },
                     White = new Color
                     {
-                        DefaultColor = GetColor(colors, @"Colour13"),
+                        DefaultColor = GetColor(colors, @"Colour20"),
                         Name = @"White",
                         TerminalMapping = @"Color 7"
                     },
                     BrightBlack = new Color
                     {
-                        DefaultColor = GetColor(colors, @"Colour14"),
+                        DefaultColor = GetColor(colors, @"Colour7"),
                         Name = @"BrightBlack",
                         TerminalMapping = @"Color 8"
                     },
                     BrightRed = new Color
                     {
-                        DefaultColor = GetColor(colors, @"Colour15"),
+                        DefaultColor = GetColor(colors, @"Colour9"),
                         Name = @"BrightRed",
                         TerminalMapping = @"Color 9"
                     },
                     BrightGreen = new Color
                     {
-                        DefaultColor = GetColor(colors, @"Colour16"),
+                        DefaultColor = GetColor(colors, @"Colour11"),
                         Name = @"BrightGreen",
                         TerminalMapping = @"Color 10"
                     },
                     BrightYellow = new Color
                     {
-                        DefaultColor = GetColor(colors, @"Colour17"),
+                        DefaultColor = GetColor(colors, @"Colour13"),
                         Name = @"BrightYellow",
                         TerminalMapping = @"Color 11"
                     },
                     BrightBlue = new Color
                     {
-                        DefaultColor = GetColor(colors, @"Colour18"),
+                        DefaultColor = GetColor(colors, @"Colour15"),
                         Name = @"BrightBlue",
                         TerminalMapping = @"Color 12"
                     },
                     BrightMagenta = new Color
                     {
-                        DefaultColor = GetColor(colors, @"Colour19"),
+                        DefaultColor = GetColor(colors, @"Colour17"),
                         Name = @"BrightMagenta",
                         TerminalMapping = @"Color 13"
                     },
                     BrightCyan = new Color
                     {
-                        DefaultColor = GetColor(colors, @"Colour20"),
+                        DefaultColor = GetColor(colors, @"Colour19"),
                         Name = @"BrightCyan",
                         TerminalMapping = @"Color 14"
                     },

@@ -173,43 +173,43 @@ namespace CytaTro.Utils.MimeRo.Importer
                     },
                     Background = new Color
                     {
-                        DefaultColor = valuePairs[@"Background Color Color"],
+                        DefaultColor = valuePairs[@"Background Color"],
                         Name = @"Background",
                         TerminalMapping = @"Background"
                     },
                     Foreground = new Color()
                     {
-                        DefaultColor = valuePairs[@"Foreground Color Color"],
+                        DefaultColor = valuePairs[@"Foreground Color"],
                         Name = @"Foreground",
                         TerminalMapping = @"Foreground"
                     },
                     CursorBackground = new Color()
                     {
-                        DefaultColor = valuePairs[@"Cursor Color Color"],
+                        DefaultColor = valuePairs[@"Cursor Color"],
                         Name = @"CursorBackground",
                         TerminalMapping = @"CursorColor"
                     },
                     CursorForeground = new Color()
                     {
-                        DefaultColor = valuePairs[@"Cursor Text Color Color"],
+                        DefaultColor = valuePairs[@"Cursor Text Color"],
                         Name = @"CursorForeground",
                         TerminalMapping = @"TextCursorColor"
                     },
                     BoldForeground = new Color()
                     {
-                        DefaultColor = valuePairs[@"Bold Color Color"],
+                        DefaultColor = valuePairs[@"Bold Color"],
                         Name = @"BoldForeground",
                         TerminalMapping = @"CustomBoldColor"
                     },
                     SelectionBackground = new Color()
                     {
-                        DefaultColor = valuePairs[@"Selection Color Color"],
+                        DefaultColor = valuePairs[@"Selection Color"],
                         Name = @"SelectionBackground",
                         TerminalMapping = @"SelectionBackground"
                     },
                     SelectionForeground = new Color()
                     {
-                        DefaultColor = valuePairs[@"Selected Text Color Color"],
+                        DefaultColor = valuePairs[@"Selected Text Color"],
                         Name = @"SelectionForeground",
                         TerminalMapping = @"SelectionColor"
                     }

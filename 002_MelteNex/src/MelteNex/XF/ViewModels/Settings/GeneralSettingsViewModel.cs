@@ -86,9 +86,9 @@ namespace MelteNex.XF.ViewModels.Settings
          LogLevelStrings = new[]
          {
             RoyalLogEntry.Severities.Activity.ToString(),
-            RoyalLogEntry.Severities.Information.ToString(),
-            RoyalLogEntry.Severities.Warning.ToString(),
             RoyalLogEntry.Severities.Error.ToString(),
+            RoyalLogEntry.Severities.Warning.ToString(),
+            RoyalLogEntry.Severities.Information.ToString(),
             RoyalLogEntry.Severities.Debug.ToString(),
             RoyalLogEntry.Severities.Verbose.ToString(),
          };
