@@ -23,8 +23,11 @@ namespace MelteNex.XF.Android
 
         public partial class Drawable
         {
+            public const int contour1 = 0x7f070002;
+            public const int navigation_arrow24x24 = 0x7f070003;
             public const int segemented_left_background = 0x7f070000;
             public const int segemented_right_background = 0x7f070001;
+            public const int user = 0x7f070004;
         }
 
         public partial class Id

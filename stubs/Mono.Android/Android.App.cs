@@ -156,13 +156,31 @@ namespace Android.Content
 
     public class ClipData : Java.Lang.Object
     {
-        ClipData()
+        readonly Item item;
+
+        ClipData(Item item)
         {
+            this.item = item;
         }
 
         public static ClipData NewPlainText(string label, string text)
         {
-            return new ClipData();
+            return new ClipData(new Item(text));
+        }
+
+        public Item GetItemAt(int index)
+        {
+            return item;
+        }
+
+        public class Item : Java.Lang.Object
+        {
+            public Item(string text)
+            {
+                Text = text;
+            }
+
+            public string Text { get; }
         }
     }
 

@@ -1,6 +1,10 @@
 // Stand-in for the Android view types the Android head calls; views keep their properties and children, nothing is drawn.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
 using Android.Content;
 using Android.Graphics;
 using Android.Util;
@@ -370,16 +374,47 @@ namespace Android.Views
         }
     }
 
+    /// <summary>Builds the views of a layout the app embeds as "layout/NAME.xml", NAME and view ids taken from the app's Resource class.</summary>
     public class LayoutInflater : Java.Lang.Object
     {
+        static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
+
+        readonly Context context;
+
         internal LayoutInflater(Context context)
         {
+            this.context = context;
         }
 
         public View Inflate(int resource, ViewGroup root)
         {
+            Assembly app = context.GetType().Assembly;
+            string name = ResourceFields(app, "Layout").FirstOrDefault(f => (int)f.GetValue(null) == resource)?.Name;
+            using Stream stream = name == null ? null : app.GetManifestResourceStream("layout/" + name + ".xml");
+            if (stream == null)
+                throw new System.IO.FileNotFoundException("layout resource " + resource);
+            View view = Create(XElement.Load(stream), app);
+            if (root == null)
+                return view;
+            root.AddView(view);
             return root;
         }
+
+        View Create(XElement element, Assembly app)
+        {
+            string typeName = element.Name.LocalName;
+            Type type = app.GetType(typeName) ?? typeof(View).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName.Substring(typeName.LastIndexOf('.') + 1) && typeof(View).IsAssignableFrom(t) && t.GetConstructor(new[] { typeof(Context) }) != null);
+            View view = (View)Activator.CreateInstance(type ?? (element.HasElements ? typeof(ViewGroup) : typeof(View)), context);
+            string id = (string)element.Attribute(AndroidNs + "id");
+            if (id != null)
+                view.Id = (int)ResourceFields(app, "Id").First(f => f.Name == id.Substring(id.IndexOf('/') + 1)).GetValue(null);
+            foreach (XElement child in element.Elements())
+                ((ViewGroup)view).AddView(Create(child, app));
+            return view;
+        }
+
+        static IEnumerable<FieldInfo> ResourceFields(Assembly app, string kind) =>
+            app.GetTypes().Where(t => t.Name == kind && t.DeclaringType?.Name == "Resource").SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.Static));
     }
 
     public sealed class Window : Java.Lang.Object

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace MelteNex.XF.Settings
 {
@@ -29,6 +30,7 @@ namespace MelteNex.XF.Settings
 
     public string this[string name]
     {
+      get => entries.FirstOrDefault(e => e.StartsWith(name + "\t"))?.Substring(name.Length + 1);
       set
       {
         entries.RemoveAll(e => e.StartsWith(name + "\t"));

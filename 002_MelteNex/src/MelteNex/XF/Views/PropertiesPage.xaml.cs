@@ -4,6 +4,7 @@ using Xamarin.Forms;
 using MelteNex.XF.Helpers;
 using MelteNex.XF.Services;
 using MelteNex.XF.ViewModels;
+using MelteNex.XF.ViewModels.Store;
 using MelteNex.XF.Views.Controls;
 using XLabs.Ioc;
 
@@ -87,7 +88,10 @@ namespace MelteNex.XF.Views
 
                 foreach (var item in group)
                 {
-                    section.Add(service.Create(item));
+                    var cell = service.Create(item);
+                    if (item is CategoryDataItem)
+                        cell.Tapped += (sender, e) => viewModel.ItemTapped.Execute(item.LabelText);
+                    section.Add(cell);
                 }
 
                 Table.Root.Add(section);

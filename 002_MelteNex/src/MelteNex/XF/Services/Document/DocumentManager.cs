@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using MelteNex.XF.Interfaces;
+using MelteNex.XF.Settings;
 using MelteNex.XF.ViewModels.Popups;
 using MelteNex.XF.Views.Popups;
 using Rg.Plugins.Popup.Services;
@@ -22,6 +23,10 @@ namespace MelteNex.XF.Services
 
         public static async Task<PasswordDialogValues> VerifyPassword(string name, Func<string, bool> verifyPassword)
         {
+            string remembered = Resolver.Resolve<SettingsProviderBase>().PasswordCache[name];
+            if (remembered != null && verifyPassword(remembered))
+                return new PasswordDialogValues { Password = remembered, RememberPassword = true };
+
             PasswordFormViewModel viewModel = new PasswordFormViewModel(verifyPassword) { Title = name };
             PopupPage page = new PopupPage(new PasswordFormView { BindingContext = viewModel }, viewModel);
             await PopupNavigation.Instance.PushAsync(page);

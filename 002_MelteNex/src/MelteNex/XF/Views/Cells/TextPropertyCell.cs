@@ -12,7 +12,6 @@ namespace MelteNex.XF.Views.Cells
         public static readonly BindableProperty LabelProperty = BindableProperty.Create(nameof(Label), typeof(string), typeof(TextPropertyCell), null);
         public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(TextPropertyCell), null);
         public static readonly BindableProperty ClipboardTextProperty = BindableProperty.Create(nameof(ClipboardText), typeof(string), typeof(TextPropertyCell), null);
-        public static readonly BindableProperty DefaultValueTextProperty = BindableProperty.Create(nameof(DefaultValueText), typeof(string), typeof(TextPropertyCell), null);
         public static readonly BindableProperty LabelColorProperty = BindableProperty.Create(nameof(LabelColor), typeof(Color), typeof(TextPropertyCell), Color.Default);
         public static readonly BindableProperty FormattedTextColorProperty = BindableProperty.Create(nameof(FormattedTextColor), typeof(Color), typeof(TextPropertyCell), Color.Default);
 
@@ -38,11 +37,7 @@ namespace MelteNex.XF.Views.Cells
             set => SetValue(ClipboardTextProperty, value);
         }
 
-        public string DefaultValueText
-        {
-            get => (string)GetValue(DefaultValueTextProperty);
-            set => SetValue(DefaultValueTextProperty, value);
-        }
+        public string DefaultValueText => ClipboardText;
 
         public Color LabelColor
         {
@@ -64,7 +59,6 @@ namespace MelteNex.XF.Views.Cells
         {
             Label = propertyItem.LabelText;
             Text = propertyItem.DataText;
-            DefaultValueText = propertyItem.DataText;
             ClipboardText = propertyItem.ClipboardText;
         }
     }
