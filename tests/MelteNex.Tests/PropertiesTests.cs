@@ -124,6 +124,12 @@ namespace MelteNex.Tests
             ((ITableViewController)page.FindByName<PropertiesTableView>("Table")).Model.RowSelected(category);
             var shown = WaitFor(() => Top != page ? Top as PropertiesPage : null);
             Assert.Equal(category.Text, ((PropertiesViewModel)shown.BindingContext).Category);
+
+            page.Navigation.PopAsync(false);
+            WaitFor(() => Top == page ? page : null);
+            ((ITableViewController)page.FindByName<PropertiesTableView>("Table")).Model.RowSelected(Cells(page).OfType<PropertySectionCell>().Last());
+            var all = (PropertiesViewModel)WaitFor(() => Top != page ? Top as PropertiesPage : null).BindingContext;
+            Assert.True(all.Properties.Count > 1);
         }
 
         static PasswordFormViewModel PasswordPopup() => PopupNavigation.Instance.PopupStack.LastOrDefault()?.BindingContext as PasswordFormViewModel;

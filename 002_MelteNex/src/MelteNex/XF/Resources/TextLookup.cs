@@ -102,7 +102,7 @@ namespace MelteNex.XF
         public static string OverrideDisplayDensity_Custom => Strings.RDPSettings_Custom;
         public static string OverrideDisplayDensity_Native => Texts.GetString(nameof(OverrideDisplayDensity_Native));
         public static string OverviewSectionAllCategories => Texts.GetString(nameof(OverviewSectionAllCategories));
-        public static string OverviewSectionCategories => Texts.GetString(nameof(OverviewSectionCategories));
+        public static string OverviewSectionCategories => Texts.GetString("AllProperties");
         public static string OverviewSectionCommon => Texts.GetString(nameof(OverviewSectionCommon));
         public static string SecureGatewayNotFound => Strings.Connect_SecureGatewayNotFoundError;
         public static string ServerLocalMachineName => Texts.GetString(nameof(ServerLocalMachineName));
