@@ -35,7 +35,7 @@ namespace MelteNex.XF.Helpers
         public static async Task<bool> ShowPinPopup(RoyalBase model)
         {
             var document = model.GetDocument();
-            var result = await DocumentManager.VerifyPassword(document.Name, p => document.SecurityInterface.VerifyPassword(document.LockdownPasswordHash, p));
+            var result = await DocumentManager.VerifyPassword(document.Name, p => document.SecurityInterface.VerifyPassword(document.LockdownPasswordHash, p), tryRemembered: false);
             if (result == null)
                 return false;
             document.LockdownPassword = result.Password;

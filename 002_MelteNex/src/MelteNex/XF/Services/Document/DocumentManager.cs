@@ -21,9 +21,9 @@ namespace MelteNex.XF.Services
             Resolver.Resolve<IFileChooser>().Open();
         }
 
-        public static async Task<PasswordDialogValues> VerifyPassword(string name, Func<string, bool> verifyPassword)
+        public static async Task<PasswordDialogValues> VerifyPassword(string name, Func<string, bool> verifyPassword, bool tryRemembered = true)
         {
-            string remembered = Resolver.Resolve<SettingsProviderBase>().PasswordCache[name];
+            string remembered = tryRemembered ? Resolver.Resolve<SettingsProviderBase>().PasswordCache[name] : null;
             if (remembered != null && verifyPassword(remembered))
                 return new PasswordDialogValues { Password = remembered, RememberPassword = true };
 
