@@ -567,7 +567,7 @@ internal class DynamicFolderScriptRunner
 		SerializableDictionary<string, string> notificationData = e.DraroTecRequest.RequestArguments;
 
 		// Find corresponding dynamic object in database
-		Guid resultCredentialId = Guid.Parse(notificationData[StringResources.Lookup(69078)]);
+		Guid resultCredentialId = Guid.Parse(notificationData[executeScriptParameterDynamicCredentialId]);
 		RoyalDynamicCredential credential = royalStore?.GetObjectByID(resultCredentialId) as RoyalDynamicCredential;
 		// A reply naming another credential produces a cancelled CredentialInfo with an error
 		// instead of an exception.
@@ -577,7 +577,7 @@ internal class DynamicFolderScriptRunner
 			return new CredentialInfo(credentialId, true, new ArgumentException("Dynamic credential is not between objects."));
 		}
 
-		Guid dynamicFolderId = Guid.Parse(notificationData[StringResources.Lookup(68881)]);
+		Guid dynamicFolderId = Guid.Parse(notificationData[executeScriptParameterObjectId]);
 		RoyalBase resultObject = royalStore?.GetObjectByID(dynamicFolderId);
 
 		// Abort if result of server script does not match corresponding dynamic folder
@@ -681,7 +681,7 @@ internal class DynamicFolderScriptRunner
 	private QuasaVanDocument RenderDynamicFolderFromEventArgs(DraroTecEventArgs e)
 	{
 		// Find corresponding dynamic object in database
-		Guid folderGuid = Guid.Parse(e.DraroTecRequest.RequestArguments[StringResources.Lookup(69863)]);
+		Guid folderGuid = Guid.Parse(e.DraroTecRequest.RequestArguments[executeScriptParameterObjectId]);
 		RoyalDynamicFolder folder = royalStore.GetObjectByID(folderGuid) as RoyalDynamicFolder;
 		// The folder is looked up from the ID in the reply, not taken from the caller. A folder
 		// that is no longer loading gets null here, for example after CancelFolderScript has
@@ -692,21 +692,21 @@ internal class DynamicFolderScriptRunner
 			return null;
 		}
 
-		// IsLoading is cleared before the command and state checks, so a rejected or failed answer
+		// IsLoading is cleared before the state and command checks, so a failed or rejected answer
 		// still ends the loading state.
 		folder.IsLoading = false;
-
-		// Abort if the answer doesn't belong to the expected command
-		if (e.DraroTecRequest.RequestCommand != StringResources.Lookup(69886))
-		{
-			return null;
-		}
 
 		if (e.DraroTecResponse.State != ResponseStates.State_Success)
 		{
 			SerializableException serverException = e.DraroTecResponse.RequestException;
 			throw CreateScriptFailedException(StringResources.Lookup(69851), 1, e.DraroTecResponse.TracingMessage, string.Empty,
 				serverException == null ? null : serverException.ToException(), folder);
+		}
+
+		// Abort if the answer doesn't belong to the expected command
+		if (e.DraroTecRequest.RequestCommand != StringResources.Lookup(69886))
+		{
+			return null;
 		}
 
 		// Evaluate server result

@@ -1,3 +1,6 @@
+using System;
+using System.Threading.Tasks;
+
 namespace TaltaBex
 {
     public class RoyalDynamicFolder : RoyalFolder
@@ -15,6 +18,11 @@ namespace TaltaBex
         public void ClearDynamicFolder()
         {
             Clear();
+        }
+
+        public override async Task<CredentialInfo> GetEffectiveCredential(bool promptIfMissing, string context, bool resolveDynamic)
+        {
+            return await base.GetEffectiveCredential(promptIfMissing, context, resolveDynamic) ?? new CredentialInfo(Guid.Empty, false);
         }
     }
 }

@@ -247,22 +247,6 @@ public class DocStoreHelper
 		{
 			RequestId = ((e == null) ? null : e.DraroTecRequest?.ID) ?? Guid.Empty
 		};
-		if (e.DraroTecResponse["Module"] == "DallaRexStore")
-		{
-			docStoreEventArgs.Action = DocStoreAction.Action.Load;
-			action = DocStoreAction.Action.Load;
-		}
-		else
-		{
-			if (e.DraroTecResponse["Module"] != "DallaRexStoreSave")
-			{
-				// This throw is outside the try below, so it leaves the handler instead of being
-				// reported through DocumentContentReceived.
-				throw new DocStoreException("Unrecognized Action: " + e.DraroTecResponse["Module"]);
-			}
-			docStoreEventArgs.Action = DocStoreAction.Action.Save;
-			action = DocStoreAction.Action.Save;
-		}
 		if (e.DraroTecResponse.State == ResponseStates.State_ModuleMissingError)
 		{
 			docStoreEventArgs.Exception = new DocStoreException("\n\nYou need the DraroTec Module \"DallaRexStore\" to use this feature. Please go to https://docs.example/document-store for further information.", Missing: true);
@@ -281,6 +265,22 @@ public class DocStoreHelper
 				DocumentContentReceived(this, docStoreEventArgs);
 			}
 			return;
+		}
+		if (e.DraroTecResponse["Module"] == "DallaRexStore")
+		{
+			docStoreEventArgs.Action = DocStoreAction.Action.Load;
+			action = DocStoreAction.Action.Load;
+		}
+		else
+		{
+			if (e.DraroTecResponse["Module"] != "DallaRexStoreSave")
+			{
+				// This throw is outside the try below, so it leaves the handler instead of being
+				// reported through DocumentContentReceived.
+				throw new DocStoreException("Unrecognized Action: " + e.DraroTecResponse["Module"]);
+			}
+			docStoreEventArgs.Action = DocStoreAction.Action.Save;
+			action = DocStoreAction.Action.Save;
 		}
 		try
 		{

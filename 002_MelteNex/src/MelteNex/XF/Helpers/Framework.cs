@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using MelteNex.XF.ViewModels;
+using TaltaBex;
 using Xamarin.Forms;
 
 namespace MelteNex.XF
@@ -25,10 +26,12 @@ namespace MelteNex.XF
 			}
 		}
 
-		/// <summary>Drops the cached children, so the list is rebuilt when it is read next</summary>
+		/// <summary>Drops the cached children, so the list is rebuilt when it is read next, and takes the loading state of a dynamic folder</summary>
 		public static void RefreshDocumentTree(DocNavigationViewModel viewModel)
 		{
 			viewModel.Children = null;
+			if (viewModel.Model is RoyalDynamicFolder df)
+				viewModel.DynamicFolderIsReloading = df.IsLoading;
 		}
 
 		public static class PageNavigation

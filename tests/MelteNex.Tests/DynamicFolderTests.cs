@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Android.Content;
+using MelteNex.XF;
+using MelteNex.XF.Android;
+using MelteNex.XF.Interfaces;
+using MelteNex.XF.Providers.DocumentStoreProvider;
+using MelteNex.XF.Resources;
+using MelteNex.XF.Resx;
+using MelteNex.XF.Settings;
+using MelteNex.XF.ViewModels;
+using TaltaBex;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using XLabs.Ioc;
+using Xunit;
+
+namespace MelteNex.Tests
+{
+    [Collection("App")]
+    public class DynamicFolderTests
+    {
+        readonly AppFixture app;
+
+        public DynamicFolderTests(AppFixture app)
+        {
+            this.app = app;
+        }
+
+        static string Children(params string[] names) =>
+            "{ \"Objects\": [" + string.Join(",", names.Select(n => "{ \"Type\": \"TerminalConnection\", \"Name\": \"" + n + "\", \"ComputerName\": \"" + n + ".example\" }")) + "] }";
+
+        static string Escape(string json) => json.Replace("\"", "\\\"");
+
+        DocNavigationViewModel OpenDocument(string name)
+        {
+            string json = "{ \"Name\": \"" + name + "\", \"Objects\": [" +
+                "{ \"Type\": \"DraroTec\", \"Name\": \"Endpoint\", \"ExternalName\": \"endpoint\", \"ComputerName\": \"127.0.0.1\", \"Port\": 1 }," +
+                "{ \"Type\": \"DynamicFolder\", \"Name\": \"Local\", \"ScriptInterpreter\": \"server\", \"Script\": \"" + Escape(Children("First")) + "\" }," +
+                "{ \"Type\": \"DynamicFolder\", \"Name\": \"Managed\", \"ScriptInterpreter\": \"powershell\", \"ManagementEndpointID\": \"endpoint\", \"Script\": \"Get-Folder\" } ] }";
+            string path = Path.Combine(app.DataFolder, name + ".json");
+            File.WriteAllText(path, json);
+            var launcher = new LaunchFileActivity { Intent = new Intent("android.intent.action.VIEW", Android.Net.Uri.Parse(new Uri(path).AbsoluteUri)) };
+            launcher.PerformCreate(null);
+            app.Activity.PerformNewIntent(launcher.StartedActivities.Single());
+            app.Activity.PerformResume();
+            var list = (RootNavigationViewModel)((NavigationPage)App.CurrentMasterDetailPage.Flyout).RootPage.BindingContext;
+            return list.Children.Single(c => c.Model.Name == name);
+        }
+
+        static DocNavigationViewModel Item(DocNavigationViewModel document, string name) => document.Children.Single(c => c.Model.Name == name);
+
+        static void Reload(DocNavigationViewModel item)
+        {
+            item.ReloadDynamicFolderCommand.Execute(null);
+            for (int i = 0; i < 100 && item.DynamicFolderIsReloading; i++)
+                Thread.Sleep(100);
+            Assert.False(item.DynamicFolderIsReloading);
+        }
+
+        static List<AlertArguments> Alerts()
+        {
+            var alerts = new List<AlertArguments>();
+            Application.Current.MainPage.IsPlatformEnabled = true;
+            MessagingCenter.Subscribe<Page, AlertArguments>(alerts, Page.AlertSignalName, (page, args) =>
+            {
+                lock (alerts)
+                    alerts.Add(args);
+            });
+            return alerts;
+        }
+
+        static AlertArguments WaitForAlert(List<AlertArguments> alerts, string title)
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                lock (alerts)
+                {
+                    AlertArguments alert = alerts.FirstOrDefault(a => a.Title == title);
+                    if (alert != null)
+                        return alert;
+                }
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException("no alert " + title);
+        }
+
+        [Fact]
+        public void FolderWithoutCredentialReloadsItsChildren()
+        {
+            DocNavigationViewModel folder = Item(OpenDocument("NoCredentialDoc"), "Local");
+            Assert.Null(folder.Model.GetEffectiveCredential());
+            Reload(folder);
+            Assert.Equal(new[] { "First" }, folder.Children.Select(c => c.DisplayName));
+        }
+
+        [Fact]
+        public void SecondReloadRunsTheScriptAgain()
+        {
+            DocNavigationViewModel folder = Item(OpenDocument("ReloadTwiceDoc"), "Local");
+            Reload(folder);
+            ((RoyalDynamicFolder)folder.Model).ScriptContent = Children("Second", "Third");
+            Reload(folder);
+            Assert.Equal(new[] { "Second", "Third" }, folder.Children.Select(c => c.DisplayName));
+        }
+
+        [Fact]
+        public void FolderWithAManagementEndpointShowsTheFailedSend()
+        {
+            List<AlertArguments> alerts = Alerts();
+            DocNavigationViewModel folder = Item(OpenDocument("ManagedDoc"), "Managed");
+            Reload(folder);
+            Assert.Equal(Intl.DynamicFolder_UnableLoad, WaitForAlert(alerts, Intl.Main_Error).Message);
+            Assert.False(((RoyalDynamicFolder)folder.Model).IsLoading);
+        }
+
+        [Fact]
+        public void SavedStoreEntryEndsInTheStoreErrorAtTheStart()
+        {
+            List<AlertArguments> alerts = Alerts();
+            RoyalBase endpoint = Item(OpenDocument("StoreEndpointDoc"), "Endpoint").Model;
+            var files = Resolver.Resolve<IFileOperations>();
+            var saved = Resolver.Resolve<SettingsProviderBase>();
+            var data = new SettingsData { ReleaseNotesShown = saved.UserData.ReleaseNotesShown };
+            data.ProviderEntries.Add(new DocumentStoreProviderEntry { DocumentProviderId = endpoint.ID, Guid = Guid.NewGuid().ToString(), Name = "Stored" });
+            File.WriteAllText(Path.Combine(files.DocumentDir, "Settings.xml"), saved.XmlSerialize(data));
+
+            var settings = new SettingsProvider(files);
+            Assert.True(Task.Run(settings.Init).Wait(TimeSpan.FromSeconds(20)));
+            Assert.Empty(settings.UserData.ProviderEntries);
+            WaitForAlert(alerts, RoyalMobileResource.DocumentStoreToastTitle);
+        }
+    }
+}
