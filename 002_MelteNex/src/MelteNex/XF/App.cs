@@ -51,6 +51,7 @@ namespace MelteNex.XF
 				Flyout = new NavigationPage(ViewFactory.CreatePage(root)) { Title = root.DisplayName },
 				Detail = new NavigationPage(ViewFactory.CreatePage(new StartViewModel()))
 			};
+			PlatformServices.ShowPending();
 			await ShowMessage.ShowPending();
 		}
 
@@ -76,9 +77,27 @@ namespace MelteNex.XF
 
 	public class AppPlatformServices
 	{
+		private Action pendingAlerts;
+
 		public void ShowAlert(string message, string title, string button)
 		{
-			Device.BeginInvokeOnMainThread(async () => await Application.Current.MainPage.DisplayAlert(title, message, button));
+			Device.BeginInvokeOnMainThread(async () =>
+			{
+				if (Application.Current.MainPage == null)
+				{
+					pendingAlerts += () => ShowAlert(message, title, button);
+					return;
+				}
+				await Application.Current.MainPage.DisplayAlert(title, message, button);
+			});
+		}
+
+		/// <summary>Shows alerts that came up before the main page existed</summary>
+		internal void ShowPending()
+		{
+			Action alerts = pendingAlerts;
+			pendingAlerts = null;
+			alerts?.Invoke();
 		}
 
 		public Task<bool> ShowAlertAsync(string title, string message, string accept, string cancel)
