@@ -10,16 +10,15 @@ namespace MelteNex.XF.Utils
         public const string EMAIL_MAILTOFAILED = nameof(EMAIL_MAILTOFAILED);
         public const string EMAIL_NOEMAILACCOUNTCONFIGURED = nameof(EMAIL_NOEMAILACCOUNTCONFIGURED);
 
-        /// <summary>Object types as RoyalBase.ObjectType gives them; the first three are the types the external launcher opens</summary>
-        public const string kRoyalObjectTypeWindowsServices = nameof(RoyalRDSConnection);
-        public const string kRoyalObjectTypeWindowsEvents = nameof(RoyalVNCConnection);
-        public const string kRoyalObjectTypeWindowsProcesses = nameof(RoyalSSHConnection);
+        /// <summary>Object types as RoyalBase.ObjectType gives them</summary>
+        public const string kRoyalObjectTypeWindowsServices = nameof(RoyalWindowsServicesConnection);
+        public const string kRoyalObjectTypeWindowsEvents = nameof(RoyalWindowsEventsConnection);
+        public const string kRoyalObjectTypeWindowsProcesses = nameof(RoyalWindowsProcessesConnection);
         public const string kRoyalObjectTypeTerminalServices = nameof(RoyalTerminalServicesConnection);
         public const string kRoyalObjectTypeHyperV = nameof(RoyalHyperVConnection);
         public const string kRoyalObjectTypeVMware = nameof(RoyalVMwareConnection);
         public const string kRoyalObjectTypeVIServer = nameof(RoyalVMwareConnection);
         public const string kRoyalObjectTypePowerShell = nameof(RoyalPowerShellConnection);
-        public const string kRoyalObjectTypeCredential = nameof(RoyalCredential);
         public const string kRoyalObjectTypeSecureGatewayRDPConnection = nameof(RoyalWebConnection);
 
         /// <summary>An ad hoc connection keeps the source's name unless that name is taken</summary>

@@ -44,8 +44,9 @@ namespace MelteNex.XF.ViewModels
         ICommand itemTapped;
         ICommand startCommand;
 
+        readonly string[] launched = new string[] { nameof(RoyalRDSConnection), nameof(RoyalVNCConnection), nameof(RoyalSSHConnection) };
         readonly string[] windows = new string[] { Constants.kRoyalObjectTypeWindowsServices, Constants.kRoyalObjectTypeWindowsEvents, Constants.kRoyalObjectTypeWindowsProcesses };
-        readonly string[] managementOnly = new string[] { Constants.kRoyalObjectTypeTerminalServices, Constants.kRoyalObjectTypeHyperV, Constants.kRoyalObjectTypeVMware, Constants.kRoyalObjectTypeVIServer, Constants.kRoyalObjectTypePowerShell, Constants.kRoyalObjectTypeCredential };
+        readonly string[] managementOnly = new string[] { Constants.kRoyalObjectTypeTerminalServices, Constants.kRoyalObjectTypeHyperV, Constants.kRoyalObjectTypeVMware, Constants.kRoyalObjectTypeVIServer, Constants.kRoyalObjectTypePowerShell };
 
         public PropertiesViewModel(RoyalBase model, string categoryName = null)
         {
@@ -98,9 +99,9 @@ namespace MelteNex.XF.ViewModels
             if (m == null)
                 return false;
 
-            // Listed types can connect unless they are templates. Otherwise only a credential with
-            // a non-empty URL can connect.
-            if (windows.Contains(Model.ObjectType) || managementOnly.Contains(Model.ObjectType))
+            // Listed types and web connections can connect unless they are templates. Otherwise
+            // only a credential with a non-empty URL can connect.
+            if (launched.Contains(Model.ObjectType) || windows.Contains(Model.ObjectType) || managementOnly.Contains(Model.ObjectType) || Model is RoyalWebConnection)
             {
                 if (!((RoyalConnection)Model).IsConnectionTemplate)
                     return true;
@@ -130,9 +131,8 @@ namespace MelteNex.XF.ViewModels
 
             // Temporary mode starts before any checks. The early returns below leave it begun.
             c.BeginTemporaryMode();
-            // Types in this list go to the external launcher and are matched before the
-            // type-specific branches below.
-            if (windows.Contains(c.ObjectType))
+            // Types in this list go to the external launcher.
+            if (launched.Contains(c.ObjectType))
             {
                 if (!await c.CheckRequirements())
                     return;
