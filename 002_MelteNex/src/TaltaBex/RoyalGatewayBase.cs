@@ -26,8 +26,11 @@ namespace TaltaBex
 
         public override CredentialInfo GetEffectiveCredential(bool promptIfMissing = false, string context = "")
         {
-            return ResolveCredential(SecureGatewayCredentialMode, SecureGatewayCredentialID, SecureGatewayCredentialName, SecureGatewayUsername, SecureGatewayPassword);
+            return ResolveCredential(ConnectionCredentialMode(SecureGatewayCredentialMode), SecureGatewayCredentialID, SecureGatewayCredentialName, SecureGatewayUsername, SecureGatewayPassword);
         }
+
+        /// <summary>Gateway modes count 1 = user/password, 2 = by ID, 3 = by name; ResolveCredential counts from 1 = parent</summary>
+        protected static int ConnectionCredentialMode(int gatewayMode) => gatewayMode > 0 ? gatewayMode + 1 : 0;
     }
 
     public class RoyalSecureGateway : RoyalGatewayBase
@@ -58,7 +61,7 @@ namespace TaltaBex
 
         public override CredentialInfo GetEffectiveCredential(bool promptIfMissing = false, string context = "")
         {
-            return ResolveCredential(DraroTecCredentialMode, DraroTecCredentialID, DraroTecCredentialName, DraroTecUsername, DraroTecPassword);
+            return ResolveCredential(ConnectionCredentialMode(DraroTecCredentialMode), DraroTecCredentialID, DraroTecCredentialName, DraroTecUsername, DraroTecPassword);
         }
     }
 

@@ -112,7 +112,7 @@ namespace LorroFen.BrowserExtensions
 
         private static string GetJsonScript(string loginInformationJson, int delayInMilliseconds)
         {
-            var jsonScript = string.Format("var jsonData = '{0}';", loginInformationJson);
+            var jsonScript = string.Format("var jsonData = '{0}';", loginInformationJson.Replace("\\", "\\\\").Replace("'", "\\'"));
 
             // With a delay of 500, " setTimeout(function() { ProcessJsonData(jsonData); }, 500);"
             // is appended. A delay of zero or less only declares jsonData and schedules nothing.

@@ -36,6 +36,7 @@ namespace MelteNex.XF
 			Resources.MergedDictionaries.Add(new ColorsAndroidLight());
 
 			IoCConfig.RegisterTypes();
+			Resolver.Resolve<TunnelConnectionHandler>();
 			Images.Init();
 			Resolver.Resolve<PaletteThemeManager>().ApplyTheme(RequestedTheme == OSAppTheme.Dark ? OSAppTheme.Dark : OSAppTheme.Light);
 			Start();

@@ -22,6 +22,23 @@ namespace MelteNex.XF.Services
 			return Detail.PushAsync(ViewFactory.CreatePage(viewModel), animated);
 		}
 
+		/// <summary>Completes when the page of the view model is popped off the detail navigation</summary>
+		public static Task PoppedAsync(object viewModel)
+		{
+			var popped = new TaskCompletionSource<bool>();
+			var detail = (NavigationPage)App.CurrentMasterDetailPage.Detail;
+			EventHandler<NavigationEventArgs> handler = null;
+			handler = (sender, e) =>
+			{
+				if (e.Page.BindingContext != viewModel)
+					return;
+				detail.Popped -= handler;
+				popped.TrySetResult(true);
+			};
+			detail.Popped += handler;
+			return popped.Task;
+		}
+
 		public static Task PushModalAsync(object viewModel, bool animated)
 		{
 			return Detail.PushModalAsync(ViewFactory.CreatePage(viewModel), animated);

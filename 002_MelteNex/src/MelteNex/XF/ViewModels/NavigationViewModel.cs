@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using MelteNex.XF.Connections;
 using MelteNex.XF.Services;
 using TaltaBex;
 
@@ -15,7 +16,18 @@ namespace MelteNex.XF.ViewModels
 
 	public static class ViewModelNavigation
 	{
-		public static Task Launch(this ViewModel viewModel, bool animated) => Navigation.NavigateTo(viewModel, animated);
+		/// <summary>A connection is prepared and started once its page shows, and the task ends when the page is left</summary>
+		public static async Task Launch(this ViewModel viewModel, bool animated)
+		{
+			await Navigation.NavigateTo(viewModel, animated);
+			if (viewModel is ConnectionViewModel connection)
+			{
+				Task left = Navigation.PoppedAsync(viewModel);
+				await connection.PrepareConnection(true);
+				await connection.ConnectAsync();
+				await left;
+			}
+		}
 
 		public static Task DisplayPopup(this ViewModel viewModel, bool animated) => Navigation.PushModalAsync(viewModel, animated);
 
