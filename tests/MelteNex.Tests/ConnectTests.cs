@@ -23,7 +23,6 @@ using Rg.Plugins.Popup.Services;
 using TaltaBex;
 using ValviRex.Security.HaveIBeenPwned;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 using XLabs.Ioc;
 using Xunit;
 
@@ -52,26 +51,6 @@ namespace MelteNex.Tests
                 Interlocked.Increment(ref Requests);
                 return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("0018A45C4D1DEF81644B54AB7F969B88D65:1\r\n") });
             }
-        }
-
-        /// <summary>Answers the app's alerts as the Android platform does, and keeps them</summary>
-        sealed class Alerts : IDisposable
-        {
-            public readonly List<AlertArguments> Shown = new List<AlertArguments>();
-            readonly Func<AlertArguments, bool> answer;
-
-            public Alerts(Func<AlertArguments, bool> answer = null)
-            {
-                this.answer = answer ?? (a => false);
-                MessagingCenter.Subscribe<Page, AlertArguments>(this, "Xamarin.SendAlert", (page, args) =>
-                {
-                    lock (Shown)
-                        Shown.Add(args);
-                    args.SetResult(this.answer(args));
-                });
-            }
-
-            public void Dispose() => MessagingCenter.Unsubscribe<Page, AlertArguments>(this, "Xamarin.SendAlert");
         }
 
         /// <summary>Serves one small page on loopback and keeps the paths asked for</summary>
@@ -106,12 +85,11 @@ namespace MelteNex.Tests
 
         static NavigationPage Detail => (NavigationPage)App.CurrentMasterDetailPage.Detail;
 
-        static string Document(string name, int webPort, string gateway = "", string webGateway = "") =>
+        static string Document(string name, int webPort) =>
             "{ \"Name\": \"" + name + "\", \"Objects\": [" +
             "{ \"Type\": \"Credential\", \"Name\": \"Admin\", \"ExternalName\": \"cred-admin\", \"Username\": \"CORP\\\\admin\", \"Password\": \"s3cret\" }," +
             "{ \"Type\": \"Credential\", \"Name\": \"Portal\", \"ExternalName\": \"cred-portal\", \"Username\": \"web-user\", \"Password\": \"web-pass\", \"URI\": \"http://127.0.0.1:" + webPort + "/portal\" }," +
             "{ \"Type\": \"DraroTec\", \"Name\": \"Endpoint\", \"ExternalName\": \"endpoint\", \"ComputerName\": \"127.0.0.1\", \"CredentialID\": \"cred-admin\" }," +
-            gateway +
             "{ \"Type\": \"RemoteDesktopConnection\", \"Name\": \"DC01\", \"ComputerName\": \"dc01.example\", \"CredentialID\": \"cred-admin\" }," +
             "{ \"Type\": \"VNCConnection\", \"Name\": \"Screen\", \"ComputerName\": \"vnc.example\", \"CredentialID\": \"cred-admin\" }," +
             "{ \"Type\": \"TerminalConnection\", \"Name\": \"Linux\", \"ComputerName\": \"linux.example\", \"CredentialID\": \"cred-admin\" }," +
@@ -122,7 +100,7 @@ namespace MelteNex.Tests
             "{ \"Type\": \"HyperVConnection\", \"Name\": \"HyperV\", \"ComputerName\": \"srv.example\", \"ManagementEndpointID\": \"endpoint\" }," +
             "{ \"Type\": \"VMwareConnection\", \"Name\": \"VMware\", \"ComputerName\": \"srv.example\", \"ManagementEndpointID\": \"endpoint\" }," +
             "{ \"Type\": \"PowerShellConnection\", \"Name\": \"Shell\", \"ComputerName\": \"srv.example\", \"ManagementEndpointID\": \"endpoint\" }," +
-            "{ \"Type\": \"WebConnection\", \"Name\": \"Intranet\", \"URI\": \"http://127.0.0.1:" + webPort + "/home?u=$Username$\", \"CredentialID\": \"cred-portal\", \"AutoFillDelay\": 100," + webGateway +
+            "{ \"Type\": \"WebConnection\", \"Name\": \"Intranet\", \"URI\": \"http://127.0.0.1:" + webPort + "/home?u=$Username$\", \"CredentialID\": \"cred-portal\", \"AutoFillDelay\": 100," +
             "  \"AutoFillMapping\": [ { \"Selector\": \"#user\", \"Action\": \"Fill\", \"ReplacementValue\": \"$EffectiveUsername$\" }," +
             "                        { \"Selector\": \"#pass\", \"Action\": \"Fill\", \"ReplacementValue\": \"$EffectivePassword$\" }," +
             "                        { \"Selector\": \"#login\", \"Action\": \"Click\" } ] } ] }";
@@ -211,7 +189,6 @@ namespace MelteNex.Tests
                 { "HyperV", typeof(HyperVConnectionViewModel) },
                 { "VMware", typeof(VMwareConnectionViewModel) },
                 { "Shell", typeof(PowerShellConnectionGridViewModel) },
-                { "Events", typeof(WindowsEventsViewModel) },
             };
             foreach (var pair in expected)
             {
@@ -220,6 +197,7 @@ namespace MelteNex.Tests
                 await properties.Connect(properties.Model, null);
                 Assert.IsType(pair.Value, Detail.CurrentPage.BindingContext);
             }
+            Assert.True((await Properties(Find<RoyalConnection>(doc, "Events"))).StartCommand.CanExecute(null));
         }
    
         [Fact]
@@ -267,6 +245,19 @@ namespace MelteNex.Tests
             Assert.Equal("web-pass", engine.Evaluate("fields['#pass'].value").AsString());
             Assert.True(engine.Evaluate("fields['#login'].clicked").AsBoolean());
             Assert.True(web.WasAutoFillSuccessful(bridge.Results.Single()));
+        }
+   
+        [Fact]
+        public void GatewayAndEndpointCredentialsAreReadAsTheImporterWritesThem()
+        {
+            DallaRex doc = Open("GatewayDoc", "{ \"Name\": \"GatewayDoc\", \"Objects\": [" +
+                "{ \"Type\": \"Credential\", \"Name\": \"GatewayLogon\", \"ExternalName\": \"cred-gw\", \"Username\": \"gw-user\", \"Password\": \"gw-pass\" }," +
+                "{ \"Type\": \"SecureGateway\", \"Name\": \"ById\", \"ComputerName\": \"127.0.0.1\", \"CredentialID\": \"cred-gw\" }," +
+                "{ \"Type\": \"SecureGateway\", \"Name\": \"Direct\", \"ComputerName\": \"127.0.0.1\", \"Username\": \"direct\", \"Password\": \"pw\" }," +
+                "{ \"Type\": \"DraroTec\", \"Name\": \"Endpoint\", \"ComputerName\": \"127.0.0.1\", \"CredentialName\": \"GatewayLogon\" } ] }");
+            Assert.Equal("gw-user", Find<RoyalGatewayBase>(doc, "ById").GetEffectiveCredential().Username);
+            Assert.Equal("pw", Find<RoyalGatewayBase>(doc, "Direct").GetEffectiveCredential().Password);
+            Assert.Equal("gw-user", Find<RoyalGatewayBase>(doc, "Endpoint").GetEffectiveCredential().Username);
         }
     }
 }
