@@ -40,6 +40,13 @@ namespace MelteNex.XF.Views.Common
                 Add(key, CellStyle(typeof(StackLayout)));
             Add("SelectRowGridStyle", CellStyle(typeof(Grid)));
             Add("PickerStyle", new Style(typeof(Picker)) { Setters = { new Setter { Property = Picker.TextColorProperty, Value = new DynamicResource("TextColor") } } });
+
+            foreach (var id in new[] { 54825, 54811, 54874 })
+                Add(StringResources.Lookup(id), new Style(typeof(Label)));
+            foreach (var id in new[] { 54889, 54886, 60972 })
+                Add(StringResources.Lookup(id), new Style(typeof(StackLayout)));
+            Add(StringResources.Lookup(53753), new Style(typeof(Picker)));
+            Add(StringResources.Lookup(45681), 40d);
         }
 
         static Style TextStyle() => new Style(typeof(Label)) { Setters = { new Setter { Property = Label.TextColorProperty, Value = new DynamicResource("TextColor") } } };
