@@ -46,10 +46,12 @@ namespace MelteNex.XF
 			await Resolver.Resolve<SettingsProviderBase>().Init();
 
 			var root = new RootNavigationViewModel();
+			var detail = new NavigationPage(ViewFactory.CreatePage(new StartViewModel()));
+			detail.Popped += (sender, e) => (e.Page as IPagePopped)?.OnPagePopped();
 			MainPage = CurrentMasterDetailPage = new AppFlyoutPage
 			{
 				Flyout = new NavigationPage(ViewFactory.CreatePage(root)) { Title = root.DisplayName },
-				Detail = new NavigationPage(ViewFactory.CreatePage(new StartViewModel()))
+				Detail = detail
 			};
 			await ShowMessage.ShowPending();
 		}

@@ -23,6 +23,13 @@ namespace MelteNex.XF.ViewModels.Settings
         }
 
         public string NavigationKey => "VNCConnectionSettingsPage";
+
+        public VNCConnectionSettingsViewModel(SettingsProviderBase settings)
+        {
+            this.settings = settings;
+            SelectTemplate = new SelectTemplateViewModel(nameof(TaltaBex.RoyalVNCConnection), settings);
+            OverrideColorDepth = new OverrideVNCColorDepthViewModel(settings);
+        }
         
         /// <summary>
         /// Both children save without writing, so the file is written once at the end.
