@@ -46,6 +46,6 @@ namespace MelteNex.XF.Services
 
         public StreamWriter AppendText(string path) => File.AppendText(ToAbsolutePath(path));
 
-        public string[] ReadAllLines(string path) => File.ReadAllLines(ToAbsolutePath(path));
+        public string[] ReadAllLines(string path) => Exists(path) ? File.ReadAllLines(ToAbsolutePath(path)) : new string[0];
     }
 }

@@ -183,7 +183,8 @@ namespace MelteNex.XF.ViewModels.Settings
 			compound.Save(true);
 			var file = LogStoreFactory.GetCompoundStore().LogStores.GetLogStore<RoyalLogStoreDirectFile>();
 
-			var input = Resolver.Resolve<IFileOperations>().ReadAllBytes(file.LogFileFullName);
+			var files = Resolver.Resolve<IFileOperations>();
+			var input = files.Exists(file.LogFileFullName) ? files.ReadAllBytes(file.LogFileFullName) : new byte[0];
 
 			return Compress(input);
 		}
