@@ -55,6 +55,7 @@ namespace Android.App
 
         public virtual void StartActivityForResult(Android.Content.Intent intent, int requestCode)
         {
+            StartedActivities.Add(intent);
         }
 
         protected virtual void OnCreate(Bundle savedInstanceState)

@@ -37,22 +37,9 @@ namespace MelteNex.XF.Services
 		{
 			var viewModel = ViewFactory.ViewModelTypes
 				.Where(t => t.Namespace == typeof(SettingsNavigationViewModel).Namespace)
-				.Select(t => TryCreate(t))
+				.Select(t => Resolver.Resolve(t) as INavigatable)
 				.FirstOrDefault(vm => vm?.NavigationKey == navigationKey);
 			return viewModel == null ? Task.CompletedTask : NavigateTo(viewModel, true);
-		}
-
-		/// <summary>A settings view model that cannot be created has no key to match, and the others are still tried</summary>
-		private static INavigatable TryCreate(Type viewModelType)
-		{
-			try
-			{
-				return Resolver.Resolve(viewModelType) as INavigatable;
-			}
-			catch (Exception)
-			{
-				return null;
-			}
 		}
 	}
 }
