@@ -1,0 +1,151 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Threading.Tasks;
+using MelteNex.XF;
+using MelteNex.XF.Android;
+using MelteNex.XF.Helpers;
+using MelteNex.XF.Interfaces;
+using MelteNex.XF.Settings;
+using MelteNex.XF.ViewModels;
+using MelteNex.XF.ViewModels.Settings;
+using MelteNex.XF.Views;
+using MelteNex.XF.Views.Management;
+using MelteNex.XF.Views.Settings;
+using TaltaBex;
+using Xamarin.Forms;
+using XLabs.Ioc;
+using Xunit;
+
+namespace MelteNex.Tests
+{
+    [Collection("App")]
+    public class SettingsTests
+    {
+        readonly AppFixture app;
+
+        public SettingsTests(AppFixture app)
+        {
+            this.app = app;
+        }
+
+        static INavigation Detail => App.CurrentMasterDetailPage.Detail.Navigation;
+
+        static T Open<T>(string navigationKey) where T : Page
+        {
+            MelteNex.XF.Services.Navigation.NavigateToKey(navigationKey).Wait();
+            return Assert.IsType<T>(Detail.NavigationStack.Last());
+        }
+
+        static void GoBack() => Detail.PopAsync().Wait();
+
+        static SettingsData SecondStart() => new SettingsProvider(Resolver.Resolve<IFileOperations>()).ReadData();
+
+        static byte[] Gunzip(byte[] content)
+        {
+            using (var output = new MemoryStream())
+            {
+                using (var gzip = new GZipStream(new MemoryStream(content), CompressionMode.Decompress))
+                    gzip.CopyTo(output);
+                return output.ToArray();
+            }
+        }
+
+        [Fact]
+        public void PagesReadingHiddenResourceKeysAreCreated()
+        {
+            var page = Open<RDPConnectionSettingsPage>("RDPConnectionSettings");
+            Assert.IsType<RDPConnectionSettingsViewModel>(page.BindingContext);
+            GoBack();
+            Assert.Equal(40d, new WindowsEventsPage().Grid.Columns[0].Width);
+        }
+
+        [Fact]
+        public void VncChoicesAreSavedOnLeavingAndReadBack()
+        {
+            var page = Open<VNCConnectionSettingsPage>("VNCConnectionSettingsPage");
+            var model = (VNCConnectionSettingsViewModel)page.BindingContext;
+            Assert.Equal(3, model.OverrideColorDepth.PickerValues.Count);
+            Assert.Equal("VNC", model.SelectTemplate.SelectedTemplate);
+            model.OverrideColorDepth.SelectedIndex = 1;
+            GoBack();
+            SettingsData read = SecondStart();
+            Assert.True(read.AlwaysUseVNCEightBitMode && read.VNCEigthBitMode);
+            Assert.Contains("RoyalVNCConnection;VNC", read.DefaultTemplates);
+        }
+
+        [Fact]
+        public void TerminalChoiceIsSavedOnLeavingThePage()
+        {
+            var page = Open<TerminalConnectionSettingsPage>("TerminalConnectionSettingsPage");
+            var model = (TerminalConnectionSettingsViewModel)page.BindingContext;
+            Resolver.Resolve<SettingsProviderBase>().UserData.DefaultTemplates.RemoveAll(t => t.StartsWith("RoyalSSHConnection;"));
+            model.SelectTemplate.SelectTemplateCommand.Execute("SSH");
+            Assert.DoesNotContain("RoyalSSHConnection;SSH", SecondStart().DefaultTemplates);
+            GoBack();
+            Assert.Contains("RoyalSSHConnection;SSH", SecondStart().DefaultTemplates);
+        }
+
+        [Fact]
+        public void ClearedLogListsNothingUntilANewEntry()
+        {
+            ZestHolder.Log("before clear", severity: RoyalLogEntry.Severities.Warning);
+            var page = Open<LogPage>("Log");
+            var model = (LogViewModel)page.BindingContext;
+            Assert.NotEmpty(model.ListData);
+
+            RoyalApplication.LogStore.LogStores.GetLogStore<RoyalLogStoreDirectFile>().Clear();
+            model.Refresh();
+            Assert.Empty(model.ListData);
+            Assert.False(model.IsBusy);
+            Assert.Empty(Gunzip(LogViewModel.GetCompressedLogFile()));
+
+            string message = "after clear " + Guid.NewGuid().ToString("N");
+            ZestHolder.Log(message, severity: RoyalLogEntry.Severities.Warning);
+            model.Refresh();
+            Assert.Equal(message, Assert.Single(model.ListData).Event);
+            GoBack();
+        }
+
+        [Fact]
+        public async Task GettingStartedAndContactSupportOpenAndSupportMailCarriesTheLog()
+        {
+            new StartViewModel().GettingStartedCommand.Execute(null);
+            var start = Assert.IsType<LocalWebPage>(Detail.NavigationStack.Last());
+            Assert.DoesNotContain("__FONTSIZE__", ((LocalWebViewModel)start.BindingContext).Html);
+            GoBack();
+
+            ZestHolder.Log("support log", severity: RoyalLogEntry.Severities.Warning);
+            var page = Open<ContactSupportPage>(nameof(ContactSupportViewModel));
+            var model = (ContactSupportViewModel)page.BindingContext;
+            var send = ((StackLayout)((ScrollView)page.Content).Content).Children.OfType<Button>().Single();
+            model.TicketType = "Bug";
+            model.Description = "It stops";
+            Assert.False(send.IsEnabled);
+            model.Subject = "Crash";
+            Assert.True(send.IsEnabled);
+
+            int started = app.Activity.StartedActivities.Count;
+            await Task.Run(() => send.Command.Execute(null));
+            var mail = app.Activity.StartedActivities.Skip(started).Single().Extras;
+            Assert.Equal("[Bug] Crash", mail.GetString(StringResources.Lookup(20882)));
+            string body = mail.GetString(StringResources.Lookup(20942));
+            Assert.StartsWith("It stops\n\nApp: ", body);
+            Assert.Contains("Platform: Android", body);
+            string attachment = Path.Combine(ActivityHolder.r().CacheDir.AbsolutePath, Xamarin.Essentials.AppInfo.Name.Replace(" (Android)", "") + ".log");
+            Assert.Equal(File.ReadAllBytes(Path.Combine(app.FilesFolder, "Log.txt")), Gunzip(File.ReadAllBytes(attachment)));
+            app.Activity.DispatchActivityResult(10002, Android.App.Result.Ok, null);
+            Assert.False(File.Exists(attachment));
+            GoBack();
+        }
+
+        [Fact]
+        public async Task SettingsMenuKeysCreateEverySettingsViewModel()
+        {
+            int depth = Detail.NavigationStack.Count;
+            await MelteNex.XF.Services.Navigation.NavigateToKey(StringResources.Lookup(50406));
+            Assert.Equal(depth, Detail.NavigationStack.Count);
+        }
+    }
+}
