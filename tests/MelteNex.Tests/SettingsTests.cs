@@ -56,8 +56,9 @@ namespace MelteNex.Tests
         public void PagesReadingHiddenResourceKeysAreCreated()
         {
             var page = Open<RDPConnectionSettingsPage>("RDPConnectionSettings");
-            Assert.IsType<RDPConnectionSettingsViewModel>(page.BindingContext);
+            Assert.IsType<RDPConnectionSettingsViewModel>(page.BindingContext).OverrideColorDepth.BitsPerPixelSelectedIndex = 4;
             GoBack();
+            Assert.Equal(24, SecondStart().RDPColorDepth);
             Assert.Equal(40d, new WindowsEventsPage().Grid.Columns[0].Width);
         }
 
