@@ -1,4 +1,4 @@
-// Does Android's part of a start and no more: runs the activities through the Android stand-in, then prints the page the app shows.
+// Does Android's part of a start and no more: runs the activities through the Android stand-in, then prints the page the app shows and its alerts.
 using System;
 using System.IO;
 using Android.Content;
@@ -33,6 +33,11 @@ public static class Program
         }
 
         Print(Application.Current?.MainPage, "");
+        foreach (var alert in main.Alerts)
+        {
+            Console.WriteLine($"alert: \"{alert.Title}\" {alert.Message}");
+        }
+
         return Application.Current?.MainPage == null ? 1 : 0;
     }
 

@@ -62,16 +62,11 @@ namespace MelteNex.Tests
             Assert.False(item.DynamicFolderIsReloading);
         }
 
-        static List<AlertArguments> Alerts()
+        List<AlertArguments> Alerts()
         {
-            var alerts = new List<AlertArguments>();
-            Application.Current.MainPage.IsPlatformEnabled = true;
-            MessagingCenter.Subscribe<Page, AlertArguments>(alerts, Page.AlertSignalName, (page, args) =>
-            {
-                lock (alerts)
-                    alerts.Add(args);
-            });
-            return alerts;
+            lock (app.Activity.Alerts)
+                app.Activity.Alerts.Clear();
+            return app.Activity.Alerts;
         }
 
         static AlertArguments WaitForAlert(List<AlertArguments> alerts, string title)
