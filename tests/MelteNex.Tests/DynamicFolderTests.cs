@@ -94,13 +94,21 @@ namespace MelteNex.Tests
         }
 
         [Fact]
-        public void SecondReloadRunsTheScriptAgain()
+        public void SecondReloadRunsTheScriptAgainAndATapWhileReloadingCancels()
         {
             DocNavigationViewModel folder = Item(OpenDocument("ReloadTwiceDoc"), "Local");
             Reload(folder);
             ((RoyalDynamicFolder)folder.Model).ScriptContent = Children("Second", "Third");
             Reload(folder);
             Assert.Equal(new[] { "Second", "Third" }, folder.Children.Select(c => c.DisplayName));
+
+            folder.ReloadDynamicFolderCommand.Execute(null);
+            Assert.True(folder.DynamicFolderIsReloading);
+            folder.ReloadDynamicFolderCommand.Execute(null);
+            Assert.False(folder.DynamicFolderIsReloading);
+            for (int i = 0; i < 100 && ((RoyalDynamicFolder)folder.Model).IsLoading; i++)
+                Thread.Sleep(100);
+            Assert.False(((RoyalDynamicFolder)folder.Model).IsLoading);
         }
 
         [Fact]
