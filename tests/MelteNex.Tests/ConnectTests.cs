@@ -1,20 +1,28 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Security.Claims;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.Content;
 using Jint;
+using Microsoft.DevTunnels.Ssh;
+using Microsoft.DevTunnels.Ssh.Algorithms;
+using Microsoft.DevTunnels.Ssh.Events;
+using Microsoft.DevTunnels.Ssh.Tcp;
+using Microsoft.DevTunnels.Ssh.Messages;
 using MelteNex.XF;
 using MelteNex.XF.Android;
 using MelteNex.XF.Connections;
 using MelteNex.XF.Helpers;
 using MelteNex.XF.Interfaces;
+using MelteNex.XF.Resources;
 using MelteNex.XF.ViewModels;
 using MelteNex.XF.ViewModels.Management;
 using MelteNex.XF.ViewModels.Popups;
@@ -23,6 +31,7 @@ using Rg.Plugins.Popup.Services;
 using TaltaBex;
 using ValviRex.Security.HaveIBeenPwned;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using XLabs.Ioc;
 using Xunit;
 
@@ -81,6 +90,65 @@ namespace MelteNex.Tests
             public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
 
             public void Dispose() => listener.Stop();
+        }
+
+        /// <summary>An SSH gateway on loopback with password logon and port forwarding; keeps the logons and the ports forwarded to</summary>
+        sealed class SshGateway : IDisposable
+        {
+            readonly SshServer server;
+            public readonly List<string> Logons = new List<string>();
+            public readonly List<uint> Forwarded = new List<uint>();
+
+            public SshGateway()
+            {
+                var config = new SshSessionConfiguration();
+                config.AddService(typeof(PortForwardingService));
+                server = new SshServer(config, new TraceSource("gateway"));
+                server.Credentials = new SshServerCredentials(SshAlgorithms.PublicKey.ECDsaSha2Nistp256.GenerateKeyPair());
+                server.SessionAuthenticating += (sender, e) =>
+                {
+                    lock (Logons)
+                        Logons.Add(e.Username + ":" + e.Password);
+                    if (e.AuthenticationType == SshAuthenticationType.ClientPassword && e.Username == "gw-user" && e.Password == "gw-pass")
+                        e.AuthenticationTask = Task.FromResult(new ClaimsPrincipal());
+                };
+                server.SessionOpened += (sender, session) => session.ChannelOpening += (s, e) =>
+                {
+                    if (e.Request is PortForwardChannelOpenMessage forward)
+                        lock (Forwarded)
+                            Forwarded.Add(forward.Port);
+                };
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                _ = server.AcceptSessionsAsync(Port, IPAddress.Loopback);
+            }
+
+            public int Port { get; }
+
+            public void Dispose() => server.Dispose();
+        }
+
+        /// <summary>Sends every request, loopback ones too, through a SOCKS proxy</summary>
+        sealed class Socks : IWebProxy
+        {
+            readonly Uri proxy;
+
+            public Socks(int port) => proxy = new Uri("socks5://127.0.0.1:" + port);
+
+            public ICredentials Credentials { get; set; }
+
+            public Uri GetProxy(Uri destination) => proxy;
+
+            public bool IsBypassed(Uri host) => false;
+        }
+
+        List<AlertArguments> ClearedAlerts()
+        {
+            lock (app.Activity.Alerts)
+                app.Activity.Alerts.Clear();
+            return app.Activity.Alerts;
         }
 
         static NavigationPage Detail => (NavigationPage)App.CurrentMasterDetailPage.Detail;
@@ -258,6 +326,53 @@ namespace MelteNex.Tests
             Assert.Equal("gw-user", Find<RoyalGatewayBase>(doc, "ById").GetEffectiveCredential().Username);
             Assert.Equal("pw", Find<RoyalGatewayBase>(doc, "Direct").GetEffectiveCredential().Password);
             Assert.Equal("gw-user", Find<RoyalGatewayBase>(doc, "Endpoint").GetEffectiveCredential().Username);
+        }
+
+        [Fact]
+        public async Task WebConnectionThroughAnSshGatewayLogsOnWithTheGatewayCredentialAndAnUntrustedHostKeyIsRefused()
+        {
+            using var page = new PageServer();
+            using var ssh = new SshGateway();
+            DallaRex doc = Open("TunnelDoc", "{ \"Name\": \"TunnelDoc\", \"Objects\": [" +
+                "{ \"Type\": \"Credential\", \"Name\": \"GatewayLogon\", \"ExternalName\": \"cred-gw\", \"Username\": \"gw-user\", \"Password\": \"gw-pass\" }," +
+                "{ \"Type\": \"SecureGateway\", \"Name\": \"Gateway\", \"ExternalName\": \"gw\", \"ComputerName\": \"127.0.0.1\", \"Port\": " + ssh.Port + ", \"CredentialID\": \"cred-gw\" }," +
+                "{ \"Type\": \"WebConnection\", \"Name\": \"Behind\", \"URI\": \"http://127.0.0.1:" + page.Port + "/behind\", \"SecureGatewayID\": \"gw\", \"SecureGatewayUsage\": \"Always\" } ] }");
+            List<AlertArguments> alerts = ClearedAlerts();
+
+            PropertiesViewModel properties = await Properties(Find<RoyalBase>(doc, "Behind"));
+            Task connect = Task.Run(() => properties.Connect(properties.Model, null));
+            int answered = 0;
+            WebConnectionViewModel web = await WaitFor(() =>
+            {
+                lock (alerts)
+                    while (answered < alerts.Count)
+                        alerts[answered++].SetResult(true);
+                return Detail.CurrentPage.BindingContext is WebConnectionViewModel w && w.ActualState == ConnectionState.Connect ? w : null;
+            }, connect);
+            string trust = Strings.SecureGateway_TrustThisFingerprint, cannotSave = Strings.SecureGateway_CannotSaveFingerprintAsDocIsLocked;
+            Assert.Equal(new[] { trust, cannotSave, trust, cannotSave }, alerts.Select(alert => alert.Message));
+            Assert.Contains("intranet", await new HttpClient(new SocketsHttpHandler { Proxy = new Socks(web.ProxyPort) }).GetStringAsync(web.ConnectionUrl));
+            Assert.Equal(new[] { "GET /behind HTTP/1.1" }, page.Requests);
+            Assert.Equal(new[] { (uint)page.Port }, ssh.Forwarded);
+            Assert.Equal(new[] { "gw-user:gw-pass", "gw-user:gw-pass" }, ssh.Logons.Where(logon => logon.EndsWith(":gw-pass")));
+            await Detail.PopAsync();
+            await connect.WaitAsync(TimeSpan.FromSeconds(60));
+
+            Find<RoyalGatewayBase>(doc, "Gateway").SecureGatewayFingerprint = "00:11:22:33:44:55:66:77:88:99:aa:bb:cc:dd:ee:ff";
+            alerts = ClearedAlerts();
+            int logons = ssh.Logons.Count;
+            properties = await Properties(Find<RoyalBase>(doc, "Behind"));
+            connect = Task.Run(() => properties.Connect(properties.Model, null));
+            AlertArguments question = await WaitFor(() => { lock (alerts) return alerts.FirstOrDefault(); }, connect);
+            Assert.Equal(trust, question.Message);
+            question.SetResult(false);
+            await connect.WaitAsync(TimeSpan.FromSeconds(60));
+            Assert.Single(alerts);
+            web = (WebConnectionViewModel)Detail.CurrentPage.BindingContext;
+            Assert.Equal(ConnectionState.Failed, web.ActualState);
+            Assert.Equal(logons, ssh.Logons.Count);
+            Assert.Single(page.Requests);
+            await Detail.PopAsync();
         }
     }
 }
