@@ -252,6 +252,7 @@ namespace MelteNex.Tests
             var expected = new Dictionary<string, Type>
             {
                 { "Services", typeof(WindowsServicesViewModel) },
+                { "Events", typeof(WindowsEventsViewModel) },
                 { "Processes", typeof(WindowsProcessesViewModel) },
                 { "Sessions", typeof(TerminalServicesViewModel) },
                 { "HyperV", typeof(HyperVConnectionViewModel) },
@@ -260,12 +261,21 @@ namespace MelteNex.Tests
             };
             foreach (var pair in expected)
             {
+                List<AlertArguments> alerts = ClearedAlerts();
                 PropertiesViewModel properties = await Properties(Find<RoyalConnection>(doc, pair.Key));
                 Assert.True(properties.StartCommand.CanExecute(null), pair.Key);
                 await properties.Connect(properties.Model, null);
                 Assert.IsType(pair.Value, Detail.CurrentPage.BindingContext);
+                var page = (ViewModel)Detail.CurrentPage.BindingContext;
+                if (pair.Key is "HyperV" or "Shell")
+                    await WaitFor(() => page.IsBusy ? null : page);
+                else
+                {
+                    AlertArguments failed = await WaitFor(() => { lock (alerts) return alerts.FirstOrDefault(); });
+                    Assert.StartsWith("Connection failed!", failed.Title);
+                    Assert.Equal("Unable to connect to the management endpoint", failed.Message);
+                }
             }
-            Assert.True((await Properties(Find<RoyalConnection>(doc, "Events"))).StartCommand.CanExecute(null));
         }
    
         [Fact]
