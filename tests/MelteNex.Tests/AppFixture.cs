@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Android.Content;
 using MelteNex.XF.Android;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xunit;
 
 namespace MelteNex.Tests
@@ -31,6 +34,23 @@ namespace MelteNex.Tests
         public MainActivity Activity { get; }
 
         public string FilesFolder => Path.Combine(DataFolder, "files");
+
+        /// <summary>"Open with": LaunchFileActivity hands the path on to the running MainActivity.</summary>
+        public void OpenWith(string path)
+        {
+            var launcher = new LaunchFileActivity { Intent = new Intent("android.intent.action.VIEW", Android.Net.Uri.Parse(new Uri(path).AbsoluteUri)) };
+            launcher.PerformCreate(null);
+            Activity.PerformNewIntent(launcher.StartedActivities.Single());
+            Activity.PerformResume();
+        }
+
+        /// <summary>The alerts the app shows from now on.</summary>
+        public List<AlertArguments> ClearedAlerts()
+        {
+            lock (Activity.Alerts)
+                Activity.Alerts.Clear();
+            return Activity.Alerts;
+        }
     }
 
     [CollectionDefinition("App")]

@@ -144,13 +144,6 @@ namespace MelteNex.Tests
             public bool IsBypassed(Uri host) => false;
         }
 
-        List<AlertArguments> ClearedAlerts()
-        {
-            lock (app.Activity.Alerts)
-                app.Activity.Alerts.Clear();
-            return app.Activity.Alerts;
-        }
-
         static NavigationPage Detail => (NavigationPage)App.CurrentMasterDetailPage.Detail;
 
         static string Document(string name, int webPort) =>
@@ -177,10 +170,7 @@ namespace MelteNex.Tests
         {
             string path = Path.Combine(app.DataFolder, name + ".json");
             File.WriteAllText(path, json);
-            var launcher = new LaunchFileActivity { Intent = new Intent("android.intent.action.VIEW", Android.Net.Uri.Parse(new Uri(path).AbsoluteUri)) };
-            launcher.PerformCreate(null);
-            app.Activity.PerformNewIntent(launcher.StartedActivities.Single());
-            app.Activity.PerformResume();
+            app.OpenWith(path);
             return Resolver.Resolve<RoyalStore>().DallaRexs.First(d => d.Name == name);
         }
 
@@ -261,7 +251,7 @@ namespace MelteNex.Tests
             };
             foreach (var pair in expected)
             {
-                List<AlertArguments> alerts = ClearedAlerts();
+                List<AlertArguments> alerts = app.ClearedAlerts();
                 PropertiesViewModel properties = await Properties(Find<RoyalConnection>(doc, pair.Key));
                 Assert.True(properties.StartCommand.CanExecute(null), pair.Key);
                 await properties.Connect(properties.Model, null);
@@ -347,7 +337,7 @@ namespace MelteNex.Tests
                 "{ \"Type\": \"Credential\", \"Name\": \"GatewayLogon\", \"ExternalName\": \"cred-gw\", \"Username\": \"gw-user\", \"Password\": \"gw-pass\" }," +
                 "{ \"Type\": \"SecureGateway\", \"Name\": \"Gateway\", \"ExternalName\": \"gw\", \"ComputerName\": \"127.0.0.1\", \"Port\": " + ssh.Port + ", \"CredentialID\": \"cred-gw\" }," +
                 "{ \"Type\": \"WebConnection\", \"Name\": \"Behind\", \"URI\": \"http://127.0.0.1:" + page.Port + "/behind\", \"SecureGatewayID\": \"gw\", \"SecureGatewayUsage\": \"Always\" } ] }");
-            List<AlertArguments> alerts = ClearedAlerts();
+            List<AlertArguments> alerts = app.ClearedAlerts();
 
             PropertiesViewModel properties = await Properties(Find<RoyalBase>(doc, "Behind"));
             Task connect = Task.Run(() => properties.Connect(properties.Model, null));
@@ -369,7 +359,7 @@ namespace MelteNex.Tests
             await connect.WaitAsync(TimeSpan.FromSeconds(60));
 
             Find<RoyalGatewayBase>(doc, "Gateway").SecureGatewayFingerprint = "00:11:22:33:44:55:66:77:88:99:aa:bb:cc:dd:ee:ff";
-            alerts = ClearedAlerts();
+            alerts = app.ClearedAlerts();
             int logons = ssh.Logons.Count;
             properties = await Properties(Find<RoyalBase>(doc, "Behind"));
             connect = Task.Run(() => properties.Connect(properties.Model, null));

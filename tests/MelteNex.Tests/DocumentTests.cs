@@ -51,14 +51,6 @@ namespace MelteNex.Tests
             return path;
         }
 
-        void OpenWith(string path)
-        {
-            var launcher = new LaunchFileActivity { Intent = new Intent("android.intent.action.VIEW", Android.Net.Uri.Parse(new Uri(path).AbsoluteUri)) };
-            launcher.PerformCreate(null);
-            app.Activity.PerformNewIntent(launcher.StartedActivities.Single());
-            app.Activity.PerformResume();
-        }
-
         static DallaRex Document(string name) => Store.DallaRexs.FirstOrDefault(d => d.Name == name);
 
         static T Find<T>(RoyalFolder folder, string name) where T : RoyalBase =>
@@ -85,7 +77,7 @@ namespace MelteNex.Tests
         public void OpensADocumentFileHandedInByPath()
         {
             string path = WriteFile("path-doc.json", Encoding.UTF8.GetBytes(Json("PathDoc")));
-            OpenWith(path);
+            app.OpenWith(path);
             Assert.Equal(path, App.locationArg);
             DallaRex doc = Document("PathDoc");
             Assert.NotNull(doc);
@@ -126,7 +118,7 @@ namespace MelteNex.Tests
         public void ProtectedDocumentOpensOnlyWithTheRightPassword()
         {
             string path = WriteFile("Locked.rtsz", SecureContainer(Json("LockedDoc", "Vault"), "pw"));
-            OpenWith(path);
+            app.OpenWith(path);
             DallaRex doc = Document("Locked");
             Assert.NotNull(doc);
             Assert.Empty(doc.GetChildren(true));

@@ -44,10 +44,7 @@ namespace MelteNex.Tests
                 "{ \"Type\": \"DynamicFolder\", \"Name\": \"Managed\", \"ScriptInterpreter\": \"powershell\", \"ManagementEndpointID\": \"endpoint\", \"Script\": \"Get-Folder\" } ] }";
             string path = Path.Combine(app.DataFolder, name + ".json");
             File.WriteAllText(path, json);
-            var launcher = new LaunchFileActivity { Intent = new Intent("android.intent.action.VIEW", Android.Net.Uri.Parse(new Uri(path).AbsoluteUri)) };
-            launcher.PerformCreate(null);
-            app.Activity.PerformNewIntent(launcher.StartedActivities.Single());
-            app.Activity.PerformResume();
+            app.OpenWith(path);
             var list = (RootNavigationViewModel)((NavigationPage)App.CurrentMasterDetailPage.Flyout).RootPage.BindingContext;
             return list.Children.Single(c => c.Model.Name == name);
         }
@@ -60,13 +57,6 @@ namespace MelteNex.Tests
             for (int i = 0; i < 100 && item.DynamicFolderIsReloading; i++)
                 Thread.Sleep(100);
             Assert.False(item.DynamicFolderIsReloading);
-        }
-
-        List<AlertArguments> Alerts()
-        {
-            lock (app.Activity.Alerts)
-                app.Activity.Alerts.Clear();
-            return app.Activity.Alerts;
         }
 
         static AlertArguments WaitForAlert(List<AlertArguments> alerts, string title)
@@ -114,7 +104,7 @@ namespace MelteNex.Tests
         [Fact]
         public void FolderWithAManagementEndpointShowsTheFailedSend()
         {
-            List<AlertArguments> alerts = Alerts();
+            List<AlertArguments> alerts = app.ClearedAlerts();
             DocNavigationViewModel folder = Item(OpenDocument("ManagedDoc"), "Managed");
             Reload(folder);
             Assert.Equal(Intl.DynamicFolder_UnableLoad, WaitForAlert(alerts, Intl.Main_Error).Message);
@@ -124,7 +114,7 @@ namespace MelteNex.Tests
         [Fact]
         public void SavedStoreEntryEndsInTheStoreErrorAtTheStart()
         {
-            List<AlertArguments> alerts = Alerts();
+            List<AlertArguments> alerts = app.ClearedAlerts();
             RoyalBase endpoint = Item(OpenDocument("StoreEndpointDoc"), "Endpoint").Model;
             var files = Resolver.Resolve<IFileOperations>();
             var saved = Resolver.Resolve<SettingsProviderBase>();

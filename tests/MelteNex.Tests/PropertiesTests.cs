@@ -53,10 +53,7 @@ namespace MelteNex.Tests
 
         DallaRex OpenWith(string path)
         {
-            var launcher = new LaunchFileActivity { Intent = new Intent("android.intent.action.VIEW", Android.Net.Uri.Parse(new Uri(path).AbsoluteUri)) };
-            launcher.PerformCreate(null);
-            app.Activity.PerformNewIntent(launcher.StartedActivities.Single());
-            app.Activity.PerformResume();
+            app.OpenWith(path);
             return Resolver.Resolve<RoyalStore>().DallaRexs.Single(d => d.FileName == path);
         }
 
