@@ -26,12 +26,12 @@ namespace Xamarin.Forms.Platform.Android
                 if (e.PropertyName == nameof(Application.MainPage))
                     EnableMainPage(application);
             };
-            EnableMainPage(application);
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) =>
             {
                 lock (Alerts)
                     Alerts.Add(alert);
             });
+            EnableMainPage(application);
         }
 
         static void EnableMainPage(Application application)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -9,6 +10,7 @@ using MelteNex.XF;
 using MelteNex.XF.Android;
 using MelteNex.XF.Interfaces;
 using MelteNex.XF.Providers.DocumentStoreProvider;
+using MelteNex.XF.Providers.FileProvider;
 using MelteNex.XF.Resources;
 using MelteNex.XF.Resx;
 using MelteNex.XF.Settings;
@@ -41,7 +43,8 @@ namespace MelteNex.Tests
             string json = "{ \"Name\": \"" + name + "\", \"Objects\": [" +
                 "{ \"Type\": \"DraroTec\", \"Name\": \"Endpoint\", \"ExternalName\": \"endpoint\", \"ComputerName\": \"127.0.0.1\", \"Port\": 1 }," +
                 "{ \"Type\": \"DynamicFolder\", \"Name\": \"Local\", \"ScriptInterpreter\": \"server\", \"Script\": \"" + Escape(Children("First")) + "\" }," +
-                "{ \"Type\": \"DynamicFolder\", \"Name\": \"Managed\", \"ScriptInterpreter\": \"powershell\", \"ManagementEndpointID\": \"endpoint\", \"Script\": \"Get-Folder\" } ] }";
+                "{ \"Type\": \"DynamicFolder\", \"Name\": \"Managed\", \"ScriptInterpreter\": \"powershell\", \"ManagementEndpointID\": \"endpoint\", \"Script\": \"Get-Folder\" }," +
+                "{ \"Type\": \"DynamicFolder\", \"Name\": \"Python\", \"ScriptInterpreter\": \"python\", \"Script\": \"print(1)\" } ] }";
             string path = Path.Combine(app.DataFolder, name + ".json");
             File.WriteAllText(path, json);
             app.OpenWith(path);
@@ -112,20 +115,45 @@ namespace MelteNex.Tests
         }
 
         [Fact]
+        public void InvalidInterpreterAlertLeavesTheFolderReadyToReloadAgain()
+        {
+            DocNavigationViewModel folder = Item(OpenDocument("PythonDoc"), "Python");
+            for (int tap = 0; tap < 2; tap++)
+            {
+                List<AlertArguments> alerts = app.ClearedAlerts();
+                folder.ReloadDynamicFolderCommand.Execute(null);
+                WaitForAlert(alerts, Intl.Main_Error).SetResult(true);
+                for (int i = 0; i < 100 && folder.DynamicFolderIsReloading; i++)
+                    Thread.Sleep(100);
+                Assert.False(folder.DynamicFolderIsReloading);
+            }
+        }
+
+        [Fact]
         public void SavedStoreEntryEndsInTheStoreErrorAtTheStart()
         {
-            List<AlertArguments> alerts = app.ClearedAlerts();
-            RoyalBase endpoint = Item(OpenDocument("StoreEndpointDoc"), "Endpoint").Model;
-            var files = Resolver.Resolve<IFileOperations>();
-            var saved = Resolver.Resolve<SettingsProviderBase>();
-            var data = new SettingsData { ReleaseNotesShown = saved.UserData.ReleaseNotesShown };
-            data.ProviderEntries.Add(new DocumentStoreProviderEntry { DocumentProviderId = endpoint.ID, Guid = Guid.NewGuid().ToString(), Name = "Stored" });
-            File.WriteAllText(Path.Combine(files.DocumentDir, "Settings.xml"), saved.XmlSerialize(data));
+            string dataFolder = Path.Combine(app.DataFolder, "store-start");
+            string document = Path.Combine(dataFolder, "StoreEndpointDoc.json");
+            string settingsFile = Path.Combine(dataFolder, "files", "Settings.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(settingsFile));
+            Guid endpoint = Guid.NewGuid();
+            File.WriteAllText(document, "{ \"Name\": \"StoreEndpointDoc\", \"Objects\": [ { \"Type\": \"DraroTec\", \"ExternalName\": \"" + endpoint + "\", \"Name\": \"Endpoint\", \"ComputerName\": \"127.0.0.1\", \"Port\": 1 } ] }");
+            var data = new SettingsData { ReleaseNotesShown = Resolver.Resolve<SettingsProviderBase>().UserData.ReleaseNotesShown };
+            data.ProviderEntries.Add(new FileProviderEntry { Guid = Guid.NewGuid().ToString(), Name = "StoreEndpointDoc", Path = document });
+            data.ProviderEntries.Add(new DocumentStoreProviderEntry { DocumentProviderId = endpoint, Guid = Guid.NewGuid().ToString(), Name = "Stored" });
+            File.WriteAllText(settingsFile, Resolver.Resolve<SettingsProviderBase>().XmlSerialize(data));
 
-            var settings = new SettingsProvider(files);
-            Assert.True(Task.Run(settings.Init).Wait(TimeSpan.FromSeconds(20)));
-            Assert.Empty(settings.UserData.ProviderEntries);
-            WaitForAlert(alerts, RoyalMobileResource.DocumentStoreToastTitle);
+            // A start of its own: the host example runs MainActivity on that data and prints the activity's alerts.
+            var start = new ProcessStartInfo("dotnet", "AndroidHost.dll") { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardOutput = true };
+            start.Environment["MELTENEX_DATA"] = dataFolder;
+            using (Process host = Process.Start(start))
+            {
+                string output = host.StandardOutput.ReadToEnd();
+                host.WaitForExit();
+                Assert.Equal(0, host.ExitCode);
+                Assert.Contains("alert: \"" + RoyalMobileResource.DocumentStoreToastTitle + "\"", output);
+            }
+            Assert.DoesNotContain("DocumentStoreProviderEntry", File.ReadAllText(settingsFile));
         }
     }
 }

@@ -11,6 +11,7 @@ using MelteNex.XF.Settings;
 using MelteNex.XF.ViewModels;
 using MelteNex.XF.ViewModels.Settings;
 using MelteNex.XF.Views;
+using MelteNex.XF.Views.Controls;
 using MelteNex.XF.Views.Management;
 using MelteNex.XF.Views.Settings;
 using TaltaBex;
@@ -56,7 +57,9 @@ namespace MelteNex.Tests
         public void PagesReadingHiddenResourceKeysAreCreated()
         {
             var page = Open<RDPConnectionSettingsPage>("RDPConnectionSettings");
-            Assert.IsType<RDPConnectionSettingsViewModel>(page.BindingContext).OverrideColorDepth.BitsPerPixelSelectedIndex = 4;
+            var colorDepth = Assert.IsType<RDPConnectionSettingsViewModel>(page.BindingContext).OverrideColorDepth;
+            Assert.Equal(6, colorDepth.BitsPerPixelStrings.Distinct().Count());
+            colorDepth.BitsPerPixelSelectedIndex = colorDepth.BitsPerPixelStrings.IndexOf("24");
             GoBack();
             Assert.Equal(24, SecondStart().RDPColorDepth);
             Assert.Equal(40d, new WindowsEventsPage().Grid.Columns[0].Width);
@@ -115,6 +118,11 @@ namespace MelteNex.Tests
             new StartViewModel().GettingStartedCommand.Execute(null);
             var start = Assert.IsType<LocalWebPage>(Detail.NavigationStack.Last());
             Assert.DoesNotContain("__FONTSIZE__", ((LocalWebViewModel)start.BindingContext).Html);
+            Assert.Equal(((LocalWebViewModel)start.BindingContext).Html, ((HtmlWebViewSource)((LocalWebView)start.Content).Source).Html);
+            GoBack();
+            await ShowMessage.ReleaseNotes(null, "1.0.0", "Version Label");
+            var notes = Assert.IsType<LocalWebPage>(Detail.NavigationStack.Last());
+            Assert.Equal(Assert.IsType<ReleaseNotesViewModel>(notes.BindingContext).Html, ((HtmlWebViewSource)((LocalWebView)notes.Content).Source).Html);
             GoBack();
 
             ZestHolder.Log("support log", severity: RoyalLogEntry.Severities.Warning);

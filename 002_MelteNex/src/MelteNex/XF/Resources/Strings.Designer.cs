@@ -1596,7 +1596,7 @@ namespace MelteNex.XF.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to 8 bits.
+        ///   Looks up a localized string similar to Automatic.
         /// </summary>
         public static string RDPSettings_0_BitsPerPixel {
             get {
@@ -1605,7 +1605,7 @@ namespace MelteNex.XF.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to 16.
+        ///   Looks up a localized string similar to 15.
         /// </summary>
         public static string RDPSettings_15_BitsPerPixel {
             get {
@@ -1614,7 +1614,7 @@ namespace MelteNex.XF.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to 24.
+        ///   Looks up a localized string similar to 16.
         /// </summary>
         public static string RDPSettings_16_BitsPerPixel {
             get {
@@ -1623,7 +1623,7 @@ namespace MelteNex.XF.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to 32.
+        ///   Looks up a localized string similar to 24.
         /// </summary>
         public static string RDPSettings_24_BitsPerPixel {
             get {
@@ -1632,7 +1632,7 @@ namespace MelteNex.XF.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to 16.
+        ///   Looks up a localized string similar to 32.
         /// </summary>
         public static string RDPSettings_32_BitsPerPixel {
             get {

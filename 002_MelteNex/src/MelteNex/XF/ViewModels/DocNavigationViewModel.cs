@@ -320,7 +320,6 @@ namespace MelteNex.XF.ViewModels
             catch (ScriptInterpreterInvalidException ex)
             {
                 await Dialog.Message(Resources.Intl.Main_Error, String.Format(Resources.Intl.DynamicFolder_InvalidScript_format, Resources.Intl.DynamicFolder_InvalidScript, ex.GetCustomizedMessage()), Resources.Intl.Okay);
-                return;
             }
             catch (System.OperationCanceledException)
             {

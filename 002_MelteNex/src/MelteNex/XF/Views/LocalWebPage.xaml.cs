@@ -13,10 +13,13 @@ namespace MelteNex.XF.Views
 		protected override void OnBindingContextChanged()
 		{
 			base.OnBindingContextChanged();
-			// Context is passed on only when the content is a LocalWebView whose Side is set.
-			if (Content is Controls.LocalWebView wv && wv.Side != null)
+			// Context is passed on to the LocalWebView, its source and its Side when one is set.
+			if (Content is Controls.LocalWebView wv)
 			{
-				wv.Side.BindingContext = BindingContext;
+				if (wv.Side != null)
+					wv.Side.BindingContext = BindingContext;
+				if (wv.Source != null)
+					wv.Source.BindingContext = BindingContext;
 				wv.BindingContext = BindingContext;
 			}
 		}
