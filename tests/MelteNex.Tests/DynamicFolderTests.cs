@@ -4,11 +4,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
 using Android.Content;
 using MelteNex.XF;
 using MelteNex.XF.Android;
-using MelteNex.XF.Interfaces;
 using MelteNex.XF.Providers.DocumentStoreProvider;
 using MelteNex.XF.Providers.FileProvider;
 using MelteNex.XF.Resources;
@@ -138,10 +136,11 @@ namespace MelteNex.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(settingsFile));
             Guid endpoint = Guid.NewGuid();
             File.WriteAllText(document, "{ \"Name\": \"StoreEndpointDoc\", \"Objects\": [ { \"Type\": \"DraroTec\", \"ExternalName\": \"" + endpoint + "\", \"Name\": \"Endpoint\", \"ComputerName\": \"127.0.0.1\", \"Port\": 1 } ] }");
-            var data = new SettingsData { ReleaseNotesShown = Resolver.Resolve<SettingsProviderBase>().UserData.ReleaseNotesShown };
+            var saved = Resolver.Resolve<SettingsProviderBase>();
+            var data = new SettingsData { ReleaseNotesShown = saved.UserData.ReleaseNotesShown };
             data.ProviderEntries.Add(new FileProviderEntry { Guid = Guid.NewGuid().ToString(), Name = "StoreEndpointDoc", Path = document });
             data.ProviderEntries.Add(new DocumentStoreProviderEntry { DocumentProviderId = endpoint, Guid = Guid.NewGuid().ToString(), Name = "Stored" });
-            File.WriteAllText(settingsFile, Resolver.Resolve<SettingsProviderBase>().XmlSerialize(data));
+            File.WriteAllText(settingsFile, saved.XmlSerialize(data));
 
             // A start of its own: the host example runs MainActivity on that data and prints the activity's alerts.
             var start = new ProcessStartInfo("dotnet", "AndroidHost.dll") { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardOutput = true };
