@@ -50,7 +50,11 @@ internal class TextPropertyCellRenderer : CellRenderer {
 
 		var listenerLongPress = new ActionGestureListener(LongPress);
 		_gestureDetector = new GestureDetector(context, listenerLongPress);
-		inner.Touch += OnTouch;
+		if (_binding.TouchHandler != null) {
+			inner.Touch -= _binding.TouchHandler;
+		}
+		_binding.TouchHandler = OnTouch;
+		inner.Touch += _binding.TouchHandler;
 
 		return inner;
 	}
@@ -142,6 +146,8 @@ internal class TextPropertyCellRenderer : CellRenderer {
 		readonly AView _rootView;
 		readonly TextView _titleView;
 		readonly TextView _detailView;
+
+		public EventHandler<AView.TouchEventArgs> TouchHandler;
 
 		public AView RootView => _rootView;
 		public TextView TitleView => _titleView;
