@@ -437,7 +437,13 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 					{
 						//An attempt was made to open some other usable URI from within the WebView
 						//Control, so handle the request with the appropriate platform action.
-						eWebViewRenderer.Context.StartActivity(new Intent(StringResources.Lookup(24284), eRequestUri));
+						try
+						{
+							eWebViewRenderer.Context.StartActivity(new Intent(StringResources.Lookup(24284), eRequestUri));
+						}
+						catch (ActivityNotFoundException)
+						{
+						}
 						view.StopLoading();
 
 						//Cancel navigation of the WebView - this allows for proper handling of this action on
@@ -747,25 +753,25 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 		/// <summary>
 		/// Raised to update metrics after the draw was initiated
 		/// </summary>
-		/// <returns>False</returns>
+		/// <returns>True while the content is not ready; false, otherwise</returns>
 		public bool OnPreDraw()
 		{
 			Android.Webkit.WebView eControl = null;
 			CustomWebView eWebView = null;
 
 			if (!_eSwWebViewRenderer.TryGetTarget(out var eWebViewRenderer))
-				return false;
+				return true;
 
 			eControl = eWebViewRenderer.Control;
 			eWebView = eWebViewRenderer.Element;
 
 			if (eWebView is null || eControl is null)
-				return false;
+				return true;
 
 			int eContentHeight = eControl.ContentHeight;
 
 			if (eContentHeight <= 0)
-				return false;
+				return true;
 
 			//NOTE: We remove the listener because it gets raised every time the WebView is redrawn
 			eControl.ViewTreeObserver.RemoveOnPreDrawListener(this);

@@ -150,6 +150,10 @@ namespace Android.Content
         }
     }
 
+    public class ActivityNotFoundException : Exception
+    {
+    }
+
     public class ClipboardManager : Java.Lang.Object
     {
         public ClipData PrimaryClip { get; set; }
