@@ -88,9 +88,7 @@ internal class DiagnosticsLogger : IEnumerable<SSHTunnel>
         tunnel.Log += OnLog;
         tunnel.ConnectionLost += OnConnectionLost;
 
-        var open = tunnel.OpenAsync();
-        open.Start();
-        SSHTunnelOpenEventArgs result = open.GetAwaiter().GetResult();
+        SSHTunnelOpenEventArgs result = tunnel.OpenAsync().GetAwaiter().GetResult();
         if (result.Error != null)
             ExceptionDispatchInfo.Capture(result.Error).Throw();
 
@@ -113,9 +111,7 @@ internal class DiagnosticsLogger : IEnumerable<SSHTunnel>
         if (tunnel == null)
             return;
 
-        var close = tunnel.CloseAsync();
-        close.Start();
-        SSHTunnelCloseEventArgs result = close.GetAwaiter().GetResult();
+        SSHTunnelCloseEventArgs result = tunnel.CloseAsync().GetAwaiter().GetResult();
         if (result.Error != null)
             ExceptionDispatchInfo.Capture(result.Error).Throw();
     }

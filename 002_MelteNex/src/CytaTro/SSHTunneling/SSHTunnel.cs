@@ -115,9 +115,9 @@ namespace CytaTro.SSHTunneling
 
         #region Open/Close async
 
-        public System.Threading.Tasks.Task<SSHTunnelOpenEventArgs> OpenAsync() => new System.Threading.Tasks.Task<SSHTunnelOpenEventArgs>(_OpenAsync);
+        public System.Threading.Tasks.Task<SSHTunnelOpenEventArgs> OpenAsync() => System.Threading.Tasks.Task.Run<SSHTunnelOpenEventArgs>(_OpenAsync);
 
-        public System.Threading.Tasks.Task<SSHTunnelCloseEventArgs> CloseAsync() => new System.Threading.Tasks.Task<SSHTunnelCloseEventArgs>(_CloseAsync);
+        public System.Threading.Tasks.Task<SSHTunnelCloseEventArgs> CloseAsync() => System.Threading.Tasks.Task.Run<SSHTunnelCloseEventArgs>(_CloseAsync);
         #endregion
 
         #region Open
@@ -197,6 +197,12 @@ namespace CytaTro.SSHTunneling
             {
                 _ = _FlushLogAsync(ssh);
                 _RemoveLog(ssh);
+                if (ssh != null && ssh != _ssh)
+                {
+                    try { ssh.Disconnect(); } catch { }
+                    try { ssh.Dispose(); } catch { }
+                    ssh = null;
+                }
                 State = SSHTunnelStates.Closed;
                 result = new SSHTunnelOpenEventArgs(ex);
 
