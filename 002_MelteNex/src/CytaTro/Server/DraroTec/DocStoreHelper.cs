@@ -349,7 +349,7 @@ public class DocStoreHelper
 				DocumentId = Guid.Parse(dataTable.Rows[0][0].ToString()),
 				DocumentName = dataTable.Rows[0][1].ToString(),
 				Content = dataTable.Rows[0][2].ToString(),
-				LastModified = DateTime.Parse(dataTable.Rows[0][3].ToString()),
+				LastModified = ((!(dataTable.Rows[0][3] is DateTime dateTime)) ? DateTime.Parse(dataTable.Rows[0][3].ToString(), DateTimeFormatInfo.InvariantInfo) : dateTime),
 				DraroTecId = draroTecObjectID,
 				Action = action,
 				PermissionToModify = permissionToModify
