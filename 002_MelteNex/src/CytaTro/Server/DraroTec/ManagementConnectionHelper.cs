@@ -561,7 +561,7 @@ namespace CytaTro.Server.DraroTec
 
         public static string CreateResponseMessageForLog(DraroTecEventArgs args)
         {
-            var retText = "Executed '{0}' with request '{1}' using server '{2}:{3}'{4}{5}{6}";
+            var retText = "Executed '{4}' with request '{5}' using server '{1}:{3}' for destination '{2}'{0}Contract version: {6} (client {7}){0}{8}{0}{9}";
 
             return string.Format(retText,
                                    Environment.NewLine,
