@@ -14,8 +14,11 @@ namespace CytaTro.Server.DraroTec
         {
             XmlSerializer serializer = null;
 
-            if (serializers.ContainsKey(t))
-                return serializers[t];
+            lock (serializers)
+            {
+                if (serializers.ContainsKey(t))
+                    return serializers[t];
+            }
 
             lock (serializers)
             {
