@@ -327,9 +327,9 @@ namespace CytaTro.UpdateHandling
             if (this.DownloadVersionInfo == null)
                 return;
 
-            if (e.Cancelled)
+            if (e.Cancelled || e.Error != null)
             {
-                this.DownloadVersionInfo.LastException = null;
+                this.DownloadVersionInfo.LastException = e.Cancelled ? null : e.Error;
                 this.DownloadFileLocation = string.Empty;
 
                 this.UpdateDownloadFinished?.Invoke(this, new UpdateEventArgs(this.DownloadVersionInfo));
