@@ -40,9 +40,12 @@ internal class EntryRenderer : Xamarin.Forms.Platform.Android.AppCompat.ViewRend
             // NoExtractUi keeps the full-screen extract editor from covering the field in
             // landscape; the cast is needed because the property is typed as ImeAction.
             Control_.EditText.ImeOptions = (Android.Views.InputMethods.ImeAction)Android.Views.InputMethods.ImeFlags.NoExtractUi;
+        }
 
-            // Pushes every current element value to the new native view, since values set before
-            // rendering raise no change event here.
+        if (e.NewElement != null)
+        {
+            // Pushes every current element value to the native view, since values set before
+            // rendering or on a replacing element raise no change event here.
             __DrawText();
             __DrawLabel();
             __DrawBackColor();
@@ -74,7 +77,7 @@ internal class EntryRenderer : Xamarin.Forms.Platform.Android.AppCompat.ViewRend
         else if (e.PropertyName == Xamarin.Forms.Entry.BackgroundColorProperty.PropertyName)
             __DrawBackColor();
         else if (e.PropertyName == Xamarin.Forms.Entry.KeyboardProperty.PropertyName)
-            __DrawKeyboard();
+            __DrawPassword();
         else if (e.PropertyName == Xamarin.Forms.Entry.IsPasswordProperty.PropertyName)
             __DrawPassword();
         else if (e.PropertyName == Xamarin.Forms.Entry.IsEnabledProperty.PropertyName)
