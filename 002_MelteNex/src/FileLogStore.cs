@@ -26,6 +26,8 @@ internal class FileLogStore : RoyalLogStoreBase
 
     private int mAutoSaveEntriesAdded;
     private DateTime mLastLoggerSave;
+    private int mAutoClearEntriesAdded;
+    private DateTime mLastLoggerClear;
     private RoyalLogEntry mLastSavedEntry;
     private RoyalLogEntry mFileStartEntry;
     private IFileOperations mFilesystem;
@@ -128,6 +130,8 @@ internal class FileLogStore : RoyalLogStoreBase
         this.mAutoSaveEntriesAdded = 0;
         // The minute threshold counts from construction until the first save.
         this.mLastLoggerSave = DateTime.Now;
+        this.mAutoClearEntriesAdded = 0;
+        this.mLastLoggerClear = DateTime.Now;
         this.mLastSavedEntry = null;
 
         this.mFilesystem = Resolver.Resolve<IFileOperations>();
@@ -149,6 +153,7 @@ internal class FileLogStore : RoyalLogStoreBase
 
         // Increase the number of added entries.
         this.mAutoSaveEntriesAdded++;
+        this.mAutoClearEntriesAdded++;
 
         Save();
 
@@ -181,6 +186,12 @@ internal class FileLogStore : RoyalLogStoreBase
             DetermineFullFilename();
         }
 
+        if (clearAlways)
+        {
+            mAutoClearEntriesAdded = 0;
+            mLastLoggerClear = DateTime.Now;
+        }
+
         // Write the data to a file.
         WriteEntries(clearAlways);
     }
@@ -190,6 +201,11 @@ internal class FileLogStore : RoyalLogStoreBase
     /// </summary>
     /// <returns>True, if the action should be performed now, false otherwise.</returns>
     private bool ShouldTrigger(bool terminating, LoggingMode mode, LoggingUnit unit, int threshold)
+    {
+        return ShouldTrigger(terminating, mode, unit, threshold, mAutoSaveEntriesAdded, mLastLoggerSave);
+    }
+
+    private bool ShouldTrigger(bool terminating, LoggingMode mode, LoggingUnit unit, int threshold, int entriesAdded, DateTime lastTime)
     {
         // OnExit fires only while terminating. OnExitOr also fires on its unit threshold. Every
         // other mode never fires.
@@ -202,16 +218,16 @@ internal class FileLogStore : RoyalLogStoreBase
         switch (unit)
         {
             case LoggingUnit.LogEntries:
-                // Clear and save both compare against the same counter. It is reset only after a
-                // successful write.
-                if (mAutoSaveEntriesAdded >= threshold)
+                // Clear and save each compare against their own counter. The save counter is reset
+                // only after a successful write, the clear counter when a new file is started.
+                if (entriesAdded >= threshold)
                     return true;
                 break;
 
             case LoggingUnit.Minutes:
-                // Measured from construction or from the last successful write. A threshold of 0
-                // fires on every check.
-                if (DateTime.Now.Subtract(mLastLoggerSave).TotalMinutes >= threshold)
+                // Measured from construction or from the last successful write or new file. A
+                // threshold of 0 fires on every check.
+                if (DateTime.Now.Subtract(lastTime).TotalMinutes >= threshold)
                 {
                     return true;
                 }
@@ -223,7 +239,7 @@ internal class FileLogStore : RoyalLogStoreBase
 
     private bool ShouldClear(bool terminating)
     {
-        return ShouldTrigger(terminating, AutoClearMode, AutoClearUnit, AutoClearValue);
+        return ShouldTrigger(terminating, AutoClearMode, AutoClearUnit, AutoClearValue, mAutoClearEntriesAdded, mLastLoggerClear);
     }
 
     private bool ShouldSave(bool terminating)
