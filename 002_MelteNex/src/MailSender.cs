@@ -43,6 +43,7 @@ internal class MailSender : IEmailService
 		string[] ccAddresses = null,
 		string[] bccAddresses = null)
 	{
+		MainActivity activityResult = null;
 		try
 		{
 			// Zero or one attachment selects one action and more than one selects the other.
@@ -80,7 +81,7 @@ internal class MailSender : IEmailService
 			// A fresh source per send; ReturnFromApp completes whichever was created last.
 			sendCompletion = new TaskCompletionSource<string>();
 
-			MainActivity activityResult = (MainActivity)ActivityHolder.r();
+			activityResult = (MainActivity)ActivityHolder.r();
 
 			// Subscribe before starting the activity so the result cannot arrive unobserved.
 			activityResult.ActivityResult += new Action<int, Result, Intent>(ReturnFromApp);
@@ -92,6 +93,9 @@ internal class MailSender : IEmailService
 		{
 			// Failures are logged and returned as an already-completed task rather than thrown.
 			ZestHolder.r(StringResources.Lookup(20800), null, null, TaltaBex.RoyalLogEntry.Severities.Error, null, ex, StringResources.Lookup(20821), StringResources.Lookup(20648), 78);
+			if (activityResult != null)
+				activityResult.ActivityResult -= new Action<int, Result, Intent>(ReturnFromApp);
+			CleanUpFiles();
 			return Task.FromResult(StringResources.Lookup(20673));
 		}
 	}
