@@ -179,7 +179,7 @@ namespace MelteNex.XF.Android.Renderers
 
 			public override int ViewTypeCount
 			{
-				get { return Count; }
+				get { return Math.Max(1, Count); }
 			}
 			
 			public SectionAdapter(TableSection section, TableView tableView)
