@@ -43,9 +43,9 @@ namespace MelteNex.XF.Android.Renderers
 		void SetIconColors()
 		{
 			// Either lookup can find nothing, so each view is tinted only if found.
-			var searchImage = Control?.FindViewById<global::Android.Widget.ImageView>(Context.Resources.GetIdentifier("search_button", null, null));
+			var searchImage = Control?.FindViewById<global::Android.Widget.ImageView>(Context.Resources.GetIdentifier("search_button", "id", "android"));
 
-			var editText = Control?.FindViewById(Context.Resources.GetIdentifier("search_src_text", null, null));
+			var editText = Control?.FindViewById(Context.Resources.GetIdentifier("search_src_text", "id", "android"));
 
 			if (searchImage != null)
 				searchImage.SetColorFilter(Element.TextColor.ToAndroid());
