@@ -20,7 +20,7 @@ namespace MelteNex.XF.Helpers
             for (var i = 0; i < list.Count; ++i)
             {
                 var current = list[i];
-                if (current.Equals(item))
+                if (current == null ? item == null : current.Equals(item))
                 {
                     return i;
                 }
@@ -47,7 +47,7 @@ namespace MelteNex.XF.Helpers
             while (enumerator.MoveNext())
             {
                 var current = enumerator.Current;
-                if (current.Equals(item))
+                if (current == null ? item == null : current.Equals(item))
                     return index;
 
                 index++;
