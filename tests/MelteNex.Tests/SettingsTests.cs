@@ -109,6 +109,12 @@ namespace MelteNex.Tests
             ZestHolder.Log(message, severity: RoyalLogEntry.Severities.Warning);
             model.Refresh();
             Assert.Equal(message, Assert.Single(model.ListData).Event);
+
+            // A path's backslash before a "t" stays escaped in the log line, so the entry is read back.
+            string path = @"C:\temp\" + message;
+            ZestHolder.Log(path, severity: RoyalLogEntry.Severities.Warning);
+            model.Refresh();
+            Assert.Contains(path, model.ListData.Select(e => e.Event));
             GoBack();
         }
 

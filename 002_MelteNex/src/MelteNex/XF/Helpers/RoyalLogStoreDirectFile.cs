@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Serialization;
 
@@ -138,7 +139,7 @@ namespace MelteNex.XF.Helpers
 					var sourceJson = Serialize<RoyalLogEntry>(logEntry);
 					// JSON escapes tabs as \t and newlines as \n. Turning tabs into spaces keeps
 					// each entry on a single tab-free line.
-					sourceJson = sourceJson.Replace("\\t", " ").Replace("\t", " ").Replace("\t", " ");
+					sourceJson = Regex.Replace(sourceJson, @"(?<!\\)((?:\\\\)*)\\t", "$1 ").Replace("\t", " ").Replace("\t", " ");
 
 					streamWriter.WriteLine(sourceJson);
 				}
