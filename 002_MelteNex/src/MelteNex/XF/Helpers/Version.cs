@@ -27,7 +27,20 @@ namespace MelteNex.XF.Helpers
 
         public override int GetHashCode()
         {
-            return mCollection.GetHashCode();
+            // Trailing zero segments are ignored so that equal versions such as "1" and "1.0" hash alike.
+            var length = mCollection.Length;
+            while (length > 0 && mCollection[length - 1] == 0)
+                length--;
+
+            var hash = 17;
+            for (var i = 0; i < length; i++)
+                hash = hash * 31 + mCollection[i];
+            return hash;
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is Version && Compare(this, (Version)obj) == 0;
         }
 
         public override string ToString()
