@@ -55,11 +55,11 @@ namespace MelteNex.XF.Services.Management
         {
             if (e.Exception != null)
             {
-                _queryTask.SetException(e.Exception);
+                _queryTask.TrySetException(e.Exception);
             }
             else
             {
-                _queryTask.SetResult(e.DocStoreEntries);
+                _queryTask.TrySetResult(e.DocStoreEntries);
             }
         }
 
@@ -85,12 +85,12 @@ namespace MelteNex.XF.Services.Management
         {
             if (e.Exception != null)
             {
-                _loadDocumentTask.SetException(e.Exception);
+                _loadDocumentTask.TrySetException(e.Exception);
             }
             else
             {
                 // An empty entry list completes the task with null.
-                _loadDocumentTask.SetResult(e.DocStoreEntries.FirstOrDefault());
+                _loadDocumentTask.TrySetResult(e.DocStoreEntries.FirstOrDefault());
             }
         }
         private void OnMfaCodeRequired(object sender, DocStoreEventArgs e)
