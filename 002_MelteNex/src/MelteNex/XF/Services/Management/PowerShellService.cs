@@ -108,7 +108,8 @@ namespace MelteNex.XF.Services.Management
         {
             // Order matters. Real newlines become CRLF before the literal \n sequence is turned
             // into a newline, so input 'x'\n becomes "x" followed by a bare LF, not CRLF.
-            return inputFieldText.Replace("\n", "\r\n").Replace("'", "\"").Replace("\\n", "\n").Replace("\\'", "'").Replace("\\r", "\r");
+            return string.Join("'", inputFieldText.Split(new[] { "\\'" }, StringSplitOptions.None)
+                .Select(part => part.Replace("\n", "\r\n").Replace("'", "\"").Replace("\\n", "\n").Replace("\\r", "\r")));
         }
 
         public string GetPowershellTextOutput(DraroTecResponse response)
