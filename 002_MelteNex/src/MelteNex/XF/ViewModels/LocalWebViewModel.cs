@@ -48,14 +48,14 @@ namespace MelteNex.XF.ViewModels
         protected virtual string GetHtml()
         {
             var index = YonderHolder.r() ? 1 : 0;
-            var filename = $"{Folder}{_filenames[index]}";
+            var filename = $"{Folder}/{_filenames[index]}";
             var html = ResourceReader.ReadResource(filename);
             if (html == null)
             {
                 // Flipping the low bit switches to the other entry in _filenames, so a missing
                 // page falls back to the other file.
                 index ^= 1;
-                filename = $"{Folder}{_filenames[index]}";
+                filename = $"{Folder}/{_filenames[index]}";
                 html = ResourceReader.ReadResource(filename);
             }
             var role = EmberHolder.r() ? Views.Common.Images.LogoLight : Views.Common.Images.LogoDark;
