@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using MelteNex.XF;
 using MelteNex.XF.Android;
@@ -9,11 +10,13 @@ using MelteNex.XF.Helpers;
 using MelteNex.XF.Interfaces;
 using MelteNex.XF.Settings;
 using MelteNex.XF.ViewModels;
+using MelteNex.XF.ViewModels.Popups;
 using MelteNex.XF.ViewModels.Settings;
 using MelteNex.XF.Views;
 using MelteNex.XF.Views.Controls;
 using MelteNex.XF.Views.Management;
 using MelteNex.XF.Views.Settings;
+using Rg.Plugins.Popup.Services;
 using TaltaBex;
 using Xamarin.Forms;
 using XLabs.Ioc;
@@ -60,8 +63,21 @@ namespace MelteNex.Tests
             var colorDepth = Assert.IsType<RDPConnectionSettingsViewModel>(page.BindingContext).OverrideColorDepth;
             Assert.Equal(6, colorDepth.BitsPerPixelStrings.Distinct().Count());
             colorDepth.BitsPerPixelSelectedIndex = colorDepth.BitsPerPixelStrings.IndexOf("24");
+
+            // An emptied size field keeps the prompt open; the size typed next is taken.
+            var size = ((RDPConnectionSettingsViewModel)page.BindingContext).OverrideDesktopSize;
+            size.DensitySelectedIndex = size.DensityStrings.Count - 1;
+            var prompt = Assert.IsType<ReadSizeViewModel>(PopupNavigation.Instance.PopupStack.Last().BindingContext);
+            prompt.Width = "";
+            prompt.OKCommand.Execute(null);
+            Assert.Contains(PopupNavigation.Instance.PopupStack, p => p.BindingContext == prompt);
+            prompt.Width = "1700";
+            prompt.Height = "1000";
+            prompt.OKCommand.Execute(null);
+            Assert.True(SpinWait.SpinUntil(() => size.DensityStrings.Any(d => d.StartsWith("1700 x ")), 5000));
             GoBack();
             Assert.Equal(24, SecondStart().RDPColorDepth);
+            Assert.Equal(1700, SecondStart().RDPDesktopWidth);
             Assert.Equal(40d, new WindowsEventsPage().Grid.Columns[0].Width);
         }
 

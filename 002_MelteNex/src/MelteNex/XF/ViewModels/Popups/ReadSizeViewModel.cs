@@ -91,7 +91,9 @@ namespace MelteNex.XF.ViewModels.Popups
         }
         void OK()
         {
-            resultSource.SetResult((int.Parse(Width), int.Parse(Height)));
+            if (!int.TryParse(Width, out int w) || !int.TryParse(Height, out int h))
+                return;
+            resultSource.SetResult((w, h));
         }
 
         void Cancel()
