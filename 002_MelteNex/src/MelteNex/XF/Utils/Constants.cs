@@ -19,7 +19,7 @@ namespace MelteNex.XF.Utils
         public const string kRoyalObjectTypeVMware = nameof(RoyalVMwareConnection);
         public const string kRoyalObjectTypeVIServer = nameof(RoyalVMwareConnection);
         public const string kRoyalObjectTypePowerShell = nameof(RoyalPowerShellConnection);
-        public const string kRoyalObjectTypeSecureGatewayRDPConnection = nameof(RoyalWebConnection);
+        public const string kRoyalObjectTypeWebConnection = nameof(RoyalWebConnection);
 
         /// <summary>An ad hoc connection keeps the source's name unless that name is taken</summary>
         public const bool kNameTryUseSourceNameIfNoConflictExists = true;

@@ -202,7 +202,7 @@ namespace MelteNex.XF.ViewModels
                 if (Resolver.Resolve<IDevice>().HardwareKeyboardConnected)
                 {
                     RoyalStore m = Resolver.Resolve<RoyalStore>();
-                    RoyalWebConnection d = (RoyalWebConnection)m.CreateNewRoyalObjectByName(Constants.kRoyalObjectTypeSecureGatewayRDPConnection, true);
+                    RoyalWebConnection d = (RoyalWebConnection)m.CreateNewRoyalObjectByName(Constants.kRoyalObjectTypeWebConnection, true);
                     RoyalWebConnection r = (RoyalWebConnection)m.GetAdHocConnection(d, null, cr.URL, m.AdHocFolder, false);
                     // GetAdHocConnection may return null. In that case nothing launches and no
                     // event is recorded.
@@ -285,6 +285,8 @@ namespace MelteNex.XF.ViewModels
                 RoyalStore m = (RoyalStore)XLabs.Ioc.Resolver.Resolve<RoyalStore>();
                 RoyalBase t = m.GetAdHocConnection(template, c, c.URI, m.AdHocFolder, Utils.Constants.kNameTryUseSourceNameIfNoConflictExists);
                 LogFile.Log($"Creating new connection from connection template '{Model.Name}' of type '{template.ObjectType}' with name '{template.DisplayName}", null, "ZenroZa", RoyalLogEntry.Severities.Information, t);
+                if (t == null)
+                    return;
                 await this.Connect(t, null);
             }
         }
