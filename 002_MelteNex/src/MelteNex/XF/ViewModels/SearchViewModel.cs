@@ -28,6 +28,7 @@ namespace MelteNex.XF.ViewModels
         private SettingsProviderBase _settingsProvider;
         private CancellationTokenSource _cancellationTokenSource;
         private String _lastSearched;
+        private readonly object _searchLock = new object();
 
         #endregion
 
@@ -102,15 +103,19 @@ namespace MelteNex.XF.ViewModels
             }
 
             // Each search gets a new token source, and the previous one is cancelled first.
-            _cancellationTokenSource = new CancellationTokenSource();
-            Task.Run(Do, _cancellationTokenSource.Token);
+            var cancellationTokenSource = new CancellationTokenSource();
+            _cancellationTokenSource = cancellationTokenSource;
+            Task.Run(Do, cancellationTokenSource.Token);
 
             #endregion
         }
 
         private void Do()
         {
-            Search(SearchText);
+            lock (_searchLock)
+            {
+                Search(SearchText);
+            }
         }
 
         private void Search(string searchString)
