@@ -67,7 +67,7 @@ namespace MelteNex.XF.Views.Common
                     // On WPF every image name carries this resource prefix and points at an
                     // embedded SVG.
                     ImagePath = "MelteNex.XF.Resources:MelteNex.XF.Resources.Images.";
-                    BrowserBack = ImagePath + "ArrrowLeft.svg";
+                    BrowserBack = ImagePath + "ArrowLeft.svg";
                     More = ImagePath + "SortArrowDown.svg";
                     RadioChecked = ImagePath + "RadioChecked.svg";
                     OpenFile = ImagePath + "FolderOpenOutline.svg";
