@@ -87,7 +87,8 @@ namespace MelteNex.XF.Views.Controls
         {
             base.OnBindingContextChanged();
 
-            RefreshMoreIcon();
+            if (_actions != null)
+                RefreshMoreIcon();
 
             // Secondary items are not in ToolbarItems when actions exist, so the page's binding
             // context is passed to them here.
