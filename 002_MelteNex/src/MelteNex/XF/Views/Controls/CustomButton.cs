@@ -148,6 +148,8 @@ namespace MelteNex.XF.Views.Controls
                     this.Padding = new Thickness(16, 8);
                     this.Children[1].Margin = new Thickness(0);
                 }
+                else if (this.Children[0] is Label descriptionLabel)
+                    descriptionLabel.Text = text;
             }
             else
             {
