@@ -1,3 +1,4 @@
+using System;
 using Xamarin.Forms;
 using Syncfusion.SfDataGrid.XForms;
 using Syncfusion.GridCommon.ScrollAxis;
@@ -52,7 +53,16 @@ namespace MelteNex.XF.Views.Controls
 
 			// The style copies the colors when it is built, so a new style is needed to pick up
 			// the theme's colors.
-			App.Current.RequestedThemeChanged += Current_RequestedThemeChanged;
+			var weakSelf = new WeakReference<DataGrid>(this);
+			EventHandler<AppThemeChangedEventArgs> themeHandler = null;
+			themeHandler = (s, e) =>
+			{
+				if (weakSelf.TryGetTarget(out var grid))
+					grid.Current_RequestedThemeChanged(s, e);
+				else
+					App.Current.RequestedThemeChanged -= themeHandler;
+			};
+			App.Current.RequestedThemeChanged += themeHandler;
 
 			GridLoaded += DataGrid_GridLoaded;
 			SelectionChanged += DataGrid_SelectionChanged;
@@ -133,6 +143,10 @@ namespace MelteNex.XF.Views.Controls
 		/// </summary>
 		private void SetTable(RUDataTable table)
 		{
+			Columns.Clear();
+			if (table == null)
+				return;
+
 			foreach (var col in table.Columns)
 			{
 				var item = new GridUnboundColumn
