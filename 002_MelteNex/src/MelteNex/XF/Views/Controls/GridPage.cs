@@ -48,7 +48,8 @@ namespace MelteNex.XF.Views.Controls
             if ((BindingContext as DataGridViewModelBase) is null || (BindingContext as DataGridViewModelBase).IsEditing)
                 return;
 
-            await (e.RowData as ViewModel).Edit(true);
+            if (e.RowData is ViewModel row)
+                await row.Edit(true);
         }
 
         /// <summary>
