@@ -145,7 +145,7 @@ internal class PaletteThemeManager
         var palettes = MimeRoStore.Instance.Palettes.Where(p => p.PaletteName != "MutiX DEF16");
         foreach (var palette in palettes)
         {
-            if(!palette.Terminal)
+            if(palette.Terminal)
             {
                 //Add terminal colors
                 _terminalPalettes.Add(new TerminalPalette(palette));
