@@ -22,7 +22,7 @@ namespace TaltaBex
             { "RoyalRemoteDesktopGatewayObjectType", typeof(RoyalRDSGateway) },
             { "RoyalRemoteDesktopConnectionObjectType", typeof(RoyalRDSConnection) },
             { "RoyalSSHTerminalConnectionObjectType", typeof(RoyalSSHConnection) },
-            { "RoyalWebFolderObjectType", typeof(RoyalWebConnection) },
+            { "RoyalWebConnectionObjectType", typeof(RoyalWebConnection) },
             { "RoyalVNCConnectionObjectType", typeof(RoyalVNCConnection) },
             { "RoyalFileTransferConnectionObjectType", typeof(RoyalFileTransferConnection) },
             { "RoyalTeamViewerConnectionObjectType", typeof(RoyalTeamViewerConnection) },

@@ -34,7 +34,7 @@ namespace QuasaVan.Document
             { QuasaVanObjectTypes.RemoteDesktopGateway,       "RoyalRemoteDesktopGatewayObjectType"      },
             { QuasaVanObjectTypes.RemoteDesktopConnection,    "RoyalRemoteDesktopConnectionObjectType"   },
             { QuasaVanObjectTypes.TerminalConnection,         "RoyalSSHTerminalConnectionObjectType"     },
-            { QuasaVanObjectTypes.WebConnection,              "RoyalWebFolderObjectType"                 },
+            { QuasaVanObjectTypes.WebConnection,              "RoyalWebConnectionObjectType"             },
             { QuasaVanObjectTypes.VNCConnection,              "RoyalVNCConnectionObjectType"             },
             { QuasaVanObjectTypes.FileTransferConnection,     "RoyalFileTransferConnectionObjectType"    },
             { QuasaVanObjectTypes.TeamViewerConnection,       "RoyalTeamViewerConnectionObjectType"      },
