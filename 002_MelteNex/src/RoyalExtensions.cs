@@ -94,12 +94,12 @@ internal static class RoyalExtensions
 
 	internal static bool IsHidePasswordsLocked(this RoyalBase rb)
 	{
-		return CheckDocLockdown(rb, RoyalFeatureDescriptors.CurrentlyLockedDown);
+		return CheckDocLockdown(rb, HidePasswordsLockdown);
 	}
 
 	internal static bool IsReadOnlyLocked(this RoyalBase rb)
 	{
-		return CheckDocLockdown(rb, RoyalFeatureDescriptors.ConfiguredFeatureLockdown);
+		return CheckDocLockdown(rb, ReadOnlyLockdown);
 	}
 
 	private static bool CheckDocLockdown(RoyalBase rb, string featureName)

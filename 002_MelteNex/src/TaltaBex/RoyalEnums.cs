@@ -23,12 +23,6 @@ namespace TaltaBex
         public const int Open = 0;
         public const int Completed = 1;
     }
-
-    public static class RoyalFeatureDescriptors
-    {
-        public const string CurrentlyLockedDown = RoyalExtensions.HidePasswordsLockdown;
-        public const string ConfiguredFeatureLockdown = RoyalExtensions.ReadOnlyLockdown;
-    }
 }
 
 namespace TaltaBex

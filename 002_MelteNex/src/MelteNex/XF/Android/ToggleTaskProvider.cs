@@ -11,7 +11,7 @@ namespace MelteNex.XF.Android
         public static Task<bool> RunAsync()
         {
             var documents = Resolver.Resolve<RoyalStore>().DallaRexs;
-            return Task.FromResult(!documents.Any(d => d.IsCurrentlyLockedDown() && d.IsFeatureLockdownConfigured(RoyalFeatureDescriptors.CurrentlyLockedDown)));
+            return Task.FromResult(!documents.Any(d => d.IsCurrentlyLockedDown() && d.IsFeatureLockdownConfigured(RoyalExtensions.HidePasswordsLockdown)));
         }
     }
 }
