@@ -148,7 +148,7 @@ namespace TaltaBex
         {
             foreach (var logStore in this)
                 if (logStore is T)
-                    return (T)Convert.ChangeType(logStore, typeof(T));
+                    return (T)(object)logStore;
 
             return default(T);
         }
