@@ -51,10 +51,12 @@ internal class TintedImageRenderer : ImageRenderer
         var element = this.Element as MelteNex.XF.Views.Controls.Image;
         if (element != null && this.Control != null)
         {
-            // With Default no filter is set by this call; SrcAtop keeps the image's alpha and
+            // With Default any previous filter is cleared; SrcAtop keeps the image's alpha and
             // paints the tint over its opaque pixels only.
             if (element.TintColor != Xamarin.Forms.Color.Default)
                 this.Control.Drawable.SetColorFilter(element.TintColor.ToAndroid().ToArgb(), Android.Graphics.PorterDuff.Mode.SrcAtop);
+            else
+                this.Control.Drawable.ClearColorFilter();
         }
     }
 }

@@ -128,6 +128,10 @@ namespace Android.Graphics.Drawables
         {
         }
 
+        public void ClearColorFilter()
+        {
+        }
+
         public virtual void SetTint(int tintColor)
         {
         }
