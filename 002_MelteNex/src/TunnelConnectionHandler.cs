@@ -468,7 +468,7 @@ internal class TunnelConnectionHandler : IDisposable
                 requestItem.Response = response;
 
                 // Once cancelled is set it stays true, and the remaining items are still prompted.
-                if (AuthenticationItemSource.Get(requestItem) == null)
+                if (response == null)
                     cancelled = true;
             });
 
