@@ -198,9 +198,9 @@ internal static class ViewUtils
         if (!parent.IsShown ||
             !rootRec.Contains(x, y))
             return null;
-        // Children are tested in index order and the first shown child containing the point wins.
-        // If no child matches, the parent itself is returned.
-        for (int i = 0; i < parent.ChildCount; i++)
+        // Children are tested from the last index down, so the topmost shown child containing the
+        // point wins. If no child matches, the parent itself is returned.
+        for (int i = parent.ChildCount - 1; i >= 0; i--)
         {
             View child = parent.GetChildAt(i);
             var rec = GetScreenRect(child);
