@@ -160,7 +160,9 @@ internal sealed class DeflateHelper
                 if (this.storedRemaining > 0)
                 {
                     int length = Math.Min(count, this.storedRemaining);
+                    long before = this.reader.bitPosition;
                     this.reader.ReadBytes(buffer, offset, length);
+                    length = (int)((this.reader.bitPosition - before) >> 3);
                     this.window.Write(buffer, offset, length);
                     this.storedRemaining -= length;
                     count -= length;
@@ -467,7 +469,7 @@ internal sealed class DeflateHelper
         {
             int read = this.stream.Read(buffer, offset, count);
             // Position grows by the bytes actually read, which may be fewer than requested;
-            // ReadBlock still writes the full requested length to the window.
+            // ReadBlock uses the position change to count the bytes it writes to the window.
             this.bitPosition += read << 3;
         }
     }
