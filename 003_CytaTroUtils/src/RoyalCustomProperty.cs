@@ -117,7 +117,7 @@ namespace CytaTro.Utils
                 }
                 return m_decodedValue;
             }
-            set { m_decodedValue = value; }
+            set { m_decodedValue = value; m_encodedValueTemp = null; }
         }
         private object m_decodedValue = null;
 
