@@ -67,11 +67,11 @@ internal class AndroidWebConnectionRenderer : CustomWebViewRenderer
             Control?.RemoveJavascriptInterface ("Android");
             if (WebConnectionVm != null)
             {
-                ViewModelDisposer.r (WebConnectionVm);
+                ViewModelDisposer.Dispose(WebConnectionVm);
             }
             if (WebConnectionVm != null)
             {
-                ConnectionCleanup.r (WebConnectionVm);
+                ConnectionCleanup.Run(WebConnectionVm);
             }
             // -1 clears a proxy this renderer set; UpdateProxy returns at once if none was set.
             UpdateProxy (-1);

@@ -165,8 +165,8 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 		var eElement = Element;
 		if (eElement is not null)
 		{
-			if (CompassHolder.r(Element) is not null)
-				CompassHolder.r(Element).PropertyChanged += OnSourcePropertyChanged;
+			if (WebViewSourceProvider.Get(Element) is not null)
+				WebViewSourceProvider.Get(Element).PropertyChanged += OnSourcePropertyChanged;
 		}
 	}
 
@@ -174,8 +174,8 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 	{
 		if (eElement is not null)
 		{
-			if (CompassHolder.r(eElement) is not null)
-				CompassHolder.r(eElement).PropertyChanged -= OnSourcePropertyChanged;
+			if (WebViewSourceProvider.Get(eElement) is not null)
+				WebViewSourceProvider.Get(eElement).PropertyChanged -= OnSourcePropertyChanged;
 		}
 	}
 
@@ -261,11 +261,11 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 			eControl.ViewTreeObserver.AddOnPreDrawListener(eOnPreDrawListener);
 		}
 
-		if (CompassHolder.r(Element) is UrlWebViewSource eUrlWebViewSource)
+		if (WebViewSourceProvider.Get(Element) is UrlWebViewSource eUrlWebViewSource)
 		{
 			LoadUrlSource(eUrlWebViewSource.Url);
 		}
-		else if (CompassHolder.r(Element) is HtmlWebViewSource eHtmlWebViewSource)
+		else if (WebViewSourceProvider.Get(Element) is HtmlWebViewSource eHtmlWebViewSource)
 		{
 			LoadHtmlSource(eHtmlWebViewSource.Html, eHtmlWebViewSource.BaseUrl);
 		}
@@ -295,7 +295,7 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 			}
 			else
 			{
-				ZestHolder.r("Failed to create a valid URL out of '" + s + "'. Error: No internet access or malformed URL.", null, StringResources.Lookup(24501), TaltaBex.RoyalLogEntry.Severities.Error, null, null);
+				AppLog.Log("Failed to create a valid URL out of '" + s + "'. Error: No internet access or malformed URL.", null, StringResources.Lookup(24501), TaltaBex.RoyalLogEntry.Severities.Error, null, null);
 
 				return;
 			}
@@ -316,7 +316,7 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 
 		if (sHtml is null)
 		{
-			ZestHolder.r("WebView HTML source is null", null, null, TaltaBex.RoyalLogEntry.Severities.Debug, null, null);
+			AppLog.Log("WebView HTML source is null", null, null, TaltaBex.RoyalLogEntry.Severities.Debug, null, null);
 
 			return;
 		}
@@ -324,8 +324,8 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 		if (sBaseUrl is null)
 			sBaseUrl = "file:///android_asset/";
 
-		sHtml = sHtml.Replace(StringResources.Lookup(24213), AppNameProvider.r()).
-			Replace(StringResources.Lookup(24303), AppVersionProvider.r().ToString()).
+		sHtml = sHtml.Replace(StringResources.Lookup(24213), AppNameProvider.Get()).
+			Replace(StringResources.Lookup(24303), AppVersionProvider.Get().ToString()).
 			Replace(StringResources.Lookup(24314), DateTime.Now.Year.ToString());
 
 		Control.LoadDataWithBaseURL(sBaseUrl, sHtml, "text/html", "UTF-8", null);
@@ -336,7 +336,7 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 	/// </summary>
 	protected virtual void OnPageNavigated()
 	{
-		Element.RaiseNavigated(new WebNavigatedEventArgs(LastNavigationEvent, CompassHolder.r(Element), Control.Url, WebNavigationResult.Success));
+		Element.RaiseNavigated(new WebNavigatedEventArgs(LastNavigationEvent, WebViewSourceProvider.Get(Element), Control.Url, WebNavigationResult.Success));
 		SetLoadingFinished();
 	}
 
@@ -505,7 +505,7 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 		{
 			void OnTrustResponse(Task<bool> eTask) { if (eTask?.Result is true) handler.Proceed(); else handler.Cancel(); }
 
-			ZestHolder.r(StringResources.Lookup(24121) + error.Url + StringResources.Lookup(24072), string.Format(StringResources.Lookup(24074), error.PrimaryError), null, TaltaBex.RoyalLogEntry.Severities.Warning, null, null);
+			AppLog.Log(StringResources.Lookup(24121) + error.Url + StringResources.Lookup(24072), string.Format(StringResources.Lookup(24074), error.PrimaryError), null, TaltaBex.RoyalLogEntry.Severities.Warning, null, null);
 
 			if (RendererReference is not null && RendererReference.TryGetTarget(out var eWebViewRenderer))
 			{
@@ -535,7 +535,7 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 			if (RendererReference is null || !RendererReference.TryGetTarget(out var eWebViewRenderer))
 				return;
 
-			bool eAuthenticationFlow = CredentialsRequestAllowed.r(eWebViewRenderer.Element);
+			bool eAuthenticationFlow = CredentialsRequestAllowed.Get(eWebViewRenderer.Element);
 
 			string sUserName = null;
 			string sPassword = null;
@@ -543,14 +543,14 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 			//Attempting authentication
 			if (_iReceivedErrorCount == 1 && eAuthenticationFlow)
 			{
-				sUserName = CredentialUserNameProvider.r(eWebViewRenderer.Element);
-				sPassword = CredentialPasswordProvider.r(eWebViewRenderer.Element);
+				sUserName = CredentialUserNameProvider.Get(eWebViewRenderer.Element);
+				sPassword = CredentialPasswordProvider.Get(eWebViewRenderer.Element);
 			}
 
 			if (string.IsNullOrEmpty(sUserName) && string.IsNullOrEmpty(sPassword))
 			{
 				//Display a login dialog
-				var eAuthenticationResult = await eWebViewRenderer.Element.GetCredentials(string.Format(CredentialPromptFormat.r(), host), sUserName, sPassword);
+				var eAuthenticationResult = await eWebViewRenderer.Element.GetCredentials(string.Format(CredentialPromptFormat.Get(), host), sUserName, sPassword);
 				var eCredential = eAuthenticationResult is null ? null : SelectedCredentialSource.Get(eAuthenticationResult);
 
 				sUserName = eCredential?.UserName ?? (eAuthenticationResult is null ? null : CredentialUsernameSource.Get(eAuthenticationResult));
@@ -574,7 +574,7 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 		/// <param name="errorResponse">The <see cref="WebResourceResponse"/> to use</param>
 		public override async void OnReceivedHttpError(Android.Webkit.WebView view, IWebResourceRequest request, WebResourceResponse errorResponse)
 		{
-			ZestHolder.r(string.Format(StringResources.Lookup(22627), request.Url), string.Format(StringResources.Lookup(22601), request.IsForMainFrame, errorResponse.StatusCode, errorResponse.ReasonPhrase), null, TaltaBex.RoyalLogEntry.Severities.Error, null, null);
+			AppLog.Log(string.Format(StringResources.Lookup(22627), request.Url), string.Format(StringResources.Lookup(22601), request.IsForMainFrame, errorResponse.StatusCode, errorResponse.ReasonPhrase), null, TaltaBex.RoyalLogEntry.Severities.Error, null, null);
 
 			if (errorResponse.StatusCode == (int)HttpStatusCode.Unauthorized && !_bCanceledAuthenticationRequest)
 				return;
@@ -587,7 +587,7 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 			else
 				view.StopLoading();
 
-			await AlertDialogService.r(view.Title, string.Format(HttpStatusFormat.r(), errorResponse.StatusCode, errorResponse.ReasonPhrase), CancelButtonText.r());
+			await AlertDialogService.ShowAsync(view.Title, string.Format(HttpStatusFormat.Get(), errorResponse.StatusCode, errorResponse.ReasonPhrase), CancelButtonText.Value);
 
 			if (RendererReference is not null && RendererReference.TryGetTarget(out var eErrorRenderer))
 				eErrorRenderer.SetLoadingFinished();
@@ -601,12 +601,12 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 		/// <param name="error">The <see cref="WebResourceError"/> that occurred</param>
 		public override async void OnReceivedError(Android.Webkit.WebView view, IWebResourceRequest request, WebResourceError error)
 		{
-			ZestHolder.r(string.Format(StringResources.Lookup(22876), request.Url), string.Format(StringResources.Lookup(22719), request.IsForMainFrame, error.ErrorCode, error.Description), null, TaltaBex.RoyalLogEntry.Severities.Error, null, null);
+			AppLog.Log(string.Format(StringResources.Lookup(22876), request.Url), string.Format(StringResources.Lookup(22719), request.IsForMainFrame, error.ErrorCode, error.Description), null, TaltaBex.RoyalLogEntry.Severities.Error, null, null);
 
 			if (!request.IsForMainFrame)
 				return;
 
-			await AlertDialogService.r(view.Title, string.Format(ErrorMessageFormat.r(), error.Description), CancelButtonText.r());
+			await AlertDialogService.ShowAsync(view.Title, string.Format(ErrorMessageFormat.Get(), error.Description), CancelButtonText.Value);
 
 			if (RendererReference is not null && RendererReference.TryGetTarget(out var eErrorRenderer))
 				eErrorRenderer.SetLoadingFinished();
@@ -622,9 +622,9 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 		[Obsolete]
 		public override async void OnReceivedError(Android.Webkit.WebView view, [GeneratedEnum] ClientError errorCode, string description, string failingUrl)
 		{
-			ZestHolder.r(StringResources.Lookup(22929) + failingUrl + StringResources.Lookup(23036), string.Format(StringResources.Lookup(23038), errorCode, description), null, TaltaBex.RoyalLogEntry.Severities.Error, null, null);
+			AppLog.Log(StringResources.Lookup(22929) + failingUrl + StringResources.Lookup(23036), string.Format(StringResources.Lookup(23038), errorCode, description), null, TaltaBex.RoyalLogEntry.Severities.Error, null, null);
 
-			await AlertDialogService.r(view.Title, string.Format(ErrorMessageFormat.r(), description), CancelButtonText.r());
+			await AlertDialogService.ShowAsync(view.Title, string.Format(ErrorMessageFormat.Get(), description), CancelButtonText.Value);
 
 			if (RendererReference is not null && RendererReference.TryGetTarget(out var eErrorRenderer))
 				eErrorRenderer.SetLoadingFinished();
@@ -669,7 +669,7 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 				}
 
 				if (Permissions.ShouldShowRationale<Permissions.LocationWhenInUse>())
-					await AlertDialogService.r(PermissionDialogTitleProvider.r(), string.Format(PermissionRationaleFormat.r(), origin), OkButtonText.r());
+					await AlertDialogService.ShowAsync(PermissionDialogTitleProvider.Get(), string.Format(PermissionRationaleFormat.Get(), origin), OkButtonText.Value);
 
 				eLocationStatus = await Permissions.RequestAsync<Permissions.LocationWhenInUse>();
 				callback.Invoke(origin, eLocationStatus == PermissionStatus.Granted, false);
@@ -691,7 +691,7 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 			if (string.IsNullOrEmpty(message))
 				message = string.Empty;
 
-			AlertDialogService.r(view.Title, message, OkButtonText.r()).ContinueWith(OnContinueResponse);
+			AlertDialogService.ShowAsync(view.Title, message, OkButtonText.Value).ContinueWith(OnContinueResponse);
 
 			return true;
 		}
@@ -711,7 +711,7 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 			if (string.IsNullOrEmpty(message))
 				message = string.Empty;
 
-			_ = ConfirmDialogService.r(view.Title, message, OkButtonText.r(), CancelButtonText.r()).ContinueWith(OnContinueResponse);
+			_ = ConfirmDialogService.ShowAsync(view.Title, message, OkButtonText.Value, CancelButtonText.Value).ContinueWith(OnContinueResponse);
 
 			return true;
 		}
@@ -723,7 +723,7 @@ internal class CustomWebViewRenderer : Xamarin.Forms.Platform.Android.AppCompat.
 		/// <returns>True, on success; false, otherwise</returns>
 		public override bool OnConsoleMessage(ConsoleMessage eConsoleMessage)
 		{
-			ZestHolder.r(string.Format(StringResources.Lookup(23347), eConsoleMessage.SourceId(), eConsoleMessage.LineNumber(), eConsoleMessage.Message()), null, null, TaltaBex.RoyalLogEntry.Severities.Information, null, null);
+			AppLog.Log(string.Format(StringResources.Lookup(23347), eConsoleMessage.SourceId(), eConsoleMessage.LineNumber(), eConsoleMessage.Message()), null, null, TaltaBex.RoyalLogEntry.Severities.Information, null, null);
 
 			return base.OnConsoleMessage(eConsoleMessage);
 		}

@@ -193,7 +193,7 @@ internal class DiagnosticsLogger : IEnumerable<SSHTunnel>
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 }
 
-internal static class VaneHolder
+internal static class DiagnosticsLoggerHolder
 {
     internal static DiagnosticsLogger GetLogger() => DiagnosticsLogger.Instance;
 }

@@ -85,7 +85,7 @@ internal class DocumentPasswordEncryptor
 		// This is set on the document before any value is prepared, so the document carries the
 		// password its encrypted values were made with.
 		Document.DocumentPasswordUsedForEncryptionOfPreparedValues = Password;
-		QuasaVanObject[] rootObjects = RootObjectsProvider.r(Document);
+		QuasaVanObject[] rootObjects = RootObjectsProvider.Get(Document);
 		if (rootObjects != null)
 		{
 			foreach (QuasaVanObject rootObject in rootObjects)
@@ -149,7 +149,7 @@ internal class DocumentPasswordEncryptor
 		}
 		// Nested objects are handled after the object's own fields, depth first, with no depth
 		// limit.
-		QuasaVanObject[] nestedObjects = NestedObjectsProvider.r(jsonObject);
+		QuasaVanObject[] nestedObjects = NestedObjectsProvider.Get(jsonObject);
 		if (nestedObjects != null)
 		{
 			foreach (QuasaVanObject nestedObject in nestedObjects)
@@ -164,7 +164,7 @@ internal class DocumentPasswordEncryptor
 	/// </summary>
 	private void EncryptPassword(QuasaVanObject jsonObject)
 	{
-		string value = MainPasswordReader.r(jsonObject);
+		string value = MainPasswordReader.Read(jsonObject);
 		// Null or empty values are left untouched rather than replaced with an encrypted value.
 		if (!string.IsNullOrEmpty(value))
 		{
@@ -177,7 +177,7 @@ internal class DocumentPasswordEncryptor
 	/// </summary>
 	private void EncryptSecureGatewayPassword(QuasaVanObject jsonObject)
 	{
-		string value = SecureGatewayPasswordReader.r(jsonObject);
+		string value = SecureGatewayPasswordReader.Read(jsonObject);
 		if (!string.IsNullOrEmpty(value))
 		{
 			jsonObject.PrepSecureGatewayPassword = EncryptValue(value);
@@ -189,7 +189,7 @@ internal class DocumentPasswordEncryptor
 	/// </summary>
 	private void EncryptRemoteDesktopGatewayPassword(QuasaVanObject jsonObject)
 	{
-		string value = RemoteDesktopGatewayPasswordReader.r(jsonObject);
+		string value = RemoteDesktopGatewayPasswordReader.Read(jsonObject);
 		if (!string.IsNullOrEmpty(value))
 		{
 			jsonObject.PrepRDSGatewaySimplePassword = EncryptValue(value);
@@ -201,7 +201,7 @@ internal class DocumentPasswordEncryptor
 	/// </summary>
 	private void EncryptKeyFilePassphrase(QuasaVanObject jsonObject)
 	{
-		string value = KeyFilePassphraseReader.r(jsonObject);
+		string value = KeyFilePassphraseReader.Read(jsonObject);
 		if (!string.IsNullOrEmpty(value))
 		{
 			jsonObject.PrepPassphrase = EncryptValue(value);
@@ -215,45 +215,45 @@ internal class DocumentPasswordEncryptor
 	{
 		// Custom fields 11 to 20 follow the same rule as the passwords: only non-empty values are
 		// replaced.
-		if (!string.IsNullOrEmpty(CustomField11Reader.r(jsonObject)))
+		if (!string.IsNullOrEmpty(CustomField11Reader.Read(jsonObject)))
 		{
-			jsonObject.PrepCustomField11 = EncryptValue(CustomField11Reader.r(jsonObject));
+			jsonObject.PrepCustomField11 = EncryptValue(CustomField11Reader.Read(jsonObject));
 		}
-		if (!string.IsNullOrEmpty(CustomField12Reader.r(jsonObject)))
+		if (!string.IsNullOrEmpty(CustomField12Reader.Read(jsonObject)))
 		{
-			jsonObject.PrepCustomField12 = EncryptValue(CustomField12Reader.r(jsonObject));
+			jsonObject.PrepCustomField12 = EncryptValue(CustomField12Reader.Read(jsonObject));
 		}
-		if (!string.IsNullOrEmpty(CustomField13Reader.r(jsonObject)))
+		if (!string.IsNullOrEmpty(CustomField13Reader.Read(jsonObject)))
 		{
-			jsonObject.PrepCustomField13 = EncryptValue(CustomField13Reader.r(jsonObject));
+			jsonObject.PrepCustomField13 = EncryptValue(CustomField13Reader.Read(jsonObject));
 		}
-		if (!string.IsNullOrEmpty(CustomField14Reader.r(jsonObject)))
+		if (!string.IsNullOrEmpty(CustomField14Reader.Read(jsonObject)))
 		{
-			jsonObject.PrepCustomField14 = EncryptValue(CustomField14Reader.r(jsonObject));
+			jsonObject.PrepCustomField14 = EncryptValue(CustomField14Reader.Read(jsonObject));
 		}
-		if (!string.IsNullOrEmpty(CustomField15Reader.r(jsonObject)))
+		if (!string.IsNullOrEmpty(CustomField15Reader.Read(jsonObject)))
 		{
-			jsonObject.PrepCustomField15 = EncryptValue(CustomField15Reader.r(jsonObject));
+			jsonObject.PrepCustomField15 = EncryptValue(CustomField15Reader.Read(jsonObject));
 		}
-		if (!string.IsNullOrEmpty(CustomField16Reader.r(jsonObject)))
+		if (!string.IsNullOrEmpty(CustomField16Reader.Read(jsonObject)))
 		{
-			jsonObject.PrepCustomField16 = EncryptValue(CustomField16Reader.r(jsonObject));
+			jsonObject.PrepCustomField16 = EncryptValue(CustomField16Reader.Read(jsonObject));
 		}
-		if (!string.IsNullOrEmpty(CustomField17Reader.r(jsonObject)))
+		if (!string.IsNullOrEmpty(CustomField17Reader.Read(jsonObject)))
 		{
-			jsonObject.PrepCustomField17 = EncryptValue(CustomField17Reader.r(jsonObject));
+			jsonObject.PrepCustomField17 = EncryptValue(CustomField17Reader.Read(jsonObject));
 		}
-		if (!string.IsNullOrEmpty(CustomField18Reader.r(jsonObject)))
+		if (!string.IsNullOrEmpty(CustomField18Reader.Read(jsonObject)))
 		{
-			jsonObject.PrepCustomField18 = EncryptValue(CustomField18Reader.r(jsonObject));
+			jsonObject.PrepCustomField18 = EncryptValue(CustomField18Reader.Read(jsonObject));
 		}
-		if (!string.IsNullOrEmpty(CustomField19Reader.r(jsonObject)))
+		if (!string.IsNullOrEmpty(CustomField19Reader.Read(jsonObject)))
 		{
-			jsonObject.PrepCustomField19 = EncryptValue(CustomField19Reader.r(jsonObject));
+			jsonObject.PrepCustomField19 = EncryptValue(CustomField19Reader.Read(jsonObject));
 		}
-		if (!string.IsNullOrEmpty(CustomField20Reader.r(jsonObject)))
+		if (!string.IsNullOrEmpty(CustomField20Reader.Read(jsonObject)))
 		{
-			jsonObject.PrepCustomField20 = EncryptValue(CustomField20Reader.r(jsonObject));
+			jsonObject.PrepCustomField20 = EncryptValue(CustomField20Reader.Read(jsonObject));
 		}
 	}
 
@@ -262,7 +262,7 @@ internal class DocumentPasswordEncryptor
 	/// </summary>
 	private void EncryptCustomProperties(QuasaVanObject jsonObject)
 	{
-		List<RoyalCustomProperty> customProperties = ConvertCustomProperties(CustomPropertiesReader.r(jsonObject));
+		List<RoyalCustomProperty> customProperties = ConvertCustomProperties(CustomPropertiesReader.Read(jsonObject));
 		// The conversion can return an empty list when every entry is skipped; the existing value
 		// is then kept.
 		if (customProperties != null && customProperties.Count > 0)
@@ -306,8 +306,8 @@ internal class DocumentPasswordEncryptor
 		List<RoyalCustomProperty> customProperties = new List<RoyalCustomProperty>();
 		foreach (QuasaVanCustomProperty jsonCustomProperty in jsonCustomProperties)
 		{
-			QuasaVanCustomPropertyTypes type = CustomPropertyTypeReader.r(jsonCustomProperty);
-			string name = CustomPropertyNameReader.r(jsonCustomProperty);
+			QuasaVanCustomPropertyTypes type = CustomPropertyTypeReader.Read(jsonCustomProperty);
+			string name = CustomPropertyNameReader.Read(jsonCustomProperty);
 			// An entry without a name is forced to Text with a fixed name from the string
 			// resources, whatever type it declared.
 			if (string.IsNullOrEmpty(name))
@@ -315,14 +315,14 @@ internal class DocumentPasswordEncryptor
 				type = QuasaVanCustomPropertyTypes.Text;
 				name = StringResources.Lookup(17853);
 			}
-			string value = CustomPropertyStringValueReader.r(jsonCustomProperty);
+			string value = CustomPropertyStringValueReader.Read(jsonCustomProperty);
 			// Null values become empty strings, so a missing object value still passes the string
 			// check for the text-like types below.
 			if (value == null)
 			{
 				value = string.Empty;
 			}
-			object objectValue = CustomPropertyObjectValueReader.r(jsonCustomProperty);
+			object objectValue = CustomPropertyObjectValueReader.Read(jsonCustomProperty);
 			if (objectValue == null)
 			{
 				objectValue = string.Empty;

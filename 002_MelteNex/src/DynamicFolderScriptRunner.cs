@@ -194,7 +194,7 @@ internal class DynamicFolderScriptRunner
 		// If script interpreter is not set to "server" there must be a DraroTec object in store
 		if (!useServer && !folder.HasManagementEndpoint)
 		{
-			ZestHolder.r(SpindleHolder.r() + "DYN-SCRIPT-ERR: '" + scriptInterpreter + "' is not a valid script interpreter and there is no DraroTec object attached to this folder!",
+			AppLog.Log(ThreadPrefix.Get() + "DYN-SCRIPT-ERR: '" + scriptInterpreter + "' is not a valid script interpreter and there is no DraroTec object attached to this folder!",
 				StringResources.Lookup(67755), StringResources.Lookup(67809), RoyalLogEntry.Severities.Error, folder, null);
 
 			throw new ScriptInterpreterInvalidException { ScriptInterpreter = scriptInterpreter, DynamicFolder = folder };
@@ -234,14 +234,14 @@ internal class DynamicFolderScriptRunner
 			// If script interpreter is not set to "server" the server object must be available
 			if (!useServer && (managementEndpoint is null))
 			{
-				ZestHolder.r("DYN-SCRIPT-ERR: DraroTec cannot be found to interpret script, however it's required since ScriptInterpreter is not set to 'server'",
+				AppLog.Log("DYN-SCRIPT-ERR: DraroTec cannot be found to interpret script, however it's required since ScriptInterpreter is not set to 'server'",
 					string.Empty, StringResources.Lookup(67809), RoyalLogEntry.Severities.Warning, folder, null);
 
 				throw new DraroTecNotFoundException();
 			}
 
 			// Track usage information
-			HelmHolder.r().TrackEvent("Dynamic folder", "Script execution", scriptInterpreter, "Server", managementEndpoint is null ? "not found" : "found");
+			AnalyticsService.Get().TrackEvent("Dynamic folder", "Script execution", scriptInterpreter, "Server", managementEndpoint is null ? "not found" : "found");
 
 			// A resolved endpoint always wins, even for the "server" interpreter. The interpreter
 			// string is passed on to the server unchanged.
@@ -273,7 +273,7 @@ internal class DynamicFolderScriptRunner
 		{
 			// A failure while collecting child GUIDs is ignored, and the import then runs with a
 			// null map.
-			childFolderGuids = awm.r(folder);
+			childFolderGuids = ExternalIdMapping.Get(folder);
 		}
 		catch
 		{
@@ -288,7 +288,7 @@ internal class DynamicFolderScriptRunner
 		}
 		catch (Exception ex)
 		{
-			ZestHolder.r("DYN-SCRIPT-ERR: Couldn't parse dynamic folder from JSON!",
+			AppLog.Log("DYN-SCRIPT-ERR: Couldn't parse dynamic folder from JSON!",
 				string.Empty, StringResources.Lookup(69985), RoyalLogEntry.Severities.Error, folder, ex);
 
 			// The importer catches its own errors, so this mostly reports a failed clear or
@@ -352,7 +352,7 @@ internal class DynamicFolderScriptRunner
 		// If script interpreter is not set to "server" there must be a DraroTec object in store
 		if (!useServer && !folder.HasManagementEndpoint)
 		{
-			ZestHolder.r(SpindleHolder.r() + "DYN-SCRIPT-ERR: '" + scriptInterpreter + "' is not a valid script interpreter and there is no DraroTec object attached to this folder!",
+			AppLog.Log(ThreadPrefix.Get() + "DYN-SCRIPT-ERR: '" + scriptInterpreter + "' is not a valid script interpreter and there is no DraroTec object attached to this folder!",
 				StringResources.Lookup(68409), StringResources.Lookup(68479), RoyalLogEntry.Severities.Error, folder, null);
 
 			throw new ScriptInterpreterInvalidException { ScriptInterpreter = scriptInterpreter, DynamicFolder = folder };
@@ -389,14 +389,14 @@ internal class DynamicFolderScriptRunner
 			// If script interpreter is not set to "server" the server object must be available
 			if (!useServer && (managementEndpoint is null))
 			{
-				ZestHolder.r("DYN-SCRIPT-ERR: DraroTec cannot be found to interpret script, however it's required since ScriptInterpreter is not set to 'server'",
+				AppLog.Log("DYN-SCRIPT-ERR: DraroTec cannot be found to interpret script, however it's required since ScriptInterpreter is not set to 'server'",
 					string.Empty, StringResources.Lookup(68479), RoyalLogEntry.Severities.Warning, folder, null);
 
 				throw new DraroTecNotFoundException();
 			}
 
 			// Track usage information
-			HelmHolder.r().TrackEvent("Dynamic credential", "Script execution", scriptInterpreter, "Token data", managementEndpoint is null ? "not found" : "found");
+			AnalyticsService.Get().TrackEvent("Dynamic credential", "Script execution", scriptInterpreter, "Token data", managementEndpoint is null ? "not found" : "found");
 
 			if (managementEndpoint != null)
 			{
@@ -513,10 +513,10 @@ internal class DynamicFolderScriptRunner
 	private void OnFailover(object sender, DraroTecEventArgs e)
 	{
 		// Track usage information
-		HelmHolder.r().TrackEvent("Management endpoints", "Failed over, sudo access required", string.Empty);
+		AnalyticsService.Get().TrackEvent("Management endpoints", "Failed over, sudo access required", string.Empty);
 
 		// A failover has no document object to log against, so null is passed.
-		ZestHolder.r(ManagementConnectionHelper.CreateFailoverMessageForLog(e), string.Empty, "Service call", RoyalLogEntry.Severities.Warning, null,
+		AppLog.Log(ManagementConnectionHelper.CreateFailoverMessageForLog(e), string.Empty, "Service call", RoyalLogEntry.Severities.Warning, null,
 			e.DraroTecResponse.RequestException?.ToException());
 	}
 
@@ -532,28 +532,28 @@ internal class DynamicFolderScriptRunner
 		QuasaVanDynamicCredential jsonCredential;
 		try
 		{
-			jsonCredential = awq.r(scriptContent);
+			jsonCredential = DynamicCredentialParser.Parse(scriptContent);
 		}
 		catch (Exception e)
 		{
-			ZestHolder.r("DYN-SCRIPT-ERR: Couldn't convert content of dynamic credential to QuasaVan!",
+			AppLog.Log("DYN-SCRIPT-ERR: Couldn't convert content of dynamic credential to QuasaVan!",
 				string.Empty, StringResources.Lookup(68680), RoyalLogEntry.Severities.Error, credential, e);
 
 			throw new DeserializeQuasaVanException(scriptContent, e);
 		}
 
 		// No proper content inside JSON document
-		if ((jsonCredential is null) || ((DynamicCredentialUserNameReader.r(jsonCredential) is null) && (DynamicCredentialPasswordReader.r(jsonCredential) is null) &&
-			(DynamicCredentialPrivateKeyContentReader.r(jsonCredential) is null) && (DynamicCredentialPassphraseReader.r(jsonCredential) is null) &&
-			(DynamicCredentialPrivateKeyPathReader.r(jsonCredential) is null)))
+		if ((jsonCredential is null) || ((DynamicCredentialUserNameReader.Read(jsonCredential) is null) && (DynamicCredentialPasswordReader.Read(jsonCredential) is null) &&
+			(DynamicCredentialPrivateKeyContentReader.Read(jsonCredential) is null) && (DynamicCredentialPassphraseReader.Read(jsonCredential) is null) &&
+			(DynamicCredentialPrivateKeyPathReader.Read(jsonCredential) is null)))
 		{
-			ZestHolder.r("DYN-SCRIPT-ERR: Expected to find content for at least one value property (RappUser, RappPassword, RappDomain, RappEncryptedPassword or RappUserPrivateKey)!",
+			AppLog.Log("DYN-SCRIPT-ERR: Expected to find content for at least one value property (RappUser, RappPassword, RappDomain, RappEncryptedPassword or RappUserPrivateKey)!",
 				string.Empty, StringResources.Lookup(68680), RoyalLogEntry.Severities.Error, credential, null);
 
 			throw new WrongJsonFormatException(scriptContent);
 		}
 
-		return awr.r(credential, jsonCredential);
+		return DynamicCredentialInfo.Get(credential, jsonCredential);
 	}
 
 	/// <summary>
@@ -651,20 +651,20 @@ internal class DynamicFolderScriptRunner
 		QuasaVanDocument jDoc;
 		try
 		{
-			jDoc = awo.r(scriptContent, folder.Document);
+			jDoc = ImportPreparation.Prepare(scriptContent, folder.Document);
 		}
 		catch (Exception e)
 		{
-			ZestHolder.r("DYN-SCRIPT-ERR: Couldn't convert content of dynamic folder to QuasaVan!",
+			AppLog.Log("DYN-SCRIPT-ERR: Couldn't convert content of dynamic folder to QuasaVan!",
 				"JSON string: " + scriptContent, StringResources.Lookup(70564), RoyalLogEntry.Severities.Error, folder, e);
 
 			throw new DeserializeQuasaVanException(scriptContent, e);
 		}
 
 		// No proper content inside JSON document
-		if (RootObjectsProvider.r(jDoc) is null)
+		if (RootObjectsProvider.Get(jDoc) is null)
 		{
-			ZestHolder.r("DYN-SCRIPT-ERR: Expected to find content for dynamic folder!",
+			AppLog.Log("DYN-SCRIPT-ERR: Expected to find content for dynamic folder!",
 				"JSON string: " + scriptContent, StringResources.Lookup(70564), RoyalLogEntry.Severities.Error, folder, null);
 
 			throw new WrongJsonFormatException(scriptContent);
@@ -769,7 +769,7 @@ internal class DynamicFolderScriptRunner
 		}
 
 		// The failure is logged here; callers only throw the returned exception.
-		ZestHolder.r(title, message, StringResources.Lookup(70317), RoyalLogEntry.Severities.Error, obj, innerException);
+		AppLog.Log(title, message, StringResources.Lookup(70317), RoyalLogEntry.Severities.Error, obj, innerException);
 
 		return new DynamicFolderScriptFailedException(title, message, innerException);
 	}
@@ -806,13 +806,13 @@ internal class DynamicFolderScriptRunner
 			// Inform about imported objects
 			if (result != null)
 			{
-				trackAddedObjects(awp.r(result));
+				trackAddedObjects(ImportedPropertyNames.Get(result));
 			}
 		}
 		catch (Exception e)
 		{
 			// If something has gone wrong, inform listening parties about it
-			ZestHolder.r("ImportAndRegisterDynamicFolderContent imported failed! See exception object for error details.",
+			AppLog.Log("ImportAndRegisterDynamicFolderContent imported failed! See exception object for error details.",
 				string.Empty, StringResources.Lookup(70268), RoyalLogEntry.Severities.Error, folder, e);
 		}
 	}
@@ -827,7 +827,7 @@ internal class DynamicFolderScriptRunner
 		foreach (string restrictedType in addedObjects)
 		{
 			// Track restrictions
-			HelmHolder.r().TrackEvent("Objects", "Restricted", restrictedType);
+			AnalyticsService.Get().TrackEvent("Objects", "Restricted", restrictedType);
 		}
 	}
 
@@ -846,7 +846,7 @@ internal class DynamicFolderScriptRunner
 		return scriptContent.ResolveTokens(folder, effectiveCredential, folder, effectiveCredential, dynamicCredential, dataSource, (sender, t) =>
 		{
 			// Resolver messages are logged at Information level against the credential.
-			ZestHolder.r("TOKENRESOLVER: ", t.ResolverMessage, StringResources.Lookup(69184), RoyalLogEntry.Severities.Information, dynamicCredential, null);
+			AppLog.Log("TOKENRESOLVER: ", t.ResolverMessage, StringResources.Lookup(69184), RoyalLogEntry.Severities.Information, dynamicCredential, null);
 		}, (sender, e) =>
 		{
 			// Abort parsing if there is no dynamic folder

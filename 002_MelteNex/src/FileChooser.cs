@@ -25,10 +25,10 @@ internal class FileChooser : IFileChooser
 		intent.AddCategory(StringResources.Lookup(20572));
 		intent.SetType(StringResources.Lookup(21439));
 
-		mainActivity = (MainActivity)ActivityHolder.r();
+		mainActivity = (MainActivity)ActivityHolder.Get();
 		// Subscribe before starting so the picker's result is not missed.
 		mainActivity.ActivityResult += HandleResult;
-		mainActivity.StartActivityForResult(Intent.CreateChooser(intent, ChooserTitles.r()), ChooseFileRequestCode);
+		mainActivity.StartActivityForResult(Intent.CreateChooser(intent, ChooserTitles.Get()), ChooseFileRequestCode);
 	}
 
 	private void HandleResult(int requestCode, global::Android.App.Result resultCode,
@@ -41,7 +41,7 @@ internal class FileChooser : IFileChooser
 			if (data?.Data != null)
 				Importer.ImportSharedUri(data.Data);
 
-			mainActivity = (MainActivity)ActivityHolder.r();
+			mainActivity = (MainActivity)ActivityHolder.Get();
 			// Unsubscribes after the first matching result, whether a file was chosen or not.
 			mainActivity.ActivityResult -= HandleResult;
 		}

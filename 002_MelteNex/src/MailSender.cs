@@ -81,7 +81,7 @@ internal class MailSender : IEmailService
 			// A fresh source per send; ReturnFromApp completes whichever was created last.
 			sendCompletion = new TaskCompletionSource<string>();
 
-			activityResult = (MainActivity)ActivityHolder.r();
+			activityResult = (MainActivity)ActivityHolder.Get();
 
 			// Subscribe before starting the activity so the result cannot arrive unobserved.
 			activityResult.ActivityResult += new Action<int, Result, Intent>(ReturnFromApp);
@@ -92,7 +92,7 @@ internal class MailSender : IEmailService
 		catch (Exception ex)
 		{
 			// Failures are logged and returned as an already-completed task rather than thrown.
-			ZestHolder.r(StringResources.Lookup(20800), null, null, TaltaBex.RoyalLogEntry.Severities.Error, null, ex, StringResources.Lookup(20821), StringResources.Lookup(20648), 78);
+			AppLog.Log(StringResources.Lookup(20800), null, null, TaltaBex.RoyalLogEntry.Severities.Error, null, ex, StringResources.Lookup(20821), StringResources.Lookup(20648), 78);
 			if (activityResult != null)
 				activityResult.ActivityResult -= new Action<int, Result, Intent>(ReturnFromApp);
 			CleanUpFiles();
@@ -105,7 +105,7 @@ internal class MailSender : IEmailService
 		// The activity's result event is shared, so results for other request codes are ignored.
 		if (requestCode == SendRequestCode)
 		{
-			MainActivity activityResult = (MainActivity)ActivityHolder.r();
+			MainActivity activityResult = (MainActivity)ActivityHolder.Get();
 			// Removing a new delegate works because delegates compare equal by target and method.
 			activityResult.ActivityResult -= new Action<int, Result, Intent>(ReturnFromApp);
 
@@ -118,11 +118,11 @@ internal class MailSender : IEmailService
 
 	private Android.Net.Uri CreateFile(Attachment a)
 	{
-		Context context = ActivityHolder.r();
+		Context context = ActivityHolder.Get();
 
-		string filePath = System.IO.Path.Combine(ActivityHolder.r().CacheDir.AbsolutePath, AttachmentNamer.r(a));
+		string filePath = System.IO.Path.Combine(ActivityHolder.Get().CacheDir.AbsolutePath, AttachmentNamer.Get(a));
 
-		FileOperations.WriteAllBytes(filePath, AttachmentReader.r(a));
+		FileOperations.WriteAllBytes(filePath, AttachmentReader.Read(a));
 		tempFiles.Add(filePath);
 
 		Java.IO.File file = new Java.IO.File(filePath);

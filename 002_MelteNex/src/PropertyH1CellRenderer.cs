@@ -38,7 +38,7 @@ internal class PropertyH1CellRenderer : ViewCellRenderer
 		if (!string.IsNullOrWhiteSpace(h1Cell.ImagePath))
 		{
 			// The tint resource follows the dark-mode setting.
-			var bitmapDrawable = ViewUtils.LoadDrawable(h1Cell.ImagePath, 48).TintDrawable(MelteNex.XF.EmberHolder.r() ? 2131034146 : 2131034330);
+			var bitmapDrawable = ViewUtils.LoadDrawable(h1Cell.ImagePath, 48).TintDrawable(MelteNex.XF.DarkTheme.IsActive() ? 2131034146 : 2131034330);
 			ViewUtils.DisposeImageBitmap(h.Icon);
 			h.Icon.SetImageDrawable(bitmapDrawable);
 			// The ImageView still holds the Java drawable. This only releases the managed wrapper.

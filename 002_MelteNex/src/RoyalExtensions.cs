@@ -65,7 +65,7 @@ internal static class RoyalExtensions
 		catch (Exception ex)
 		{
 			// Failures are only logged, and the user is asked for a credential instead.
-			ZestHolder.r("crpmcert", null, null, TaltaBex.RoyalLogEntry.Severities.Information, null, ex);
+			AppLog.Log("crpmcert", null, null, TaltaBex.RoyalLogEntry.Severities.Information, null, ex);
 		}
 
 		if (selectedCredential != null)

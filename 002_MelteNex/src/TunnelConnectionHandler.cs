@@ -133,7 +133,7 @@ internal class TunnelConnectionHandler : IDisposable
         // the first exception otherwise.
         if (firstException == null)
         {
-            ZestHolder.LogCategoryScoped(
+            AppLog.LogCategoryScoped(
                 "KeyAlgoRegistrationDetails",
                 sb.ToString(),
                 "SSHClient",
@@ -141,7 +141,7 @@ internal class TunnelConnectionHandler : IDisposable
         }
         else
         {
-            ZestHolder.LogCategoryScoped(
+            AppLog.LogCategoryScoped(
                 "KeyAlgoRegistrationError",
                 sb.ToString(),
                 "SSHClient",
@@ -171,7 +171,7 @@ internal class TunnelConnectionHandler : IDisposable
         }
         catch (Exception ex)
         {
-            ZestHolder.LogCategoryScoped(
+            AppLog.LogCategoryScoped(
                 "CheckFingerPrint",
                 null,
                 ComponentName, 
@@ -215,7 +215,7 @@ internal class TunnelConnectionHandler : IDisposable
         // default name.
         string gatewayNameForLogging = gateway?.Name ?? tunnel.Settings.SecureGatewayID.ToString();
 
-        ZestHolder.LogCategoryScoped(
+        AppLog.LogCategoryScoped(
             string.Concat(
                 "Unrecognized fingerprint presented for the gateway '",
                 gatewayNameForLogging,
@@ -277,7 +277,7 @@ internal class TunnelConnectionHandler : IDisposable
     /// </summary>
     public Task LogInformationAsync(Exception exc)
     {
-        ZestHolder.LogCategoryScoped(
+        AppLog.LogCategoryScoped(
             "Connection lost",
             string.Empty,
             ComponentName,
@@ -294,7 +294,7 @@ internal class TunnelConnectionHandler : IDisposable
     /// </summary>
     public Task<(string userName, string decryptedPassword, string passphrase, byte[] keyContent, string keyFile, bool cancelled)> GetCredentialsAsync(Guid gatewayID, string badUserName, string badPassword, string badPassphrase, byte[] badKeyContent, string badKeyFile)
     {
-        ZestHolder.LogCategoryScoped(
+        AppLog.LogCategoryScoped(
             "Credentials requested",
             string.Empty,
             ComponentName,
@@ -322,7 +322,7 @@ internal class TunnelConnectionHandler : IDisposable
             bool loadingIndicatorIsVisible = CredentialsView.Get().IsVisible;
             CredentialsView.Get().IsVisible = false;
 
-            SelectedCredential selected = await WeirHolder.ShowAsync(
+            SelectedCredential selected = await CredentialPrompt.ShowAsync(
                 ServiceScope.Get(),
                 title,
                 badUserName,
@@ -372,7 +372,7 @@ internal class TunnelConnectionHandler : IDisposable
 
     public Task<string> ResolvePrivateKeyFileAsync(string url)
     {
-        ZestHolder.LogCategoryScoped(
+        AppLog.LogCategoryScoped(
             string.Concat(
                 "Unexpected method invocation of ResolvePrivateKeyFile"),
             "To register the callback, use AuthenticateAsync. ResolvePrivateKeyFile not expected with PageUrl: " + url + ".",
@@ -386,7 +386,7 @@ internal class TunnelConnectionHandler : IDisposable
 
     public Task ShowBannerAsync(string bannerText)
     {
-        ZestHolder.LogCategoryScoped(
+        AppLog.LogCategoryScoped(
             "Banner received",
             string.IsNullOrEmpty(bannerText) ? "<Empty>" : bannerText,
             "Banner",
@@ -416,7 +416,7 @@ internal class TunnelConnectionHandler : IDisposable
         // passphrase, or when tunnel is null.
         if (!hasRequestItems && !hasPassphrase || tunnel == null)
         {
-            ZestHolder.LogCategoryScoped(
+            AppLog.LogCategoryScoped(
                 "Authentication request ignored",
                 null,
                 ComponentName,
@@ -427,7 +427,7 @@ internal class TunnelConnectionHandler : IDisposable
             return (false, true);
         }
 
-        ZestHolder.LogCategoryScoped(
+        AppLog.LogCategoryScoped(
             "Authentication request received",
             null,
             ComponentName,
@@ -492,7 +492,7 @@ internal class TunnelConnectionHandler : IDisposable
         }
         catch (Exception ex)
         {
-            ZestHolder.LogCategoryScoped(
+            AppLog.LogCategoryScoped(
                 "ConnectionLost",
                 null,
                 ComponentName,
@@ -525,7 +525,7 @@ internal class TunnelConnectionHandler : IDisposable
         }
         catch (Exception ex)
         {
-            ZestHolder.LogCategoryScoped(
+            AppLog.LogCategoryScoped(
                 "GetCredentials",
                 null,
                 ComponentName,
@@ -550,7 +550,7 @@ internal class TunnelConnectionHandler : IDisposable
         }
         catch (Exception ex)
         {
-            ZestHolder.LogCategoryScoped(
+            AppLog.LogCategoryScoped(
                 "BannerCallback",
                 null,
                 ComponentName,
@@ -573,7 +573,7 @@ internal class TunnelConnectionHandler : IDisposable
         }
         catch (Exception ex)
         {
-            ZestHolder.LogCategoryScoped(
+            AppLog.LogCategoryScoped(
                 "AuthenticationRequestCallback",
                 null,
                 ComponentName,

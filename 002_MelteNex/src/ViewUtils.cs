@@ -31,7 +31,7 @@ internal static class ViewUtils
     {
         get
         {
-            var activity = (MainActivity) ActivityHolder.r();
+            var activity = (MainActivity) ActivityHolder.Get();
             return activity.Window.DecorView.RootView;
         }
     }
@@ -39,7 +39,7 @@ internal static class ViewUtils
     {
         // When a parent is given, the inflated layout is attached to it and Inflate returns the
         // parent rather than the new view, so T must match the parent's type.
-        var rootview = ((MainActivity) ActivityHolder.r()).LayoutInflater.Inflate(resource, parent);
+        var rootview = ((MainActivity) ActivityHolder.Get()).LayoutInflater.Inflate(resource, parent);
         return (T) rootview;
     }
 
@@ -53,8 +53,8 @@ internal static class ViewUtils
         // Sizes are scaled from dp to pixels and truncated; 32 at density 2.625 gives 84.
         var bitmap = MelteNex.XF.Views.Common.Images.DrawImage(name, (int) (width*DisplayDensity), (int) (height*DisplayDensity));
         if (bitmap != null)
-            return new BitmapDrawable(ActivityHolder.r().Resources, bitmap.ToBitmap());
-        name = PathResolver.r(name);
+            return new BitmapDrawable(ActivityHolder.Get().Resources, bitmap.ToBitmap());
+        name = PathResolver.Resolve(name);
         if (!name.EndsWith("$32"))
             name += "$32";
         // Example: a resolved name "icon" at 48x48 becomes "icon$32" and then "icon48x48"; the
@@ -64,15 +64,15 @@ internal static class ViewUtils
             name = name.Replace("$32", "") + $"{width}x{height}";
         }
 
-        var id = ResourceManager.GetDrawableId(ActivityHolder.r(), name);
+        var id = ResourceManager.GetDrawableId(ActivityHolder.Get(), name);
         // The fallback picks its icon from the width alone; the height is not considered.
         if (id == 0)
         {
             name = width != 32 ? "contour1.user" : "user";
-            id = ResourceManager.GetDrawableId(ActivityHolder.r(), name);
+            id = ResourceManager.GetDrawableId(ActivityHolder.Get(), name);
         }
 
-        return ContextCompat.GetDrawable(ActivityHolder.r(), id);
+        return ContextCompat.GetDrawable(ActivityHolder.Get(), id);
     }
 
     public static Bitmap DecodeBitmap(byte[] data)
@@ -86,7 +86,7 @@ internal static class ViewUtils
         }
         catch (Exception e)
         {
-            ZestHolder.r("Error Bitmap Array", $"Error loading Byte Array: Length = {data.Length}", null, TaltaBex.RoyalLogEntry.Severities.Debug, null, e);
+            AppLog.Log("Error Bitmap Array", $"Error loading Byte Array: Length = {data.Length}", null, TaltaBex.RoyalLogEntry.Severities.Debug, null, e);
 
             return null;
         }
@@ -94,7 +94,7 @@ internal static class ViewUtils
 
     public static Drawable TintDrawable(this Drawable drawable, int colorResId)
     {
-        var color = ContextCompat.GetColor(ActivityHolder.r(), colorResId);
+        var color = ContextCompat.GetColor(ActivityHolder.Get(), colorResId);
         return drawable.ApplyTint(color);
     }
 
@@ -287,7 +287,7 @@ internal static class ViewUtils
         // level.
         if (indent == 0)
         {
-            ZestHolder.r("Hierarchy", builder.ToString(), null, TaltaBex.RoyalLogEntry.Severities.Verbose, null, null);
+            AppLog.Log("Hierarchy", builder.ToString(), null, TaltaBex.RoyalLogEntry.Severities.Verbose, null, null);
         }
     }
 }

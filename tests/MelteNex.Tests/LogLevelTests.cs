@@ -20,8 +20,8 @@ namespace MelteNex.Tests
                 settings.LogLevel = Array.IndexOf(settings.LogLevelStrings, nameof(RoyalLogEntry.Severities.Warning));
                 string id = Guid.NewGuid().ToString("N");
 
-                ZestHolder.Log("error " + id, severity: RoyalLogEntry.Severities.Error);
-                ZestHolder.Log("information " + id, severity: RoyalLogEntry.Severities.Information);
+                AppLog.Log("error " + id, severity: RoyalLogEntry.Severities.Error);
+                AppLog.Log("information " + id, severity: RoyalLogEntry.Severities.Information);
 
                 Assert.Equal(RoyalLogEntry.Severities.Warning, store.LoggingLevel);
                 Assert.Equal(settings.LogLevel, new GeneralSettingsViewModel().LogLevel);

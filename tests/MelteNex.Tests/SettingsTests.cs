@@ -110,7 +110,7 @@ namespace MelteNex.Tests
         [Fact]
         public void ClearedLogListsNothingUntilANewEntry()
         {
-            ZestHolder.Log("before clear", severity: RoyalLogEntry.Severities.Warning);
+            AppLog.Log("before clear", severity: RoyalLogEntry.Severities.Warning);
             var page = Open<LogPage>("Log");
             var model = (LogViewModel)page.BindingContext;
             Assert.NotEmpty(model.ListData);
@@ -122,13 +122,13 @@ namespace MelteNex.Tests
             Assert.Empty(Gunzip(LogViewModel.GetCompressedLogFile()));
 
             string message = "after clear " + Guid.NewGuid().ToString("N");
-            ZestHolder.Log(message, severity: RoyalLogEntry.Severities.Warning);
+            AppLog.Log(message, severity: RoyalLogEntry.Severities.Warning);
             model.Refresh();
             Assert.Equal(message, Assert.Single(model.ListData).Event);
 
             // A path's backslash before a "t" stays escaped in the log line, so the entry is read back.
             string path = @"C:\temp\" + message;
-            ZestHolder.Log(path, severity: RoyalLogEntry.Severities.Warning);
+            AppLog.Log(path, severity: RoyalLogEntry.Severities.Warning);
             model.Refresh();
             Assert.Contains(path, model.ListData.Select(e => e.Event));
             GoBack();
@@ -147,7 +147,7 @@ namespace MelteNex.Tests
             Assert.Equal(Assert.IsType<ReleaseNotesViewModel>(notes.BindingContext).Html, ((HtmlWebViewSource)((LocalWebView)notes.Content).Source).Html);
             GoBack();
 
-            ZestHolder.Log("support log", severity: RoyalLogEntry.Severities.Warning);
+            AppLog.Log("support log", severity: RoyalLogEntry.Severities.Warning);
             var page = Open<ContactSupportPage>(nameof(ContactSupportViewModel));
             var model = (ContactSupportViewModel)page.BindingContext;
             var send = ((StackLayout)((ScrollView)page.Content).Content).Children.OfType<Button>().Single();
@@ -164,7 +164,7 @@ namespace MelteNex.Tests
             string body = mail.GetString(StringResources.Lookup(20942));
             Assert.StartsWith("It stops\n\nApp: ", body);
             Assert.Contains("Platform: Android", body);
-            string attachment = Path.Combine(ActivityHolder.r().CacheDir.AbsolutePath, Xamarin.Essentials.AppInfo.Name.Replace(" (Android)", "") + ".log");
+            string attachment = Path.Combine(ActivityHolder.Get().CacheDir.AbsolutePath, Xamarin.Essentials.AppInfo.Name.Replace(" (Android)", "") + ".log");
             Assert.Equal(File.ReadAllBytes(Path.Combine(app.FilesFolder, "Log.txt")), Gunzip(File.ReadAllBytes(attachment)));
             app.Activity.DispatchActivityResult(10002, Android.App.Result.Ok, null);
             Assert.False(File.Exists(attachment));

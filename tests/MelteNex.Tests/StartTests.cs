@@ -78,8 +78,8 @@ namespace MelteNex.Tests
 
             string warning = "start-test warning " + Guid.NewGuid().ToString("N");
             string debug = "start-test debug " + Guid.NewGuid().ToString("N");
-            ZestHolder.Log(warning, severity: RoyalLogEntry.Severities.Warning);
-            ZestHolder.Log(debug, severity: RoyalLogEntry.Severities.Debug);
+            AppLog.Log(warning, severity: RoyalLogEntry.Severities.Warning);
+            AppLog.Log(debug, severity: RoyalLogEntry.Severities.Debug);
 
             var saved = store.SavedEntries;
             var entry = Assert.Single(saved, e => e.Message == warning);

@@ -500,7 +500,7 @@ namespace TaltaBex
 
 		public static void WriteLogEntry(string message, string details = null, string source = null, Severities severity = Severities.Information, RoyalBase obj = null, Exception exception = null, [System.Runtime.CompilerServices.CallerMemberName] string memberName = "", [System.Runtime.CompilerServices.CallerFilePath] string sourceFilePath = "", [System.Runtime.CompilerServices.CallerLineNumber] int sourceLineNumber = 0)
 		{
-			ZestHolder.r(message, details, source, severity, obj, exception, memberName, sourceFilePath, sourceLineNumber);
+			AppLog.Log(message, details, source, severity, obj, exception, memberName, sourceFilePath, sourceLineNumber);
 		}
 
 		/// <summary>

@@ -28,7 +28,7 @@ namespace TaltaBex
     {
         public void LogInformation(string message)
         {
-            ZestHolder.Log(message, null, ObjectType, RoyalLogEntry.Severities.Information, this);
+            AppLog.Log(message, null, ObjectType, RoyalLogEntry.Severities.Information, this);
         }
     }
 

@@ -66,7 +66,7 @@ namespace MelteNex.XF
 
 		public static void WriteToLog(string message, string category, string source, RoyalLogEntry.Severities severity, RoyalBase obj = null, Exception exception = null, string details = null)
 		{
-			ZestHolder.Log(message, details, string.IsNullOrEmpty(category) ? source : $"{category}: {source}", severity, obj, exception);
+			AppLog.Log(message, details, string.IsNullOrEmpty(category) ? source : $"{category}: {source}", severity, obj, exception);
 		}
 	}
 

@@ -121,29 +121,29 @@ namespace QuasaVan.Document
 			// string in the JSON credential keeps the stored value.
 			if (jsonDynamicCredential != null)
 			{
-				if (!string.IsNullOrEmpty(DynamicCredentialUserNameReader.r(jsonDynamicCredential)))
+				if (!string.IsNullOrEmpty(DynamicCredentialUserNameReader.Read(jsonDynamicCredential)))
 				{
-					userName = DynamicCredentialUserNameReader.r(jsonDynamicCredential);
+					userName = DynamicCredentialUserNameReader.Read(jsonDynamicCredential);
 				}
-				if (!string.IsNullOrEmpty(DynamicCredentialPasswordReader.r(jsonDynamicCredential)))
+				if (!string.IsNullOrEmpty(DynamicCredentialPasswordReader.Read(jsonDynamicCredential)))
 				{
-					text = DynamicCredentialPasswordReader.r(jsonDynamicCredential);
+					text = DynamicCredentialPasswordReader.Read(jsonDynamicCredential);
 				}
 				// Key content wins over a key path: when content is supplied the path is not
 				// overridden, and the default path is passed on beside the new content.
-				if (!string.IsNullOrEmpty(DynamicCredentialPrivateKeyContentReader.r(jsonDynamicCredential)))
+				if (!string.IsNullOrEmpty(DynamicCredentialPrivateKeyContentReader.Read(jsonDynamicCredential)))
 				{
 					// The content text is stored as its UTF-8 bytes; a key of 10 ASCII characters
 					// gives 10 bytes.
-					privateKeyContent = Encoding.UTF8.GetBytes(DynamicCredentialPrivateKeyContentReader.r(jsonDynamicCredential));
+					privateKeyContent = Encoding.UTF8.GetBytes(DynamicCredentialPrivateKeyContentReader.Read(jsonDynamicCredential));
 				}
-				else if (!string.IsNullOrEmpty(DynamicCredentialPrivateKeyPathReader.r(jsonDynamicCredential)))
+				else if (!string.IsNullOrEmpty(DynamicCredentialPrivateKeyPathReader.Read(jsonDynamicCredential)))
 				{
-					privateKeyPath = DynamicCredentialPrivateKeyPathReader.r(jsonDynamicCredential);
+					privateKeyPath = DynamicCredentialPrivateKeyPathReader.Read(jsonDynamicCredential);
 				}
-				if (!string.IsNullOrEmpty(DynamicCredentialPassphraseReader.r(jsonDynamicCredential)))
+				if (!string.IsNullOrEmpty(DynamicCredentialPassphraseReader.Read(jsonDynamicCredential)))
 				{
-					text2 = DynamicCredentialPassphraseReader.r(jsonDynamicCredential);
+					text2 = DynamicCredentialPassphraseReader.Read(jsonDynamicCredential);
 				}
 			}
 			// The ID always comes from royalDynamicCredential, never from the JSON credential.

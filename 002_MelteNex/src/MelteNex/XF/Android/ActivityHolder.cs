@@ -5,6 +5,6 @@ namespace MelteNex.XF.Android
     public static class ActivityHolder
     {
         /// <summary>The activity the services were started with</summary>
-        public static Activity r() => (Activity)ServiceInitializer.Activity;
+        public static Activity Get() => (Activity)ServiceInitializer.Activity;
     }
 }

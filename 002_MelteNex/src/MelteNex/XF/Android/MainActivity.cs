@@ -36,12 +36,12 @@ namespace MelteNex.XF.Android
             SetTheme(Resource.Style.SplashTheme);
             base.OnCreate(bundle);
 
-            if (!PlatformFlags.r())
+            if (!PlatformFlags.ServicesInitialized())
             {
-                ServiceInitializer.r(this);
+                ServiceInitializer.Initialize(this);
                 AndroidServices.Register(XLabs.Ioc.Resolver.Resolve<XLabs.Ioc.IDependencyContainer>());
 
-                ResourceSetup.r();
+                ResourceSetup.CreateFolders();
             }
 
             Xamarin.Essentials.Platform.Init(this, bundle);
@@ -74,11 +74,11 @@ namespace MelteNex.XF.Android
 
         protected override void OnPostResume()
         {
-            UmbraHolder.r(true);
+            ResumeState.Set(true);
 
             base.OnPostResume();
 
-            UmbraHolder.r(false);
+            ResumeState.Set(false);
 
             var extras = this.Intent.Extras;
             if (extras != null)
@@ -86,7 +86,7 @@ namespace MelteNex.XF.Android
                 string commandArg = this.Intent.Extras.GetString(StringResources.Lookup(24034));
                 if (!String.IsNullOrEmpty(commandArg))
                 {
-                    WrenHolder.r(commandArg);
+                    StartDocument.Open(commandArg);
                 }
                 // Removed after reading so a later resume does not forward the same argument
                 // again; an empty value is dropped here too.

@@ -10,7 +10,7 @@ namespace MelteNex.XF.Themes
     /// </summary>
     public static class Theme
     {
-        public static Color AppThemeColor => Color.FromUint((uint)ContextCompat.GetColor(ActivityHolder.r(), MelteNex.XF.Android.Resource.Color.app_theme));
+        public static Color AppThemeColor => Color.FromUint((uint)ContextCompat.GetColor(ActivityHolder.Get(), MelteNex.XF.Android.Resource.Color.app_theme));
 
         public static Color BgColor1 => UIConstants.HeaderBackgroundColor;
 

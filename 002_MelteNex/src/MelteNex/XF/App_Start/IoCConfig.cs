@@ -51,9 +51,9 @@ namespace MelteNex.XF.App_Start
 			// The explicit cast throws InvalidCastException at startup if the factory returns a
 			// store that does not derive from RoyalLogStoreBase.
 			container.Register<RoyalLogStoreBase>((RoyalLogStoreBase)LogStoreFactory.Create());
-			container.Register<DiagnosticsLogger>(VaneHolder.GetLogger());
+			container.Register<DiagnosticsLogger>(DiagnosticsLoggerHolder.GetLogger());
 			container.RegisterSingle<TunnelConnectionHandler, TunnelConnectionHandler>();
-			DependencyService.RegisterSingleton<IAppCenterService>(HelmHolder.Get());
+			DependencyService.RegisterSingleton<IAppCenterService>(AnalyticsService.Get());
 
 			// Every platform other than Android, not only iOS, gets the iOS detail pages. The same
 			// split is repeated three more times below. Keep the branches matched so each view

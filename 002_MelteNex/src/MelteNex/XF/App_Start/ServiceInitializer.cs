@@ -16,7 +16,7 @@ namespace MelteNex.XF
 		internal static bool servicesInitialized;
 
 		/// <summary>True once the services of the process are registered</summary>
-		public static bool r() => servicesInitialized;
+		public static bool ServicesInitialized() => servicesInitialized;
 	}
 
 	/// <summary>
@@ -28,7 +28,7 @@ namespace MelteNex.XF
 		/// <summary>The activity that started the services</summary>
 		public static object Activity { get; private set; }
 
-		public static void r(object activity)
+		public static void Initialize(object activity)
 		{
 			Activity = activity;
 
@@ -51,7 +51,7 @@ namespace MelteNex.XF
 	public static class ResourceSetup
 	{
 		/// <summary>Creates the storage folders the settings and log files are written to</summary>
-		public static void r()
+		public static void CreateFolders()
 		{
 			var files = Resolver.Resolve<IFileOperations>();
 			Directory.CreateDirectory(files.DocumentDir);
@@ -59,27 +59,27 @@ namespace MelteNex.XF
 		}
 	}
 
-	public static class UmbraHolder
+	public static class ResumeState
 	{
 		/// <summary>True while the activity resumes</summary>
 		internal static bool resuming;
 
-		public static void r(bool value) => resuming = value;
+		public static void Set(bool value) => resuming = value;
 	}
 
-	public static class WrenHolder
+	public static class StartDocument
 	{
 		/// <summary>Opens the document file the app was started with and lists it in the flyout</summary>
-		public static void r(string path)
+		public static void Open(string path)
 		{
 			App.locationArg = path;
 			RecentDocuments.AddRecentDocument(path);
 		}
 	}
 
-	public static class EmberHolder
+	public static class DarkTheme
 	{
-		public static bool r() => Application.Current?.RequestedTheme == OSAppTheme.Dark;
+		public static bool IsActive() => Application.Current?.RequestedTheme == OSAppTheme.Dark;
 	}
 
 	public static class ShowMessage

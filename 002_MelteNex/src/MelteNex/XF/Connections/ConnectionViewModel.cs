@@ -190,7 +190,7 @@ namespace MelteNex.XF.Connections
 			OriginalUri = host;
 			OriginalPort = port;
 
-		    RoyalLog.R().Add($"Connection {connection.Name} was resolved to URI {OriginalUri}", String.Empty, this.GetType().Name, RoyalLogEntry.Severities.Debug, connection);
+		    RoyalLog.Get().Add($"Connection {connection.Name} was resolved to URI {OriginalUri}", String.Empty, this.GetType().Name, RoyalLogEntry.Severities.Debug, connection);
 		}
 		protected virtual bool OpenTunnelIfNeeded()
 		{ 
@@ -199,7 +199,7 @@ namespace MelteNex.XF.Connections
 			// connection, while no gateway at all returns true.
 			if (notFound)
 			{
-				RoyalLog.R().Add("Secure gateway not found", String.Empty, this.GetType().Name,
+				RoyalLog.Get().Add("Secure gateway not found", String.Empty, this.GetType().Name,
 				                 RoyalLogEntry.Severities.Error, ConnectionItem);
 				ErrorMessage = MelteNex.XF.AppResources.SecureGatewayNotFound;
 				return false;
@@ -220,14 +220,14 @@ namespace MelteNex.XF.Connections
 
 				if (DiagnosticsLogger.Instance.GetTunnelWithEndpoint(host, OriginalPort) == null)
 				{
-				    RoyalLog.R().Add($"Tunnel to {host}:{OriginalPort} for gateway {secureGateway.Name} not found",
+				    RoyalLog.Get().Add($"Tunnel to {host}:{OriginalPort} for gateway {secureGateway.Name} not found",
 				                     String.Empty, this.GetType().Name, RoyalLogEntry.Severities.Information,
 				                     ConnectionItem);
 				    return true;
 				}
 			}
 
-		    RoyalLog.R().Add($"Opening tunnel for connection \"{ConnectionItem.Name}\"", String.Empty, this.GetType().Name,
+		    RoyalLog.Get().Add($"Opening tunnel for connection \"{ConnectionItem.Name}\"", String.Empty, this.GetType().Name,
 		                     RoyalLogEntry.Severities.Debug, ConnectionItem);
 
 		    ConnectionStatusUpdate(MelteNex.XF.AppResources.OpeningTunnel);
@@ -243,7 +243,7 @@ namespace MelteNex.XF.Connections
             }
             catch (Exception e)
             {
-                    RoyalLog.R().Add($"Failed to connect to {OriginalUri} via port {OriginalPort}", String.Empty, this.GetType().Name,
+                    RoyalLog.Get().Add($"Failed to connect to {OriginalUri} via port {OriginalPort}", String.Empty, this.GetType().Name,
                                      RoyalLogEntry.Severities.Error, ConnectionItem, e);
                    
                     ErrorMessage = $"{MelteNex.XF.AppResources.FailedToCreateTunnel}{e.Message}";
@@ -273,14 +273,14 @@ namespace MelteNex.XF.Connections
 			if (DiagnosticsLogger.Instance.Where(tunnel => tunnel.Settings.ConnectionID == ConnectionItem.ID).FirstOrDefault() != null)
 				try
 				{
-                    RoyalLog.R().Add($"Closing tunnel for connection \"{ConnectionItem.Name}\"", String.Empty, this.GetType().Name,
+                    RoyalLog.Get().Add($"Closing tunnel for connection \"{ConnectionItem.Name}\"", String.Empty, this.GetType().Name,
                                      RoyalLogEntry.Severities.Debug, ConnectionItem);
 					DiagnosticsLogger.Instance.CloseTunnel(ConnectionItem.ID);
 
 				}
 				catch (Exception e)
 				{
-					RoyalLog.R().Add($"Failed to close tunnel", String.Empty, this.GetType().Name,
+					RoyalLog.Get().Add($"Failed to close tunnel", String.Empty, this.GetType().Name,
 					                 RoyalLogEntry.Severities.Error, ConnectionItem, e);
 				}
 		}

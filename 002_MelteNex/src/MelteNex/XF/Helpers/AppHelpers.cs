@@ -47,8 +47,6 @@ namespace MelteNex.XF.Helpers
 	public static class AppVersionProvider
 	{
 		public static Version Get() => AppInfoHelper.GetVersion();
-
-		public static Version r() => AppInfoHelper.GetVersion();
 	}
 
 	public static class AppNameProvider
@@ -56,8 +54,6 @@ namespace MelteNex.XF.Helpers
 		public static string AppName => AppInfo.Name;
 
 		public static string Get() => AppInfo.Name;
-
-		public static string r() => AppInfo.Name;
 	}
 
 	public static class ApplicationNavigationKeys

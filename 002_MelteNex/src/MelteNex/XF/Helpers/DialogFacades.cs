@@ -10,11 +10,9 @@ using Texts = MelteNex.XF.Resources.Texts;
 
 public static class AlertDialogService
 {
-	public static Task r(string title, string message, string button) => Application.Current.MainPage.DisplayAlert(title, message, button);
+	public static Task DisplayAlert(string title, string message, string cancel) => ShowAsync(title, message, cancel);
 
-	public static Task DisplayAlert(string title, string message, string cancel) => r(title, message, cancel);
-
-	public static Task ShowAsync(string title, string message, string button) => r(title, message, button);
+	public static Task ShowAsync(string title, string message, string button) => Application.Current.MainPage.DisplayAlert(title, message, button);
 
 	public static void Show(string title, string message, string cancel) => App.MainApplication.PlatformServices.ShowAlert(message, title, cancel);
 
@@ -23,13 +21,11 @@ public static class AlertDialogService
 
 public static class ConfirmDialogService
 {
-	public static Task<bool> r(string title, string message, string accept, string cancel) => App.MainApplication.PlatformServices.ShowAlertAsync(title, message, accept, cancel);
+	public static Task<bool> ShowAsync(string title, string message, string accept, string cancel) => App.MainApplication.PlatformServices.ShowAlertAsync(title, message, accept, cancel);
 
-	public static Task<bool> ShowAsync(string title, string message, string accept, string cancel) => r(title, message, accept, cancel);
+	public static Task<bool> DisplayAlert(string title, string message, string accept, string cancel) => ShowAsync(title, message, accept, cancel);
 
-	public static Task<bool> DisplayAlert(string title, string message, string accept, string cancel) => r(title, message, accept, cancel);
-
-	public static Task<bool> ConfirmAsync(string message, string title, string accept, string cancel) => r(title, message, accept, cancel);
+	public static Task<bool> ConfirmAsync(string message, string title, string accept, string cancel) => ShowAsync(title, message, accept, cancel);
 }
 
 public static class AuthenticationPromptService
@@ -39,7 +35,7 @@ public static class AuthenticationPromptService
 	public static Task<string> DisplayPrompt(string title, string message, string defaultValue, bool answerIsSecure) => ShowAsync(title, message, defaultValue, answerIsSecure);
 }
 
-public static class WeirHolder
+public static class CredentialPrompt
 {
 	public static Task<SelectedCredential> ShowAsync(string title, string text, string username, string password) => MelteNex.XF.Config.PopupService.RequestCredential(title, text, username, password);
 }
@@ -62,12 +58,12 @@ public static class CredentialsView
 
 public static class Dialog
 {
-	public static Task Message(string title, string message, string button) => AlertDialogService.r(title, message, button);
+	public static Task Message(string title, string message, string button) => AlertDialogService.ShowAsync(title, message, button);
 }
 
 public static class ViewsHelper
 {
-	public static Task DisplayAlert(string title, string message, string button) => AlertDialogService.r(title, message, button);
+	public static Task DisplayAlert(string title, string message, string button) => AlertDialogService.ShowAsync(title, message, button);
 }
 
 public static class Localization
@@ -111,21 +107,19 @@ public static class ItemResponseFormat
 public static class CancelButtonText
 {
 	public static string Value => Strings.Cancel;
-
-	public static string r() => Strings.Cancel;
 }
 
 public static class OkButtonText
 {
-	public static string r() => Strings.OK;
+	public static string Value => Strings.OK;
 }
 
-public static class VioletHolder
+public static class YesText
 {
 	public static string Value => Strings.Yes;
 }
 
-public static class WalnutHolder
+public static class NoText
 {
 	public static string Value => Strings.No;
 }
@@ -142,30 +136,30 @@ public static class DefaultStatusText
 
 public static class HttpStatusFormat
 {
-	public static string r() => Strings.WebConnection_Error_HttpError;
+	public static string Get() => Strings.WebConnection_Error_HttpError;
 }
 
 public static class ErrorMessageFormat
 {
-	public static string r() => Texts.GetString(nameof(ErrorMessageFormat));
+	public static string Get() => Texts.GetString(nameof(ErrorMessageFormat));
 }
 
 public static class CredentialPromptFormat
 {
-	public static string r() => Texts.GetString(nameof(CredentialPromptFormat));
+	public static string Get() => Texts.GetString(nameof(CredentialPromptFormat));
 }
 
 public static class PermissionDialogTitleProvider
 {
-	public static string r() => Texts.GetString(nameof(PermissionDialogTitleProvider));
+	public static string Get() => Texts.GetString(nameof(PermissionDialogTitleProvider));
 }
 
 public static class PermissionRationaleFormat
 {
-	public static string r() => Texts.GetString(nameof(PermissionRationaleFormat));
+	public static string Get() => Texts.GetString(nameof(PermissionRationaleFormat));
 }
 
 public static class ChooserTitles
 {
-	public static string r() => Texts.GetString(nameof(ChooserTitles));
+	public static string Get() => Texts.GetString(nameof(ChooserTitles));
 }

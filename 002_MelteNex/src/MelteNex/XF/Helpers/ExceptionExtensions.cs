@@ -7,7 +7,7 @@ namespace TaltaBex
     {
         public static void CatchError(this Exception exception, string message, [CallerMemberName] string memberName = "", [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
         {
-            ZestHolder.r(message, null, null, RoyalLogEntry.Severities.Error, null, exception, memberName, sourceFilePath, sourceLineNumber);
+            AppLog.Log(message, null, null, RoyalLogEntry.Severities.Error, null, exception, memberName, sourceFilePath, sourceLineNumber);
         }
     }
 }

@@ -40,11 +40,9 @@ namespace MelteNex.XF
 		}
 	}
 
-	public static class KnollHolder
+	public static class ModalNavigation
 	{
 		public static Task PushModalAsync(object viewModel, bool animated) => Services.Navigation.PushModalAsync(viewModel, animated);
-
-		public static Task r(object viewModel, bool animated) => Services.Navigation.PushModalAsync(viewModel, animated);
 	}
 
 	public static class DocViewModel

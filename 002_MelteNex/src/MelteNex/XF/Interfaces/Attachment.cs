@@ -14,11 +14,11 @@ namespace MelteNex.XF.Interfaces
 
     public static class AttachmentNamer
     {
-        public static string r(Attachment attachment) => attachment.Filename;
+        public static string Get(Attachment attachment) => attachment.Filename;
     }
 
     public static class AttachmentReader
     {
-        public static byte[] r(Attachment attachment) => attachment.Content;
+        public static byte[] Read(Attachment attachment) => attachment.Content;
     }
 }

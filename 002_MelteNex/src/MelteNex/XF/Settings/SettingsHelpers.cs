@@ -13,7 +13,7 @@ namespace MelteNex.XF.Settings
     public static string Get(TemplateEntry template) => template.DisplayName;
   }
 
-  public static class YardarmHolder
+  public static class CachedPasswordsReader
   {
     public static List<string> Get(SettingsData data) => data.CachedPasswords;
   }

@@ -77,15 +77,15 @@ namespace MelteNex.XF.Settings
           // Marks a first run, which makes the version comparison below be skipped.
           newVersion = "Welcome";
 
-          ZestHolder.Log("New Settings created", severity:RoyalLogEntry.Severities.Information);
+          AppLog.Log("New Settings created", severity:RoyalLogEntry.Severities.Information);
         }
 
         // Set before the open event is tracked, so that event already follows the stored
         // crash-report choice.
-        HelmHolder.Get().Enabled = UserData.SendCrashReports;
+        AnalyticsService.Get().Enabled = UserData.SendCrashReports;
 
         // Track open
-        HelmHolder.Get().TrackEvent("APP", "OPEN", AppNameProvider.Get());
+        AnalyticsService.Get().TrackEvent("APP", "OPEN", AppNameProvider.Get());
 
         // Configure log-level from settings
         SetLogLevel(UserData.LogLevel);
@@ -116,7 +116,7 @@ namespace MelteNex.XF.Settings
             entriesWithError.AppendLine(string.Format("'{0}'", ex));
           }
 
-          ZestHolder.Log(string.Format("History-Entries ({0}) deleted", lassoExpandedEntries.Count), entriesWithError.ToString(), "History-Entry removed", severity:RoyalLogEntry.Severities.Information);
+          AppLog.Log(string.Format("History-Entries ({0}) deleted", lassoExpandedEntries.Count), entriesWithError.ToString(), "History-Entry removed", severity:RoyalLogEntry.Severities.Information);
         }
       }
 
@@ -214,7 +214,7 @@ namespace MelteNex.XF.Settings
     /// <summary>Cleares all saved passwords</summary>
     public void ClearPasswords()
     {
-      YardarmHolder.Get(UserData).Clear();
+      CachedPasswordsReader.Get(UserData).Clear();
 
       foreach (DallaRex cdoc in Resolver.Resolve<RoyalStore>().DallaRexs)
       {
@@ -259,7 +259,7 @@ namespace MelteNex.XF.Settings
 
       if (UserData.LogLevel != severity.ToString())
       {
-        ZestHolder.Log(string.Format("LogLevel changed to {0}", severity), severity:RoyalLogEntry.Severities.Information);
+        AppLog.Log(string.Format("LogLevel changed to {0}", severity), severity:RoyalLogEntry.Severities.Information);
 
         // save new LogLevel to Settings
         UserData.LogLevel = severity.ToString();
@@ -272,7 +272,7 @@ namespace MelteNex.XF.Settings
     internal void SetSendCrashReports(bool sendCrashReports)
     {
       UserData.SendCrashReports = sendCrashReports;
-      HelmHolder.Get().Enabled = UserData.SendCrashReports;
+      AnalyticsService.Get().Enabled = UserData.SendCrashReports;
       Write();
     }
 

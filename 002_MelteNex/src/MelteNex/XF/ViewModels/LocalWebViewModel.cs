@@ -47,7 +47,7 @@ namespace MelteNex.XF.ViewModels
 
         protected virtual string GetHtml()
         {
-            var index = YonderHolder.r() ? 1 : 0;
+            var index = LayoutIdiom.IsTablet() ? 1 : 0;
             var filename = $"{Folder}/{_filenames[index]}";
             var html = ResourceReader.ReadResource(filename);
             if (html == null)
@@ -58,9 +58,9 @@ namespace MelteNex.XF.ViewModels
                 filename = $"{Folder}/{_filenames[index]}";
                 html = ResourceReader.ReadResource(filename);
             }
-            var role = EmberHolder.r() ? Views.Common.Images.LogoLight : Views.Common.Images.LogoDark;
+            var role = DarkTheme.IsActive() ? Views.Common.Images.LogoLight : Views.Common.Images.LogoDark;
 
-            html = html.Replace("Classes/Base.css", role.File).Replace("__FONTSIZE__", WinchHolder.r());
+            html = html.Replace("Classes/Base.css", role.File).Replace("__FONTSIZE__", DefaultFontSize.Get());
             return html;
         }
 

@@ -186,7 +186,7 @@ namespace MelteNex.XF.ViewModels
                     await (ps.DefaultOutput == 0 ? new PowerShellConnectionGridViewModel(ps) : new PowerShellConnectionTextViewModel(ps) as PowerShellConnectionGridViewModel).Launch(true);
                 else
                 {
-                    AlertDialogService.Show(null, Texts.GetString("KeyboardHardwareRequiredMessage_"), OkButtonText.r());
+                    AlertDialogService.Show(null, Texts.GetString("KeyboardHardwareRequiredMessage_"), OkButtonText.Value);
                     return;
                 }
             }
@@ -219,7 +219,7 @@ namespace MelteNex.XF.ViewModels
                 }
                 else
                 {
-                    AlertDialogService.Show(null, Texts.GetString("KeyboardHardwareRequiredMessage_"), OkButtonText.r());
+                    AlertDialogService.Show(null, Texts.GetString("KeyboardHardwareRequiredMessage_"), OkButtonText.Value);
                     return;
                 }
             }
@@ -229,7 +229,7 @@ namespace MelteNex.XF.ViewModels
                 int sgmode = rc.TemporaryGet(() => ((RoyalObject)rc).SecureGatewayUsageMode);
                 if (sgmode > 0 && !Resolver.Resolve<IDevice>().HardwareKeyboardConnected)
                 {
-                    AlertDialogService.Show(null, Texts.GetString("KeyboardHardwareRequiredMessage_"), OkButtonText.r());
+                    AlertDialogService.Show(null, Texts.GetString("KeyboardHardwareRequiredMessage_"), OkButtonText.Value);
                     return;
                 }
 

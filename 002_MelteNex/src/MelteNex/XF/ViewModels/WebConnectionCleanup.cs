@@ -2,11 +2,11 @@ namespace MelteNex.XF.ViewModels
 {
     public static class ViewModelDisposer
     {
-        public static void r(WebConnectionViewModel vm) => vm.CloseTunnelIfNeeded();
+        public static void Dispose(WebConnectionViewModel vm) => vm.CloseTunnelIfNeeded();
     }
 
     public static class ConnectionCleanup
     {
-        public static void r(WebConnectionViewModel vm) => vm.Close();
+        public static void Run(WebConnectionViewModel vm) => vm.Close();
     }
 }

@@ -3,23 +3,23 @@ using Xamarin.Forms;
 
 namespace MelteNex.XF.Helpers.UI
 {
-    public static class CompassHolder
+    public static class WebViewSourceProvider
     {
-        public static WebViewSource r(CustomWebView element) => element.Source;
+        public static WebViewSource Get(CustomWebView element) => element.Source;
     }
 
     public static class CredentialsRequestAllowed
     {
-        public static bool r(CustomWebView element) => element.CredentialAutologon;
+        public static bool Get(CustomWebView element) => element.CredentialAutologon;
     }
 
     public static class CredentialUserNameProvider
     {
-        public static string r(CustomWebView element) => element.EffectiveUsername;
+        public static string Get(CustomWebView element) => element.EffectiveUsername;
     }
 
     public static class CredentialPasswordProvider
     {
-        public static string r(CustomWebView element) => element.EffectivePassword;
+        public static string Get(CustomWebView element) => element.EffectivePassword;
     }
 }

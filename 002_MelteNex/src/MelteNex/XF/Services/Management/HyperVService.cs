@@ -137,7 +137,7 @@ namespace MelteNex.XF.Services.Management
             }
             catch (System.Exception e)
             {
-                ZestHolder.Log(
+                AppLog.Log(
                     "HyperVService.ExecuteInternal, operation: " + operation,
                     null,
                     nameof(HyperVService),

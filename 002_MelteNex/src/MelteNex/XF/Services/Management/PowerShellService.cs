@@ -94,7 +94,7 @@ namespace MelteNex.XF.Services.Management
             return text.ResolveTokens(connection, connectionCredential, target, targetCredential,
                 resolverAction: (s, e) =>
                 {
-                    ZestHolder.Log(
+                    AppLog.Log(
                         "Resolving tokens",
                         e.ResolverMessage,
                         nameof(PowerShellService),

@@ -139,7 +139,7 @@ namespace MelteNex.XF.ViewModels.Management
         {
             if(evt is ViewModel tvm)
                 if (CanShowDetails(evt))
-                    await KnollHolder.PushModalAsync(tvm, true);
+                    await ModalNavigation.PushModalAsync(tvm, true);
         }
         abstract protected void Copy(TDTO data);
 

@@ -91,7 +91,7 @@ namespace MelteNex.XF.ViewModels.Management
         {
           if (a == null)
             return;
-          if (await ConfirmDialogService.DisplayAlert(Resources.Strings.TerminalServices_Confirm_Title, string.Format(Resources.Strings.TerminalServices_Action_ResetSession_Confirmation, a.UserName), VioletHolder.Value, WalnutHolder.Value))
+          if (await ConfirmDialogService.DisplayAlert(Resources.Strings.TerminalServices_Confirm_Title, string.Format(Resources.Strings.TerminalServices_Action_ResetSession_Confirmation, a.UserName), YesText.Value, NoText.Value))
           {
             IsBusy = true;
             // The session id is passed to the service as a decimal string.
@@ -104,7 +104,7 @@ namespace MelteNex.XF.ViewModels.Management
       {
         if (a == null)
           return;
-        if (await ConfirmDialogService.DisplayAlert(Resources.Strings.TerminalServices_Confirm_Title, string.Format(Resources.Strings.TerminalServices_Action_RestartServer_Confirmation, a.ComputerName), VioletHolder.Value, WalnutHolder.Value))
+        if (await ConfirmDialogService.DisplayAlert(Resources.Strings.TerminalServices_Confirm_Title, string.Format(Resources.Strings.TerminalServices_Action_RestartServer_Confirmation, a.ComputerName), YesText.Value, NoText.Value))
         {
           IsBusy = true;
           this.service.RestartServer(a.ComputerName);

@@ -16,7 +16,7 @@ namespace MelteNex.XF.ViewModels.Settings
             var vm = await App.GetOpenPopupPageViewModel();
             if (vm != null)
             {
-                TaltaBex.ZestHolder.Log("Popup didn't catch SettingncSubmenuTapped command: " + key, severity: TaltaBex.RoyalLogEntry.Severities.Error);
+                TaltaBex.AppLog.Log("Popup didn't catch SettingncSubmenuTapped command: " + key, severity: TaltaBex.RoyalLogEntry.Severities.Error);
             }
             else
             {

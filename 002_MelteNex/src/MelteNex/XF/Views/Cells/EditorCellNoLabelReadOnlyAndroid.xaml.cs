@@ -16,7 +16,7 @@ namespace MelteNex.XF.Views.Cells
 			// This relies on UpdateView setting the owning EditorCell as BindingContext, because
 			// any other context makes the cast throw.
 			EditorCell cell = (EditorCell) base.BindingContext;
-			await KnollHolder.r(new TextPageViewModel
+			await ModalNavigation.PushModalAsync(new TextPageViewModel
 			{
 				Title = cell.Label,
 				Text = cell.Text

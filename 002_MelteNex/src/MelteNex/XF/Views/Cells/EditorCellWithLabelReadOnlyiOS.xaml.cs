@@ -18,7 +18,7 @@ namespace MelteNex.XF.Views.Cells
             // Label is read.
             var bt = (EditorCell)BindingContext;
             // Label and Text are read at tap time.
-            await KnollHolder.r(new TextPageViewModel
+            await ModalNavigation.PushModalAsync(new TextPageViewModel
             {
                 Title = bt.Label,
                 Text = bt.Text

@@ -2,37 +2,35 @@ using System.Globalization;
 using MelteNex.XF.Views.Common;
 using Xamarin.Forms;
 
-public static class MicaHolder
+public static class RefreshIcon
 {
 	public static FileImageSource Image => Images.RefreshSmall;
 	public static ImageSource Create() => Images.RefreshSmall;
-	public static ImageSource r() => Images.RefreshSmall;
 }
 
-public static class MapleHolder
+public static class DetailsIcon
 {
 	public static FileImageSource Image => Images.Details;
 	public static ImageSource Create() => Images.Details;
 }
 
-public static class NutmegHolder
+public static class CopyIcon
 {
 	public static FileImageSource Image => Images.Copy;
 	public static ImageSource Create() => Images.Copy;
-	public static ImageSource r() => Images.Copy;
 }
 
-public static class ReedHolder
+public static class ResetSessionIcon
 {
 	public static FileImageSource Image => Images.ResetSession;
 }
 
-public static class SlateHolder
+public static class RestartServerIcon
 {
 	public static FileImageSource Image => Images.RestartServer;
 }
 
-public static class TopazHolder
+public static class SendMessageIcon
 {
 	public static FileImageSource Image => Images.SendMessage;
 }
@@ -67,17 +65,17 @@ public static class ImageSourceFactory
 	public static ImageSource CloseIcon => Images.BrowserStop;
 }
 
-public static class YonderHolder
+public static class LayoutIdiom
 {
-	public static bool r() => Device.Idiom == TargetIdiom.Tablet;
+	public static bool IsTablet() => Device.Idiom == TargetIdiom.Tablet;
 }
 
-public static class WinchHolder
+public static class DefaultFontSize
 {
-	public static string r() => Device.GetNamedSize(NamedSize.Default, typeof(Label)).ToString(CultureInfo.InvariantCulture);
+	public static string Get() => Device.GetNamedSize(NamedSize.Default, typeof(Label)).ToString(CultureInfo.InvariantCulture);
 }
 
 public static class AccentColors
 {
-	public static Color r() => MelteNex.XF.Views.Controls.UIConstants.CellBackgroundColor;
+	public static Color Get() => MelteNex.XF.Views.Controls.UIConstants.CellBackgroundColor;
 }

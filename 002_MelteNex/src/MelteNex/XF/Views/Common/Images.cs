@@ -82,10 +82,10 @@ namespace MelteNex.XF.Views.Common
                     BrowserStop = ImagePath + "Close.svg";
                     BrowserAutoFill = ImagePath + "RefreshCredentials.svg";
                     Email = ImagePath + "MailOutline.svg";
-                    // The same EmberHolder.r() result selects white or black. On WPF the two logo
+                    // The same DarkTheme.IsActive() result selects white or black. On WPF the two logo
                     // properties always get opposite files.
-                    LogoLight = (EmberHolder.r() ? "MelteNex.XF.Resources:MelteNex.XF.Resources.Images.EvolutionLogoWhite.svg" : "MelteNex.XF.Resources:MelteNex.XF.Resources.Images.EvolutionLogoBlack.svg");
-                    LogoDark = (EmberHolder.r() ? "MelteNex.XF.Resources:MelteNex.XF.Resources.Images.EvolutionLogoBlack.svg" : "MelteNex.XF.Resources:MelteNex.XF.Resources.Images.EvolutionLogoWhite.svg");
+                    LogoLight = (DarkTheme.IsActive() ? "MelteNex.XF.Resources:MelteNex.XF.Resources.Images.EvolutionLogoWhite.svg" : "MelteNex.XF.Resources:MelteNex.XF.Resources.Images.EvolutionLogoBlack.svg");
+                    LogoDark = (DarkTheme.IsActive() ? "MelteNex.XF.Resources:MelteNex.XF.Resources.Images.EvolutionLogoBlack.svg" : "MelteNex.XF.Resources:MelteNex.XF.Resources.Images.EvolutionLogoWhite.svg");
                     // RadioUnchecked is null on WPF, so consumers must handle a missing image.
                     RadioUnchecked = null;
                     break;
@@ -112,8 +112,8 @@ namespace MelteNex.XF.Views.Common
                     RadioUnchecked = ImagePath + "RadiodUnchecked.png";
                     BrowserStop = ImagePath + "Cancel.png";
                     Email = ImagePath + "Email.png";
-                    LogoLight = (EmberHolder.r() ? ImagePath + "EvolutionLogoWhite.png" : ImagePath + "EvolutionLogoBlack.png");
-                    LogoDark = (EmberHolder.r() ? ImagePath + "EvolutionLogoWhite.png" : ImagePath + "EvolutionLogoBlack.png");
+                    LogoLight = (DarkTheme.IsActive() ? ImagePath + "EvolutionLogoWhite.png" : ImagePath + "EvolutionLogoBlack.png");
+                    LogoDark = (DarkTheme.IsActive() ? ImagePath + "EvolutionLogoWhite.png" : ImagePath + "EvolutionLogoBlack.png");
                     break;
             }
             // These names get the ImagePath prefix of whichever platform branch ran above. On any

@@ -17,8 +17,8 @@ namespace MelteNex.XF.Views.Management {
             // Must run first, because settingsItem, clearItem and dataGrid stay null until the
             // XAML is loaded.
             this.InitializeComponent();
-            this.settingsItem.IconImageSource = MicaHolder.r();
-            this.clearItem.IconImageSource = NutmegHolder.r();
+            this.settingsItem.IconImageSource = RefreshIcon.Create();
+            this.clearItem.IconImageSource = CopyIcon.Create();
             this.InitializeToolbarItems();
         }
     }

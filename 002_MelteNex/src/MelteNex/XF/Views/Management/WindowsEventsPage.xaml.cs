@@ -47,7 +47,7 @@ namespace MelteNex.XF.Views.Management
             primaryItem.SetValue(MenuItem.TextProperty, StringResources.Lookup(45792));
             primaryItem.SetBinding(MenuItem.CommandProperty, StringResources.Lookup(45816));
             primaryItem.Priority = 0;
-            primaryItem.SetValue(MenuItem.IconProperty, MicaHolder.Create());
+            primaryItem.SetValue(MenuItem.IconProperty, RefreshIcon.Create());
             ToolbarItems.Add(primaryItem);
 
             var firstSecondaryItem = new ToolbarItem();
@@ -55,13 +55,13 @@ namespace MelteNex.XF.Views.Management
             firstSecondaryItem.SetBinding(MenuItem.CommandProperty, StringResources.Lookup(45761));
             firstSecondaryItem.SetBinding(MenuItem.CommandParameterProperty, new Binding(StringResources.Lookup(45611), source: grid));
             firstSecondaryItem.Priority = 1;
-            firstSecondaryItem.SetValue(MenuItem.IconProperty, MapleHolder.Create());
+            firstSecondaryItem.SetValue(MenuItem.IconProperty, DetailsIcon.Create());
             firstSecondaryItem.Order = ToolbarItemOrder.Secondary;
             SecondaryToolbarItems.Add(firstSecondaryItem);
 
             var secondSecondaryItem = new ToolbarItem();
             secondSecondaryItem.Text = Localize(45606);
-            secondSecondaryItem.SetValue(MenuItem.IconProperty, NutmegHolder.Create());
+            secondSecondaryItem.SetValue(MenuItem.IconProperty, CopyIcon.Create());
             secondSecondaryItem.Priority = 2;
             secondSecondaryItem.SetBinding(MenuItem.CommandProperty, StringResources.Lookup(45623));
             secondSecondaryItem.SetBinding(MenuItem.CommandParameterProperty, new Binding(StringResources.Lookup(45611), source: grid));

@@ -12,9 +12,9 @@ namespace TaltaBex
 	/// The app-wide log call: builds an entry and adds it to the compound log store, which applies the
 	/// logging level.
 	/// </summary>
-	public static class ZestHolder
+	public static class AppLog
 	{
-		public static void r(string message, string details, string source, RoyalLogEntry.Severities severity, RoyalBase obj, Exception ex, [CallerMemberName] string memberName = "", [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
+		public static void Log(string message, string details = null, string source = null, RoyalLogEntry.Severities severity = RoyalLogEntry.Severities.Information, RoyalBase obj = null, Exception ex = null, [CallerMemberName] string memberName = "", [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
 		{
 			var store = LogStoreFactory.GetCompoundStore();
 			var entry = new RoyalLogEntry { Message = message ?? string.Empty, Details = details ?? string.Empty, Severity = severity };
@@ -51,14 +51,9 @@ namespace TaltaBex
 			store.Add(entry);
 		}
 
-		public static void Log(string message, string details = null, string source = null, RoyalLogEntry.Severities severity = RoyalLogEntry.Severities.Information, RoyalBase obj = null, Exception exception = null, [CallerMemberName] string memberName = "", [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
-		{
-			r(message, details, source, severity, obj, exception, memberName, sourceFilePath, sourceLineNumber);
-		}
-
 		public static void LogCategoryScoped(string message, string details, string category, RoyalLogEntry.Severities severity, RoyalBase obj = null, Exception exception = null, [CallerMemberName] string memberName = "", [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
 		{
-			r(message, details, category, severity, obj, exception, memberName, sourceFilePath, sourceLineNumber);
+			Log(message, details, category, severity, obj, exception, memberName, sourceFilePath, sourceLineNumber);
 		}
 	}
 
@@ -66,7 +61,7 @@ namespace TaltaBex
 	{
 		public static void AddLogEntry(string message, string details, string source, RoyalLogEntry.Severities severity, RoyalBase obj = null, Exception exception = null, [CallerMemberName] string memberName = "", [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
 		{
-			ZestHolder.r(message, details, source, severity, obj, exception, memberName, sourceFilePath, sourceLineNumber);
+			AppLog.Log(message, details, source, severity, obj, exception, memberName, sourceFilePath, sourceLineNumber);
 		}
 	}
 
@@ -74,7 +69,7 @@ namespace TaltaBex
 	{
 		public static void Log(string message, string details, string source, RoyalLogEntry.Severities severity, RoyalBase obj = null, Exception exception = null, [CallerMemberName] string memberName = "", [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
 		{
-			ZestHolder.r(message, details, source, severity, obj, exception, memberName, sourceFilePath, sourceLineNumber);
+			AppLog.Log(message, details, source, severity, obj, exception, memberName, sourceFilePath, sourceLineNumber);
 		}
 	}
 
@@ -82,24 +77,24 @@ namespace TaltaBex
 	{
 		static readonly RoyalLog instance = new RoyalLog();
 
-		public static RoyalLog R()
+		public static RoyalLog Get()
 		{
 			return instance;
 		}
 
 		public void Add(string message, string details, string source, RoyalLogEntry.Severities severity, RoyalBase obj = null, System.Exception exception = null, [CallerMemberName] string memberName = "", [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
 		{
-			ZestHolder.r(message, details, source, severity, obj, exception, memberName, sourceFilePath, sourceLineNumber);
+			AppLog.Log(message, details, source, severity, obj, exception, memberName, sourceFilePath, sourceLineNumber);
 		}
 
 		public static void Entry(string message, string details, string source, RoyalLogEntry.Severities severity, [CallerMemberName] string memberName = "", [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
 		{
-			ZestHolder.r(message, details, source, severity, null, null, memberName, sourceFilePath, sourceLineNumber);
+			AppLog.Log(message, details, source, severity, null, null, memberName, sourceFilePath, sourceLineNumber);
 		}
 
 		public static void Exception(string message, string details, string source, RoyalLogEntry.Severities severity, RoyalBase obj, System.Exception exception, [CallerMemberName] string memberName = "", [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
 		{
-			ZestHolder.r(message, details, source, severity, obj, exception, memberName, sourceFilePath, sourceLineNumber);
+			AppLog.Log(message, details, source, severity, obj, exception, memberName, sourceFilePath, sourceLineNumber);
 		}
 	}
 
@@ -107,7 +102,7 @@ namespace TaltaBex
 	{
 		public static void Log(string key, string value, string topic, RoyalLogEntry.Severities severity, RoyalBase model, string sourceFilePath, Exception exception = null, [CallerMemberName] string memberName = "", [CallerLineNumber] int sourceLineNumber = 0)
 		{
-			ZestHolder.r(value, key, topic, severity, model, exception, memberName, sourceFilePath, sourceLineNumber);
+			AppLog.Log(value, key, topic, severity, model, exception, memberName, sourceFilePath, sourceLineNumber);
 		}
 	}
 
@@ -127,18 +122,13 @@ namespace TaltaBex
 		public static string GuidStrAnonymized() => installId;
 	}
 
-	public class HelmHolder : IAppCenterService
+	public class AnalyticsService : IAppCenterService
 	{
-		static readonly HelmHolder instance = new HelmHolder();
+		static readonly AnalyticsService instance = new AnalyticsService();
 
 		public bool Enabled { get; set; }
 
-		public static HelmHolder Get()
-		{
-			return instance;
-		}
-
-		public static HelmHolder r()
+		public static AnalyticsService Get()
 		{
 			return instance;
 		}
@@ -164,17 +154,17 @@ namespace TaltaBex
 
 	public static class AppCenterHelper
 	{
-		public static readonly HelmHolder instance = HelmHolder.Get();
+		public static readonly AnalyticsService instance = AnalyticsService.Get();
 	}
 
 	public static class AppCenterService
 	{
-		public static HelmHolder GetService() => HelmHolder.Get();
+		public static AnalyticsService GetService() => AnalyticsService.Get();
 	}
 
 	public static class AnalyticsHandler
 	{
-		public static void Alert(string name, string details) => HelmHolder.Get().TrackEvent(name, details, null);
+		public static void Alert(string name, string details) => AnalyticsService.Get().TrackEvent(name, details, null);
 	}
 }
 
@@ -184,7 +174,7 @@ namespace RoyalUtilities.Logging
 	{
 		public static void Log(string message, string details, string source, TaltaBex.RoyalLogEntry.Severities severity, TaltaBex.RoyalBase obj = null, Exception exception = null, [CallerMemberName] string memberName = "", [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
 		{
-			TaltaBex.ZestHolder.r(message, details, source, severity, obj, exception, memberName, sourceFilePath, sourceLineNumber);
+			TaltaBex.AppLog.Log(message, details, source, severity, obj, exception, memberName, sourceFilePath, sourceLineNumber);
 		}
 	}
 }

@@ -1,9 +1,0 @@
-using System;
-
-namespace TaltaBex
-{
-	public static class SpindleHolder
-	{
-		public static string r() => $"[{Environment.CurrentManagedThreadId}] ";
-	}
-}

@@ -1,0 +1,9 @@
+using System;
+
+namespace TaltaBex
+{
+	public static class ThreadPrefix
+	{
+		public static string Get() => $"[{Environment.CurrentManagedThreadId}] ";
+	}
+}
