@@ -22,22 +22,22 @@ class DocNavigationCellRenderer : ViewCellRenderer
     private DocNavigationCell _cell;
     private DocNavigationViewHolder _viewHolder;
 
-    static BindableProperty _isTabletProperty;
+    static BindableProperty _isSelectedProperty;
     /// <summary>
     /// Read once by reflection from an internal Xamarin.Forms type and cached. The first access
     /// throws if the type or field is not found.
     /// </summary>
-    private static BindableProperty BIsTabletProperty
+    private static BindableProperty IsSelectedProperty
     {
         get
         {
-            if (_isTabletProperty == null)
+            if (_isSelectedProperty == null)
             {
                 var type = typeof(ListViewRenderer).Assembly.GetType("Xamarin.Forms.Platform.Android.ListViewAdapter");
                 var field = type.GetField("IsSelectedProperty", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
-                _isTabletProperty = (BindableProperty)field.GetValue(null);
+                _isSelectedProperty = (BindableProperty)field.GetValue(null);
             }
-            return _isTabletProperty;
+            return _isSelectedProperty;
         }
     }
     #endregion
@@ -131,7 +131,7 @@ class DocNavigationCellRenderer : ViewCellRenderer
 	protected override void OnCellPropertyChanged(object sender, PropertyChangedEventArgs args)
 	{
 		base.OnCellPropertyChanged(sender, args);
-		if (args.PropertyName == BIsTabletProperty.PropertyName)
+		if (args.PropertyName == IsSelectedProperty.PropertyName)
 		{
 			UpdateTheme();
 		}
@@ -144,7 +144,7 @@ class DocNavigationCellRenderer : ViewCellRenderer
 
 	void UpdateTheme()
     {
-        var isSelected = (bool)_cell.GetValue(BIsTabletProperty);
+        var isSelected = (bool)_cell.GetValue(IsSelectedProperty);
 
         var tint = Theme.AppThemeColor;
 
