@@ -130,7 +130,7 @@ internal sealed class DeflateHelper
             else if (this.blockType == 2)
             {
                 this.storedRemaining = 0;
-                this.tables = DeflateTables.f;
+                this.tables = DeflateTables.Fixed;
                 this.blockDone = false;
             }
             else if (this.blockType == 6)
@@ -139,7 +139,7 @@ internal sealed class DeflateHelper
                 TableEntry[] distances;
                 this.ReadDynamicTables(this.reader, out literalLengths, out distances);
                 this.storedRemaining = 0;
-                this.tables = DeflateTables.a(literalLengths, distances);
+                this.tables = DeflateTables.CreateBlockTables(literalLengths, distances);
                 this.blockDone = false;
             }
 
@@ -178,7 +178,7 @@ internal sealed class DeflateHelper
 
                 while (count > 0)
                 {
-                    int symbol = DecodeSymbol(this.reader, this.tables.a);
+                    int symbol = DecodeSymbol(this.reader, this.tables.LiteralLengths);
                     // Symbol 256 ends the block; blockDone stays true, so later calls return 0 and
                     // Read moves on to the next header.
                     this.blockDone = symbol == 256;
@@ -196,7 +196,7 @@ internal sealed class DeflateHelper
                     else if (symbol <= 285)
                     {
                         int length = ReadCodeValue(this.reader, symbol);
-                        this.matchDistance = DecodeDistance(this.reader, this.tables.l);
+                        this.matchDistance = DecodeDistance(this.reader, this.tables.Distances);
                         // A distance of 0 or beyond the window size would read outside the data
                         // held in the window, so it is rejected before copying.
                         if (this.matchDistance < 1 || this.matchDistance > this.window.windowSize)
@@ -283,19 +283,19 @@ internal sealed class DeflateHelper
         {
             // Walks the tree one bit at a time, following b on 1 and m on 0, until a node with a
             // set.
-            while (node != null && !node.a)
+            while (node != null && !node.IsLeaf)
             {
-                node = reader.ReadBits(1) > 0 ? node.b : node.m;
+                node = reader.ReadBits(1) > 0 ? node.One : node.Zero;
             }
 
-            return node.l;
+            return node.Symbol;
         }
 
         private static int ReadCodeValue(BitReader reader, int code)
         {
             int baseValue;
             int extraBits;
-            DeflateTables.a(code, out baseValue, out extraBits);
+            DeflateTables.GetLengthBase(code, out baseValue, out extraBits);
             if (extraBits > 0)
             {
                 return baseValue + reader.ReadBits(extraBits);
@@ -310,8 +310,8 @@ internal sealed class DeflateHelper
         private static int DecodeDistance(BitReader reader, HuffmanTree tree)
         {
             int symbol = DecodeSymbol(reader, tree);
-            int distance = DeflateTables.j[symbol];
-            int extraBits = DeflateTables.k[symbol];
+            int distance = DeflateTables.DistanceBase[symbol];
+            int extraBits = DeflateTables.DistanceExtra[symbol];
             if (extraBits <= 0)
             {
                 return distance;
@@ -326,34 +326,34 @@ internal sealed class DeflateHelper
             int literalCount = reader.ReadBits(5) + 257;
             int distanceCount = reader.ReadBits(5) + 1;
             int codeLengthCount = reader.ReadBits(4) + 4;
-            int[] order = DeflateTables.g;
+            int[] order = DeflateTables.CodeLengthOrder;
             int[] codeLengthLengths = new int[19];
 
             for (int index = 0; index < codeLengthCount; index++)
             {
-                // Code-length code lengths arrive in the permuted order from DeflateTables.g;
+                // Code-length code lengths arrive in the permuted order from DeflateTables.CodeLengthOrder;
                 // entries that are not read remain 0.
                 codeLengthLengths[order[index]] = reader.ReadBits(3);
             }
 
-            HuffmanTree codeLengthTree = DeflateTables.et(DeflateTables.a(codeLengthLengths));
+            HuffmanTree codeLengthTree = DeflateTables.BuildTree(DeflateTables.CreateEntries(codeLengthLengths));
             int[] lengths = ReadCodeLengths(reader, codeLengthTree, literalCount + distanceCount);
 
             literalLengths = new TableEntry[literalCount];
             for (int index = 0; index < literalCount; index++)
             {
-                literalLengths[index].l = lengths[index];
+                literalLengths[index].Length = lengths[index];
             }
 
-            DeflateTables.a(literalLengths);
+            DeflateTables.AssignCodes(literalLengths);
 
             distances = new TableEntry[distanceCount];
             for (int index = 0; index < distanceCount; index++)
             {
-                distances[index].l = lengths[index + literalCount];
+                distances[index].Length = lengths[index + literalCount];
             }
 
-            DeflateTables.a(distances);
+            DeflateTables.AssignCodes(distances);
         }
 
         private static int[] ReadCodeLengths(BitReader reader, HuffmanTree tree, int count)

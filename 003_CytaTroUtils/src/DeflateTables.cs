@@ -1,26 +1,26 @@
 internal sealed class HuffmanTree
 {
-    internal bool a;
+    internal bool IsLeaf;
 
-    internal HuffmanTree b;
+    internal HuffmanTree One;
 
-    internal HuffmanTree m;
+    internal HuffmanTree Zero;
 
-    internal int l;
+    internal int Symbol;
 }
 
 internal struct TableEntry
 {
-    internal int l;
+    internal int Length;
 
-    internal int c;
+    internal int Code;
 }
 
 internal sealed class BlockTables
 {
-    internal HuffmanTree a;
+    internal HuffmanTree LiteralLengths;
 
-    internal HuffmanTree l;
+    internal HuffmanTree Distances;
 }
 
 internal static class DeflateTables
@@ -29,13 +29,13 @@ internal static class DeflateTables
 
     private static readonly int[] lengthExtra = { 0, 0, 0, 0, 0, 0, 0, 0, 1, 1, 1, 1, 2, 2, 2, 2, 3, 3, 3, 3, 4, 4, 4, 4, 5, 5, 5, 5, 0 };
 
-    internal static readonly int[] j = { 1, 2, 3, 4, 5, 7, 9, 13, 17, 25, 33, 49, 65, 97, 129, 193, 257, 385, 513, 769, 1025, 1537, 2049, 3073, 4097, 6145, 8193, 12289, 16385, 24577 };
+    internal static readonly int[] DistanceBase = { 1, 2, 3, 4, 5, 7, 9, 13, 17, 25, 33, 49, 65, 97, 129, 193, 257, 385, 513, 769, 1025, 1537, 2049, 3073, 4097, 6145, 8193, 12289, 16385, 24577 };
 
-    internal static readonly int[] k = { 0, 0, 0, 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 5, 6, 6, 7, 7, 8, 8, 9, 9, 10, 10, 11, 11, 12, 12, 13, 13 };
+    internal static readonly int[] DistanceExtra = { 0, 0, 0, 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 5, 6, 6, 7, 7, 8, 8, 9, 9, 10, 10, 11, 11, 12, 12, 13, 13 };
 
-    internal static readonly int[] g = { 16, 17, 18, 0, 8, 7, 9, 6, 10, 5, 11, 4, 12, 3, 13, 2, 14, 1, 15 };
+    internal static readonly int[] CodeLengthOrder = { 16, 17, 18, 0, 8, 7, 9, 6, 10, 5, 11, 4, 12, 3, 13, 2, 14, 1, 15 };
 
-    internal static readonly BlockTables f = CreateFixedTables();
+    internal static readonly BlockTables Fixed = CreateFixedTables();
 
     private static BlockTables CreateFixedTables()
     {
@@ -51,41 +51,41 @@ internal static class DeflateTables
             distanceLengths[i] = 5;
         }
 
-        return a(a(literalLengths), a(distanceLengths));
+        return CreateBlockTables(CreateEntries(literalLengths), CreateEntries(distanceLengths));
     }
 
-    internal static BlockTables a(TableEntry[] literalLengths, TableEntry[] distances)
+    internal static BlockTables CreateBlockTables(TableEntry[] literalLengths, TableEntry[] distances)
     {
-        return new BlockTables { a = et(literalLengths), l = et(distances) };
+        return new BlockTables { LiteralLengths = BuildTree(literalLengths), Distances = BuildTree(distances) };
     }
 
-    internal static void a(int lengthSymbol, out int baseValue, out int extraBits)
+    internal static void GetLengthBase(int lengthSymbol, out int baseValue, out int extraBits)
     {
         baseValue = lengthBase[lengthSymbol - 257];
         extraBits = lengthExtra[lengthSymbol - 257];
     }
 
-    internal static TableEntry[] a(int[] lengths)
+    internal static TableEntry[] CreateEntries(int[] lengths)
     {
         TableEntry[] entries = new TableEntry[lengths.Length];
         for (int i = 0; i < lengths.Length; i++)
         {
-            entries[i].l = lengths[i];
+            entries[i].Length = lengths[i];
         }
 
-        a(entries);
+        AssignCodes(entries);
         return entries;
     }
 
     /// <summary>
     /// Assigns canonical codes from the code lengths.
     /// </summary>
-    internal static void a(TableEntry[] entries)
+    internal static void AssignCodes(TableEntry[] entries)
     {
         int[] lengthCount = new int[16];
         foreach (TableEntry entry in entries)
         {
-            lengthCount[entry.l]++;
+            lengthCount[entry.Length]++;
         }
 
         lengthCount[0] = 0;
@@ -99,19 +99,19 @@ internal static class DeflateTables
 
         for (int i = 0; i < entries.Length; i++)
         {
-            if (entries[i].l != 0)
+            if (entries[i].Length != 0)
             {
-                entries[i].c = nextCode[entries[i].l]++;
+                entries[i].Code = nextCode[entries[i].Length]++;
             }
         }
     }
 
-    internal static HuffmanTree et(TableEntry[] entries)
+    internal static HuffmanTree BuildTree(TableEntry[] entries)
     {
         HuffmanTree root = new HuffmanTree();
         for (int symbol = 0; symbol < entries.Length; symbol++)
         {
-            int length = entries[symbol].l;
+            int length = entries[symbol].Length;
             if (length == 0)
             {
                 continue;
@@ -120,18 +120,18 @@ internal static class DeflateTables
             HuffmanTree node = root;
             for (int bit = length - 1; bit >= 0; bit--)
             {
-                if (((entries[symbol].c >> bit) & 1) != 0)
+                if (((entries[symbol].Code >> bit) & 1) != 0)
                 {
-                    node = node.b ?? (node.b = new HuffmanTree());
+                    node = node.One ?? (node.One = new HuffmanTree());
                 }
                 else
                 {
-                    node = node.m ?? (node.m = new HuffmanTree());
+                    node = node.Zero ?? (node.Zero = new HuffmanTree());
                 }
             }
 
-            node.a = true;
-            node.l = symbol;
+            node.IsLeaf = true;
+            node.Symbol = symbol;
         }
 
         return root;
