@@ -7,25 +7,25 @@ namespace CytaTro.Utils.MimeRo.External {
 	/// palettes.
 	/// </summary>
 	public class WindowsTerminalPalette {
-		private string a;
-		private string b;
-		private string c;
-		private string d;
-		private string e;
-		private string f;
-		private string g;
-		private string h;
-		private string i;
-		private string j;
-		private string k;
-		private string l;
-		private string m;
-		private string n;
-		private string o;
-		private string p;
-		private string q;
-		private string r;
-		private string s;
+		private string name;
+		private string black;
+		private string red;
+		private string green;
+		private string yellow;
+		private string blue;
+		private string purple;
+		private string cyan;
+		private string white;
+		private string brightBlack;
+		private string brightRed;
+		private string brightGreen;
+		private string brightYellow;
+		private string brightBlue;
+		private string brightPurple;
+		private string brightCyan;
+		private string brightWhite;
+		private string background;
+		private string foreground;
 
 		/// <summary>
 		/// The JsonProperty names are the camelCase keys the terminal reads and writes; renaming a
@@ -34,38 +34,38 @@ namespace CytaTro.Utils.MimeRo.External {
 		/// </summary>
 		[JsonProperty("name")]
 		public string Name {
-			get => this.a;
-			set => this.a = value;
+			get => this.name;
+			set => this.name = value;
 		}
 
 		[JsonProperty("black")]
 		public string Black {
-			get => this.b;
-			set => this.b = value;
+			get => this.black;
+			set => this.black = value;
 		}
 
 		[JsonProperty("red")]
 		public string Red {
-			get => this.c;
-			set => this.c = value;
+			get => this.red;
+			set => this.red = value;
 		}
 
 		[JsonProperty("green")]
 		public string Green {
-			get => this.d;
-			set => this.d = value;
+			get => this.green;
+			set => this.green = value;
 		}
 
 		[JsonProperty("yellow")]
 		public string Yellow {
-			get => this.e;
-			set => this.e = value;
+			get => this.yellow;
+			set => this.yellow = value;
 		}
 
 		[JsonProperty("blue")]
 		public string Blue {
-			get => this.f;
-			set => this.f = value;
+			get => this.blue;
+			set => this.blue = value;
 		}
 
 		/// <summary>
@@ -73,68 +73,68 @@ namespace CytaTro.Utils.MimeRo.External {
 		/// </summary>
 		[JsonProperty("purple")]
 		public string Purple {
-			get => this.g;
-			set => this.g = value;
+			get => this.purple;
+			set => this.purple = value;
 		}
 
 		[JsonProperty("cyan")]
 		public string Cyan {
-			get => this.h;
-			set => this.h = value;
+			get => this.cyan;
+			set => this.cyan = value;
 		}
 
 		[JsonProperty("white")]
 		public string White {
-			get => this.i;
-			set => this.i = value;
+			get => this.white;
+			set => this.white = value;
 		}
 
 		[JsonProperty("brightBlack")]
 		public string BrightBlack {
-			get => this.j;
-			set => this.j = value;
+			get => this.brightBlack;
+			set => this.brightBlack = value;
 		}
 
 		[JsonProperty("brightRed")]
 		public string BrightRed {
-			get => this.k;
-			set => this.k = value;
+			get => this.brightRed;
+			set => this.brightRed = value;
 		}
 
 		[JsonProperty("brightGreen")]
 		public string BrightGreen {
-			get => this.l;
-			set => this.l = value;
+			get => this.brightGreen;
+			set => this.brightGreen = value;
 		}
 
 		[JsonProperty("brightYellow")]
 		public string BrightYellow {
-			get => this.m;
-			set => this.m = value;
+			get => this.brightYellow;
+			set => this.brightYellow = value;
 		}
 
 		[JsonProperty("brightBlue")]
 		public string BrightBlue {
-			get => this.n;
-			set => this.n = value;
+			get => this.brightBlue;
+			set => this.brightBlue = value;
 		}
 
 		[JsonProperty("brightPurple")]
 		public string BrightPurple {
-			get => this.o;
-			set => this.o = value;
+			get => this.brightPurple;
+			set => this.brightPurple = value;
 		}
 
 		[JsonProperty("brightCyan")]
 		public string BrightCyan {
-			get => this.p;
-			set => this.p = value;
+			get => this.brightCyan;
+			set => this.brightCyan = value;
 		}
 
 		[JsonProperty("brightWhite")]
 		public string BrightWhite {
-			get => this.q;
-			set => this.q = value;
+			get => this.brightWhite;
+			set => this.brightWhite = value;
 		}
 
 		/// <summary>
@@ -143,14 +143,14 @@ namespace CytaTro.Utils.MimeRo.External {
 		/// </summary>
 		[JsonProperty("background")]
 		public string Background {
-			get => this.r;
-			set => this.r = value;
+			get => this.background;
+			set => this.background = value;
 		}
 
 		[JsonProperty("foreground")]
 		public string Foreground {
-			get => this.s;
-			set => this.s = value;
+			get => this.foreground;
+			set => this.foreground = value;
 		}
 	}
 }
