@@ -25,8 +25,8 @@ internal class BoolPropertyCellRenderer : CellRenderer
 
         public CellViewHolder(Android.Views.ViewGroup parent)
         {
-            _text = parent.FindViewById<TextView>(2131230817);
-            _switch = parent.FindViewById<SwitchCompat>(2131230818);
+            _text = parent.FindViewById<TextView>(Resource.Id.bool_property_text);
+            _switch = parent.FindViewById<SwitchCompat>(Resource.Id.bool_property_switch);
         }
     }
 
@@ -36,9 +36,9 @@ internal class BoolPropertyCellRenderer : CellRenderer
 
         // A recycled view is reused only if it carries the expected id; otherwise a fresh layout
         // is inflated.
-        if (cell == null || cell.Id != 2131230816)
+        if (cell == null || cell.Id != Resource.Id.bool_property_root)
         {
-            cell = ViewUtils.InflateView<Android.Views.ViewGroup>(2131427356, null);
+            cell = ViewUtils.InflateView<Android.Views.ViewGroup>(Resource.Layout.bool_property_cell, null);
         }
 
         // The holder kept in Tag caches the child lookups so recycled rows skip FindViewById.

@@ -12,10 +12,10 @@ using AView = Android.Views.View;
 [assembly: Xamarin.Forms.ExportRenderer(typeof(MelteNex.XF.Views.Cells.TextPropertyCell), typeof(TextPropertyCellRenderer))]
 
 internal class TextPropertyCellRenderer : CellRenderer {
-	const int CellRootViewId = 2131231259;
-	const int CellLayoutResourceId = 2131427507;
-	const int TitleViewId = 2131231260;
-	const int DetailViewId = 2131231261;
+	const int CellRootViewId = Resource.Id.text_property_root;
+	const int CellLayoutResourceId = Resource.Layout.text_property_cell;
+	const int TitleViewId = Resource.Id.text_property_title;
+	const int DetailViewId = Resource.Id.text_property_detail;
 
 	CellViewHolder _binding;
 	TextPropertyCell _textPropertyCell;

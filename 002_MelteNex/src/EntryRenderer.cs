@@ -59,7 +59,7 @@ internal class EntryRenderer : Xamarin.Forms.Platform.Android.AppCompat.ViewRend
     
     protected override Android.Views.View CreateNativeControl()
     {
-        var _layout = ViewUtils.InflateView<Android.Views.View>(2131427380, null);
+        var _layout = ViewUtils.InflateView<Android.Views.View>(Resource.Layout.entry, null);
 
         return _layout;
     }

@@ -38,7 +38,7 @@ internal class FloatingActionButtonRenderer : Xamarin.Forms.Platform.Android.Vie
                 ViewGroup.SetClipChildren(false);
                 ViewGroup.SetClipToPadding(false);
 
-                FloatingActionButtonMaterial button = ViewUtils.InflateView<FloatingActionButtonMaterial>(2131427382, null);
+                FloatingActionButtonMaterial button = ViewUtils.InflateView<FloatingActionButtonMaterial>(Resource.Layout.floating_action_button, null);
                 button.Click += _Button_Click;
                 SetNativeControl(button);
             }

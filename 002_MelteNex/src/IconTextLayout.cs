@@ -167,7 +167,7 @@ internal class IconTextLayout : LinearLayout
             if (value == Xamarin.Forms.Color.Transparent)
                 return;
 
-            ViewUtils.TintDrawable(_imageOrgLogo.Drawable, 2131034330);
+            ViewUtils.TintDrawable(_imageOrgLogo.Drawable, Resource.Color.icon_tint);
         }
     }
 

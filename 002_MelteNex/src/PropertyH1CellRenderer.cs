@@ -20,9 +20,9 @@ internal class PropertyH1CellRenderer : ViewCellRenderer
 	protected override AView GetCellCore(Xamarin.Forms.Cell item, AView convertView, ViewGroup parent, global::Android.Content.Context context)
 	{
 		ViewGroup cellCore = convertView as ViewGroup;
-		if (cellCore == null || cellCore.Id != 2131231138)
+		if (cellCore == null || cellCore.Id != Resource.Id.property_h1_root)
 		{
-			cellCore = ViewUtils.InflateView<ViewGroup>(2131427479, null);
+			cellCore = ViewUtils.InflateView<ViewGroup>(Resource.Layout.property_h1_cell, null);
 		}
 
 		IconViewHolder h = cellCore.Tag as IconViewHolder;
@@ -38,7 +38,7 @@ internal class PropertyH1CellRenderer : ViewCellRenderer
 		if (!string.IsNullOrWhiteSpace(h1Cell.ImagePath))
 		{
 			// The tint resource follows the dark-mode setting.
-			var bitmapDrawable = ViewUtils.LoadDrawable(h1Cell.ImagePath, 48).TintDrawable(MelteNex.XF.DarkTheme.IsActive() ? 2131034146 : 2131034330);
+			var bitmapDrawable = ViewUtils.LoadDrawable(h1Cell.ImagePath, 48).TintDrawable(MelteNex.XF.DarkTheme.IsActive() ? Resource.Color.icon_tint_dark : Resource.Color.icon_tint);
 			ViewUtils.DisposeImageBitmap(h.Icon);
 			h.Icon.SetImageDrawable(bitmapDrawable);
 			// The ImageView still holds the Java drawable. This only releases the managed wrapper.
@@ -61,8 +61,8 @@ internal class PropertyH1CellRenderer : ViewCellRenderer
 
 		public IconViewHolder(ViewGroup menuItemView)
 		{
-			Icon = menuItemView.FindViewById<ImageView>(2131231139);
-			Label = menuItemView.FindViewById<Android.Widget.TextView>(2131231140);
+			Icon = menuItemView.FindViewById<ImageView>(Resource.Id.property_h1_icon);
+			Label = menuItemView.FindViewById<Android.Widget.TextView>(Resource.Id.property_h1_label);
 		}
 	}
 }

@@ -17,9 +17,9 @@ class PropertyH2CellRenderer : ViewCellRenderer
 	protected override AView GetCellCore(Xamarin.Forms.Cell item, AView convertView, ViewGroup parent, global::Android.Content.Context context)
 	{
 		ViewGroup cellCore = convertView as ViewGroup;
-		if (cellCore == null || cellCore.Id != 2131231141)
+		if (cellCore == null || cellCore.Id != Resource.Id.property_h2_root)
 		{
-			cellCore = ViewUtils.InflateView<ViewGroup>(2131427480, null);
+			cellCore = ViewUtils.InflateView<ViewGroup>(Resource.Layout.property_h2_cell, null);
 		}
 
 		// The view holder is cached in Tag, so the lookups run once per inflated view.
@@ -42,7 +42,7 @@ class PropertyH2CellRenderer : ViewCellRenderer
 
 		public TitleViewHolder(ViewGroup menuItemView)
 		{
-			TitleLabel = menuItemView.FindViewById<Android.Widget.TextView>(2131231142);
+			TitleLabel = menuItemView.FindViewById<Android.Widget.TextView>(Resource.Id.property_h2_title);
 		}
 	}
 }

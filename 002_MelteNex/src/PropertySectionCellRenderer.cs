@@ -17,9 +17,9 @@ internal class PropertySectionCellRenderer : ViewCellRenderer
 	protected override AView GetCellCore(Xamarin.Forms.Cell item, AView convertView, ViewGroup parent, global::Android.Content.Context context)
 	{
 		ViewGroup cellCore = convertView as ViewGroup;
-		if (cellCore == null || cellCore.Id != 2131230871)
+		if (cellCore == null || cellCore.Id != Resource.Id.property_section_root)
 		{
-			cellCore = ViewUtils.InflateView<ViewGroup>(2131427363, null);
+			cellCore = ViewUtils.InflateView<ViewGroup>(Resource.Layout.property_section_cell, null);
 		}
 
 		SectionViewHolder h = cellCore.Tag as SectionViewHolder;
@@ -48,9 +48,9 @@ internal class PropertySectionCellRenderer : ViewCellRenderer
 
 		public SectionViewHolder(ViewGroup menuItemView)
 		{
-			Title = menuItemView.FindViewById<Android.Widget.TextView>(2131230874);
-			Detail = menuItemView.FindViewById<Android.Widget.TextView>(2131230872);
-			Accessory = menuItemView.FindViewById<ImageView>(2131230873);
+			Title = menuItemView.FindViewById<Android.Widget.TextView>(Resource.Id.property_section_title);
+			Detail = menuItemView.FindViewById<Android.Widget.TextView>(Resource.Id.property_section_detail);
+			Accessory = menuItemView.FindViewById<ImageView>(Resource.Id.property_section_accessory);
 		}
 	}
 }
