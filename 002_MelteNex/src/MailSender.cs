@@ -85,7 +85,7 @@ internal class MailSender : IEmailService
 
 			// Subscribe before starting the activity so the result cannot arrive unobserved.
 			activityResult.ActivityResult += new Action<int, Result, Intent>(ReturnFromApp);
-			((Activity)activityResult).StartActivityForResult(intent, SendRequestCode);
+			activityResult.StartActivityForResult(intent, SendRequestCode);
 
 			return sendCompletion.Task;
 		}

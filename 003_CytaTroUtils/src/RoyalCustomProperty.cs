@@ -376,7 +376,7 @@ namespace CytaTro.Utils
                 DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(RoyalCustomProperty));
                 // The cast after "as" yields null rather than throwing when the root object is not
                 // this type.
-                RoyalCustomProperty customProperty = (RoyalCustomProperty)(serializer.ReadObject(memoryStream) as RoyalCustomProperty);
+                RoyalCustomProperty customProperty = serializer.ReadObject(memoryStream) as RoyalCustomProperty;
                 return customProperty;
             }
         }

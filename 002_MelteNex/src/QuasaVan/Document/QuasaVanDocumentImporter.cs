@@ -1098,23 +1098,23 @@ namespace QuasaVan.Document
 		{
 			if (connection.RDSGatewayFromParent)
 			{
-				((TaltaBex.RoyalObject)royalObject).RDSGatewayFromParent = true;
+				royalObject.RDSGatewayFromParent = true;
 				return;
 			}
-			((TaltaBex.RoyalObject)royalObject).RDSGatewayFromParent = false;
+			royalObject.RDSGatewayFromParent = false;
 
 
 			QuasaVanRemoteDesktopGatewayUsage r_usageMode = connection.UsageMode;
 			switch (r_usageMode)
 			{
 				case QuasaVanRemoteDesktopGatewayUsage.Never:
-					((TaltaBex.RoyalObject)royalObject).RDSGatewayUsageMode = 0;
+					royalObject.RDSGatewayUsageMode = 0;
 					break;
 				case QuasaVanRemoteDesktopGatewayUsage.Always:
-					((TaltaBex.RoyalObject)royalObject).RDSGatewayUsageMode = 1;
+					royalObject.RDSGatewayUsageMode = 1;
 					break;
 				case QuasaVanRemoteDesktopGatewayUsage.OnDemand:
-					((TaltaBex.RoyalObject)royalObject).RDSGatewayUsageMode = 2;
+					royalObject.RDSGatewayUsageMode = 2;
 					break;
 			}
 
@@ -1123,7 +1123,7 @@ namespace QuasaVan.Document
 			{
 				if (this.GetIDFromJSONValueTestingForExternalName(connection.RDSGatewayID, out Guid r_rdsGatewayID))
 				{
-					((TaltaBex.RoyalObject)royalObject).RDSGatewayID = r_rdsGatewayID;
+					royalObject.RDSGatewayID = r_rdsGatewayID;
 					return;
 				}
 			}
@@ -1905,10 +1905,10 @@ namespace QuasaVan.Document
 		{
 			if (connection.RDSGatewayFromParent)
 			{
-				((TaltaBex.RoyalObject)royalObject).RDSGatewayFromParent = true;
+				royalObject.RDSGatewayFromParent = true;
 				return;
 			}
-			((TaltaBex.RoyalObject)royalObject).RDSGatewayFromParent = false;
+			royalObject.RDSGatewayFromParent = false;
 
 
 			QuasaVanRemoteDesktopGatewayUsage r_usageMode = connection.UsageMode;
@@ -1936,7 +1936,7 @@ namespace QuasaVan.Document
 			if (r_gatewayIDIsExternalReference)
 			{
 				royalObject.GatewayMode = 1;
-				((TaltaBex.RoyalObject)royalObject).RDSGatewayID = r_rdsGatewayID;
+				royalObject.RDSGatewayID = r_rdsGatewayID;
 				return;
 			}
 			royalObject.GatewayMode = 0;

@@ -59,7 +59,7 @@ public class DocStoreHelper
 		SerializableDictionary<string, string> obj = null;
 		if (draroTecObject != null)
 		{
-			ManagementConnectionHelper obj2 = new ManagementConnectionHelper(DocumentStoreModule, ((RoyalBase)draroTecObject).GetEffectiveCredential()) {
+			ManagementConnectionHelper obj2 = new ManagementConnectionHelper(DocumentStoreModule, draroTecObject.GetEffectiveCredential()) {
 				ManagementEndpoint = draroTecObject
 			};
 			// OnRequestSent records the request ID before the response arrives, so only the latest
@@ -67,7 +67,7 @@ public class DocStoreHelper
 			obj2.RequestSent += OnRequestSent;
 			obj2.ResponseRetrieved += OnDocumentListResponse;
 			obj = new SerializableDictionary<string, string>();
-			obj.Add("ServerId", ((RoyalBase)draroTecObject).ID.ToString());
+			obj.Add("ServerId", draroTecObject.ID.ToString());
 			obj2.Execute(GetDocumentListAction, obj);
 		}
 	}
@@ -78,20 +78,20 @@ public class DocStoreHelper
 	/// </summary>
 	public void OpenDocument(RoyalManagementEndpoint draroTecObject, string documentId, string documentName, string mfaCode = "")
 	{
-		ManagementConnectionHelper managementConnectionHelper = new ManagementConnectionHelper(DocumentStoreModule, ((RoyalBase)draroTecObject).GetEffectiveCredential());
+		ManagementConnectionHelper managementConnectionHelper = new ManagementConnectionHelper(DocumentStoreModule, draroTecObject.GetEffectiveCredential());
 		managementConnectionHelper.ManagementEndpoint = draroTecObject;
 		managementConnectionHelper.ResponseRetrieved += OnDocumentResponse;
 		SerializableDictionary<string, string> dictionary = new SerializableDictionary<string, string>();
 		dictionary.Add("DocumentId", documentId);
 		dictionary.Add("DocumentName", documentName);
-		dictionary.Add("ServerId", ((RoyalBase)draroTecObject).ID.ToString());
+		dictionary.Add("ServerId", draroTecObject.ID.ToString());
 		dictionary.Add("MfaCode", mfaCode);
 		managementConnectionHelper.Execute(LoadDocumentAction, dictionary);
 	}
 
 	public void SaveDocument(RoyalManagementEndpoint draroTecObject, string documentId, string documentName, DallaRex document)
 	{
-		ManagementConnectionHelper obj2 = new ManagementConnectionHelper(DocumentStoreModule, ((RoyalBase)draroTecObject).GetEffectiveCredential()) {
+		ManagementConnectionHelper obj2 = new ManagementConnectionHelper(DocumentStoreModule, draroTecObject.GetEffectiveCredential()) {
 			ManagementEndpoint = draroTecObject
 		};
 		obj2.ResponseRetrieved += OnDocumentResponse;
@@ -99,7 +99,7 @@ public class DocStoreHelper
 		{
 			{
 				"CurrentUserName",
-				((RoyalBase)document).Store.CurrentUserName
+				document.Store.CurrentUserName
 			},
 			{
 				"DocumentId",
@@ -114,10 +114,10 @@ public class DocStoreHelper
 				document.Password
 			}
 		};
-		obj.Add("ServerId", ((RoyalBase)draroTecObject).ID.ToString());
+		obj.Add("ServerId", draroTecObject.ID.ToString());
 		// The request parameters are string pairs, so the serialized document bytes are sent as
 		// Base64.
-		obj.Add("DocumentContent", Convert.ToBase64String(((RoyalBase)document).Store.GetFileContentFromDocument(document, ProgressTypes.ModulExecution, true)));
+		obj.Add("DocumentContent", Convert.ToBase64String(document.Store.GetFileContentFromDocument(document, ProgressTypes.ModulExecution, true)));
 		obj2.Execute(SaveDocumentAction, obj);
 	}
 

@@ -50,7 +50,7 @@ namespace MelteNex.XF.App_Start
 			container.Register<HaveIBeenPwnedClient>(new HaveIBeenPwnedClient(new HttpClient()));
 			// The explicit cast throws InvalidCastException at startup if the factory returns a
 			// store that does not derive from RoyalLogStoreBase.
-			container.Register<RoyalLogStoreBase>((RoyalLogStoreBase)LogStoreFactory.Create());
+			container.Register<RoyalLogStoreBase>(LogStoreFactory.Create());
 			container.Register<DiagnosticsLogger>(DiagnosticsLoggerHolder.GetLogger());
 			container.RegisterSingle<TunnelConnectionHandler, TunnelConnectionHandler>();
 			DependencyService.RegisterSingleton<IAppCenterService>(AnalyticsService.Get());

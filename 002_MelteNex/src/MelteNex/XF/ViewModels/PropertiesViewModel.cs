@@ -183,7 +183,7 @@ namespace MelteNex.XF.ViewModels
                 // DefaultOutput 0 selects the grid view, and any other value selects the text
                 // view.
                 if (Resolver.Resolve<IDevice>().HardwareKeyboardConnected)
-                    await (ps.DefaultOutput == 0 ? new PowerShellConnectionGridViewModel(ps) : new PowerShellConnectionTextViewModel(ps) as PowerShellConnectionGridViewModel).Launch(true);
+                    await (ps.DefaultOutput == 0 ? new PowerShellConnectionGridViewModel(ps) : new PowerShellConnectionTextViewModel(ps)).Launch(true);
                 else
                 {
                     AlertDialogService.Show(null, Texts.GetString("KeyboardHardwareRequiredMessage_"), OkButtonText.Value);
@@ -226,7 +226,7 @@ namespace MelteNex.XF.ViewModels
             else if (c is RoyalWebConnection rc)
             {
                 // A secure gateway mode above zero needs a hardware keyboard.
-                int sgmode = rc.TemporaryGet(() => ((RoyalObject)rc).SecureGatewayUsageMode);
+                int sgmode = rc.TemporaryGet(() => rc.SecureGatewayUsageMode);
                 if (sgmode > 0 && !Resolver.Resolve<IDevice>().HardwareKeyboardConnected)
                 {
                     AlertDialogService.Show(null, Texts.GetString("KeyboardHardwareRequiredMessage_"), OkButtonText.Value);
@@ -282,7 +282,7 @@ namespace MelteNex.XF.ViewModels
             RoyalConnection c = Model as RoyalConnection;
             if (c != null)
             {
-                RoyalStore m = (RoyalStore)XLabs.Ioc.Resolver.Resolve<RoyalStore>();
+                RoyalStore m = XLabs.Ioc.Resolver.Resolve<RoyalStore>();
                 RoyalBase t = m.GetAdHocConnection(template, c, c.URI, m.AdHocFolder, Utils.Constants.kNameTryUseSourceNameIfNoConflictExists);
                 LogFile.Log($"Creating new connection from connection template '{Model.Name}' of type '{template.ObjectType}' with name '{template.DisplayName}", null, "ZenroZa", RoyalLogEntry.Severities.Information, t);
                 if (t == null)

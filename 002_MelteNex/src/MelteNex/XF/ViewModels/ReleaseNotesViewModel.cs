@@ -80,7 +80,7 @@ namespace MelteNex.XF.ViewModels
 
             foreach (var line in baseString.AsSpan().LineSplit())
             {
-                var cleanLine = ((ReadOnlySpan<char>)line).Trim();
+                var cleanLine = line.Trim();
 
                 // Lines tagged for another platform are dropped before blank-line handling, so
                 // they never close a list run.

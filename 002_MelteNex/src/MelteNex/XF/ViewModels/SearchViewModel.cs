@@ -156,7 +156,7 @@ namespace MelteNex.XF.ViewModels
             {
                 // The document itself can match as well as its children.
                 if (Helper(dallaRex, searchString)) results.Add(dallaRex);
-                results.AddRange(((RoyalFolder)dallaRex).GetChildren(true).Where(a => Helper(a, searchString)));
+                results.AddRange(dallaRex.GetChildren(true).Where(a => Helper(a, searchString)));
             }
 
             _cancellationTokenSource = null;

@@ -130,7 +130,7 @@ namespace MelteNex.XF.ViewModels
 		{
 #if __IOS__ || __ANDROID__
 			// do not use this behavior for desktop applications
-			(_connectionItem as RoyalWebConnection).TemporaryAction(() => _connectionItem.ProxyMode = ProxyModes.NativeMobile);
+			_connectionItem.TemporaryAction(() => _connectionItem.ProxyMode = ProxyModes.NativeMobile);
 #endif
 
 			if (Device.RuntimePlatform == RtmDefines.TargetsAndroid)
@@ -156,16 +156,16 @@ namespace MelteNex.XF.ViewModels
 		public string GetAutoFillContentScript()
 		{
 			string scriptContent = null;
-			(_connectionItem as RoyalWebConnection).TemporaryAction(() => scriptContent = RoyalScriptBuilder.GetPageFormFillScript(_connectionItem as RoyalWebConnection, true,
-				(_connectionItem as RoyalWebConnection).GetCredentialInfo(this.CredentialInfo), (_connectionItem as RoyalWebConnection).AutoFillDelay, this));
+			_connectionItem.TemporaryAction(() => scriptContent = RoyalScriptBuilder.GetPageFormFillScript(_connectionItem, true,
+				_connectionItem.GetCredentialInfo(this.CredentialInfo), _connectionItem.AutoFillDelay, this));
 			return scriptContent;
 		}
 
 		public string GetAutoFillExecutionScript()
 		{
 			string scriptContent = null;
-			(_connectionItem as RoyalWebConnection).TemporaryAction(() => scriptContent = RoyalScriptBuilder.GetPageFormFillExecutionScript(_connectionItem as RoyalWebConnection,
-				(_connectionItem as RoyalWebConnection).GetCredentialInfo(this.CredentialInfo), (_connectionItem as RoyalWebConnection).AutoFillDelay, this));
+			_connectionItem.TemporaryAction(() => scriptContent = RoyalScriptBuilder.GetPageFormFillExecutionScript(_connectionItem,
+				_connectionItem.GetCredentialInfo(this.CredentialInfo), _connectionItem.AutoFillDelay, this));
 			return scriptContent;
 		}
 

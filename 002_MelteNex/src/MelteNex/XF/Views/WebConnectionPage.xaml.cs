@@ -57,7 +57,7 @@ namespace MelteNex.XF.Views
             if (ev.PropertyName == CustomWebView.IsLoadingProperty.PropertyName)
             {
                 // Only the icon swaps; the item's Text stays as declared.
-                BrowserReloadStop.IconImageSource = Webview.IsLoading ? (ImageSource)StopIconSource.Value : (ImageSource)ReloadIconSource.Value;
+                BrowserReloadStop.IconImageSource = Webview.IsLoading ? StopIconSource.Value : ReloadIconSource.Value;
             }
 
             if (ev.PropertyName == CustomWebView.CanGoBackProperty.PropertyName)

@@ -287,7 +287,7 @@ namespace MelteNex.XF.Views.Common
                             }
                             else
                             {
-                                skCanvas.DrawPicture(skPicture, (SKPaint)null);
+                                skCanvas.DrawPicture(skPicture, null);
                             }
 
                             skCanvas.Flush();
@@ -314,7 +314,7 @@ namespace MelteNex.XF.Views.Common
                 var resized = new SKBitmap(width, height, false);
                 using (SKCanvas skCanvas = new SKCanvas(resized))
                 {
-                    skCanvas.DrawBitmap(skBitmap1, new SKRect(0.0f, 0.0f, (float)(width - 1), (float)(height - 1)), (SKPaint)null);
+                    skCanvas.DrawBitmap(skBitmap1, new SKRect(0.0f, 0.0f, width - 1, height - 1), null);
                     skCanvas.Flush();
                     skCanvas.Save();
                     return resized;

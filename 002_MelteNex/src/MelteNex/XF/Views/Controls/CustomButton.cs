@@ -123,7 +123,7 @@ namespace MelteNex.XF.Views.Controls
             button.SetDynamicResource(Button.TextColorProperty, nameof(ColorStyles.ForegroundColor));
             button.Clicked += (sender, e) => { Gesture_Tapped(sender, e); };
 
-            ((VisualElement)button).SetDynamicResource(BackgroundColorProperty, nameof(ColorStyles.ButtonBackgroundColor));
+            button.SetDynamicResource(BackgroundColorProperty, nameof(ColorStyles.ButtonBackgroundColor));
 
             _view = button;
 
