@@ -43,8 +43,7 @@ namespace ValviRex.Security.HaveIBeenPwned {
 			byte[] hashDecimal = sha1.ComputeHash(Encoding.UTF8.GetBytes(password));
 			// BitConverter yields uppercase hex, 40 chars for SHA-1; IndexOf below is
 			// case-sensitive, so the reply must match that case.
-			string hash = BitConverter.ToString(hashDecimal).Replace("-", string.Empty);
-			return hash;
+			return BitConverter.ToString(hashDecimal).Replace("-", string.Empty);
 		}
 
 	}

@@ -727,8 +727,7 @@ internal class DynamicFolderScriptRunner
 			throw CreateScriptFailedException(StringResources.Lookup(69851), 1, errorMessage, decryptedContent, null, folder);
 		}
 
-		QuasaVanDocument result = RenderDynamicFolder(folder, decryptedContent);
-		return result;
+		return RenderDynamicFolder(folder, decryptedContent);
 	}
 
 	/// <summary>

@@ -112,8 +112,7 @@ internal static class RoyalRequestDispatcher
             Task<string> readTask = response.Content.ReadAsStringAsync();
             readTask.Wait();
 
-            string responseText = readTask.Result;
-            return responseText;
+            return readTask.Result;
         }
         else
         {

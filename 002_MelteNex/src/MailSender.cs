@@ -129,8 +129,7 @@ internal class MailSender : IEmailService
 
 		// The authority is the package name plus a suffix and must match the FileProvider declared
 		// for the app.
-		Android.Net.Uri tmpUri = FileProvider.GetUriForFile(context, string.Concat(context.ApplicationContext.PackageName, StringResources.Lookup(20699)), file);
-		return tmpUri;
+		return FileProvider.GetUriForFile(context, string.Concat(context.ApplicationContext.PackageName, StringResources.Lookup(20699)), file);
 	}
 
 	private void CleanUpFiles()

@@ -81,8 +81,7 @@ internal static class ViewUtils
         // thrown case is logged.
         try
         {
-            var bitmap = BitmapFactory.DecodeByteArray(data, 0, data.Length);
-            return bitmap;
+            return BitmapFactory.DecodeByteArray(data, 0, data.Length);
         }
         catch (Exception e)
         {

@@ -16,8 +16,7 @@ namespace CytaTro.Utils
             using (MemoryStream ms = new MemoryStream(data))
             using (StreamReader sr = new StreamReader(ms))
             {
-                T rtn = (T)serializer.Deserialize(sr);
-                return rtn;
+                return (T)serializer.Deserialize(sr);
             }
         }
 

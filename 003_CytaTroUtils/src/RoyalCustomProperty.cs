@@ -361,8 +361,7 @@ namespace CytaTro.Utils
 
         public string ToXML()
         {
-            string xml = RoyalCustomProperty.Serialize(this);
-            return xml;
+            return RoyalCustomProperty.Serialize(this);
         }
 
         #endregion
@@ -376,8 +375,7 @@ namespace CytaTro.Utils
                 DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(RoyalCustomProperty));
                 // The cast after "as" yields null rather than throwing when the root object is not
                 // this type.
-                RoyalCustomProperty customProperty = serializer.ReadObject(memoryStream) as RoyalCustomProperty;
-                return customProperty;
+                return serializer.ReadObject(memoryStream) as RoyalCustomProperty;
             }
         }
 
@@ -388,8 +386,7 @@ namespace CytaTro.Utils
             // Makes a deep copy by round-tripping through XML, so nested list properties are
             // copied too. InternalID is not carried over, and any pending value gets decoded by
             // ToXML.
-            object value = RoyalCustomProperty.FromXML(this.ToXML());
-            return value;
+            return RoyalCustomProperty.FromXML(this.ToXML());
         }
 
         #region Encondings

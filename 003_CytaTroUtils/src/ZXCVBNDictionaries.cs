@@ -57,8 +57,7 @@ namespace CytaTro.Utils
 
         public int Next(int minValue, int maxValue)
         {
-            int next = m_random.Next(minValue, maxValue);
-            return next;
+            return m_random.Next(minValue, maxValue);
         }
     }
 
@@ -71,8 +70,7 @@ namespace CytaTro.Utils
 
         public int Next(int minValue, int maxValue)
         {
-            int result = m_rng.NextInt(minValue, maxValue);
-            return result;
+            return m_rng.NextInt(minValue, maxValue);
         }
     }
 }

@@ -195,8 +195,7 @@ namespace CytaTro.UpdateHandling
 		private static byte[] StringToUtf8ByteArray(string pXmlString)
 		{
 			UTF8Encoding encoding = new UTF8Encoding();
-			byte[] byteArray = encoding.GetBytes(pXmlString);
-			return byteArray;
+			return encoding.GetBytes(pXmlString);
 		}
 	}
 }

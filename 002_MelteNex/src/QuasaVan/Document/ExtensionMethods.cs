@@ -235,8 +235,7 @@ namespace QuasaVan.Document
                 autoFillElements.Add(autoFillElement);
             }
             
-            string[] autoFillMappings = AutoFillElement.AutoFillElementListToJsonStringArray(autoFillElements);
-            return autoFillMappings;
+            return AutoFillElement.AutoFillElementListToJsonStringArray(autoFillElements);
         }
     }
 }

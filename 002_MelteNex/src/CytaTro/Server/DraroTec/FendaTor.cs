@@ -143,8 +143,7 @@ public class FendaTor : IDisposable
                 };
             }
 
-            DraroTecEventArgs eventArgs = new DraroTecEventArgs(request, response);
-            return eventArgs;
+            return new DraroTecEventArgs(request, response);
         }
         );
 

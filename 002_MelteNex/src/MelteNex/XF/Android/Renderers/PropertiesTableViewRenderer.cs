@@ -191,8 +191,7 @@ namespace MelteNex.XF.Android.Renderers
 			public override AView GetView(int position, AView convertView, ViewGroup parent)
 			{
 				Cell cell = this[position];
-				AView cell1 = CellFactory.GetCell(cell, convertView, parent, parent.Context, _tableView);
-				return cell1;
+				return CellFactory.GetCell(cell, convertView, parent, parent.Context, _tableView);
 			}
 		}
 	}

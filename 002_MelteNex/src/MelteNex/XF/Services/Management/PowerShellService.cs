@@ -115,8 +115,7 @@ namespace MelteNex.XF.Services.Management
         public string GetPowershellTextOutput(DraroTecResponse response)
         {
             var dt = response.GetTable(RoyalPowerShellConnection.ExtensionName, ResponseTable.TableNames.Table);
-            var results = PowerShellService.ExtractTextOutput(dt, "Text");
-            return results;
+            return PowerShellService.ExtractTextOutput(dt, "Text");
         }
 
         /// <summary>
