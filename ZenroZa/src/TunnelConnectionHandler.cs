@@ -239,7 +239,7 @@ internal class TunnelConnectionHandler : IDisposable
         Device.BeginInvokeOnMainThread(async () =>
         {
             bool val = await ConfirmDialogService.ShowAsync(
-                ServiceScope.Get(),
+                GatewayTitle.Get(),
                 message,
                 Localization.GeneralUse_OK,
                 Localization.GeneralUse_Cancel);
@@ -258,8 +258,8 @@ internal class TunnelConnectionHandler : IDisposable
                 // fingerprint is still accepted for this connection.
                 if (document.IsWriteProtected)
                     await AlertDialogService.ShowAsync(
-                        ServiceScope.Get(),
-                        DocumentOptions.Get(),
+                        GatewayTitle.Get(),
+                        FingerprintNotSavedText.Get(),
                         Localization.GeneralUse_OK);
                 else
                     gateway.SecureGatewayFingerprint = fingerprint;
@@ -302,7 +302,7 @@ internal class TunnelConnectionHandler : IDisposable
             null,
             null);
 
-        string title = DocumentStateFactory.Get();
+        string title = CredentialPopupText.Get();
 
         try
         {
@@ -319,16 +319,16 @@ internal class TunnelConnectionHandler : IDisposable
         {
             // Hides the view while the dialog is open and then restores its earlier visibility,
             // not simply true.
-            bool loadingIndicatorIsVisible = CredentialsView.Get().IsVisible;
-            CredentialsView.Get().IsVisible = false;
+            bool loadingIndicatorIsVisible = LoadingIndicator.Get().IsVisible;
+            LoadingIndicator.Get().IsVisible = false;
 
             SelectedCredential selected = await CredentialPrompt.ShowAsync(
-                ServiceScope.Get(),
+                GatewayTitle.Get(),
                 title,
                 badUserName,
                 badPassword);
 
-            CredentialsView.Get().IsVisible = loadingIndicatorIsVisible;
+            LoadingIndicator.Get().IsVisible = loadingIndicatorIsVisible;
 
             if (selected != null)
             {
@@ -435,8 +435,8 @@ internal class TunnelConnectionHandler : IDisposable
             null,
             null);
 
-        bool loadingIndicatorIsVisible = CredentialsView.Get().IsVisible;
-        CredentialsView.Get().IsVisible = false;
+        bool loadingIndicatorIsVisible = LoadingIndicator.Get().IsVisible;
+        LoadingIndicator.Get().IsVisible = false;
 
         RoyalGatewayBase gateway = mStore.GetObjectByID(tunnel.Settings.SecureGatewayID, TaltaBex.ObjectScopes.All) as RoyalGatewayBase;
 
@@ -455,15 +455,15 @@ internal class TunnelConnectionHandler : IDisposable
         {
             // The first prompt carries the header plus its item text. Clearing msg below leaves
             // later prompts with only their own item text.
-            msg = string.Concat(msg, ItemResponseFormat.Get(requestItem));
+            msg = string.Concat(msg, ItemPrompt.Get(requestItem));
 
             await Device.InvokeOnMainThreadAsync(async () =>
             {
                 string response = await AuthenticationPromptService.ShowAsync(
-                    ServiceScope.Get(),
+                    GatewayTitle.Get(),
                     msg,
-                    AuthenticationItemSource.Get(requestItem),
-                    ItemResponseSource.Get(requestItem));
+                    ItemResponse.Get(requestItem),
+                    ItemIsSecret.Get(requestItem));
 
                 requestItem.Response = response;
 
@@ -476,7 +476,7 @@ internal class TunnelConnectionHandler : IDisposable
         }
 
         // Restored only after all items have been answered.
-        CredentialsView.Get().IsVisible = loadingIndicatorIsVisible;
+        LoadingIndicator.Get().IsVisible = loadingIndicatorIsVisible;
 
         return (cancelled, false);
     }

@@ -49,11 +49,9 @@ public static class ServiceLocator
 	public static object DefaultToastOptions => null;
 }
 
-public static class CredentialsView
+public static class LoadingIndicator
 {
 	public static IProgressDialog Get() => ProgressDialog.Instance;
-
-	public static IProgressDialog Progress() => ProgressDialog.Instance;
 }
 
 public static class Dialog
@@ -74,17 +72,17 @@ public static class Localization
 	public static string GeneralUse_Cancel => Strings.Cancel;
 }
 
-public static class ServiceScope
+public static class GatewayTitle
 {
 	public static string Get() => Strings.SecureGateway_Title;
 }
 
-public static class DocumentOptions
+public static class FingerprintNotSavedText
 {
 	public static string Get() => Strings.SecureGateway_CannotSaveFingerprintAsDocIsLocked;
 }
 
-public static class DocumentStateFactory
+public static class CredentialPopupText
 {
 	public static string Get() => Strings.CredentialPopup_Text;
 }
@@ -99,7 +97,7 @@ public static class AuthMessageFormat
 	public static string Get() => Strings.SecureGateway_AuthenticationRequest;
 }
 
-public static class ItemResponseFormat
+public static class ItemPrompt
 {
 	public static string Get(SSHTunnelAuthenticationRequestItem item) => item.Prompt;
 }

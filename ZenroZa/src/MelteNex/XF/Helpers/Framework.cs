@@ -44,9 +44,4 @@ namespace MelteNex.XF
 	{
 		public static Task PushModalAsync(object viewModel, bool animated) => Services.Navigation.PushModalAsync(viewModel, animated);
 	}
-
-	public static class DocViewModel
-	{
-		public static Task ShowPageAsync(object viewModel, bool animated) => Services.Navigation.NavigateTo(viewModel, animated);
-	}
 }

@@ -83,7 +83,7 @@ namespace MelteNex.XF.ViewModels
             }
 
             if (doc != _store.ApplicationDocument)
-                await DocViewModel.ShowPageAsync(selectedItem,true);
+                await Framework.PageNavigation.PushAsync(selectedItem,true);
         }
 
         internal override async void OpenSettingsAsync()

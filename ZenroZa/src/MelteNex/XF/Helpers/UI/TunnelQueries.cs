@@ -33,12 +33,12 @@ namespace MelteNex.XF.Helpers.UI
         internal static string Get(TunnelEventArgs e) => e.Reason;
     }
 
-    public static class AuthenticationItemSource
+    public static class ItemResponse
     {
         public static string Get(SSHTunnelAuthenticationRequestItem item) => item.Response;
     }
 
-    public static class ItemResponseSource
+    public static class ItemIsSecret
     {
         public static bool Get(SSHTunnelAuthenticationRequestItem item) => item.IsSecret;
     }

@@ -74,18 +74,18 @@ namespace MelteNex.XF.ViewModels.Management
                 {
                     // progressStatus must be set before IsBusy becomes true, or the overlay shows
                     // the default text.
-                    CredentialsView.Progress().Text = progressStatus;
-                    CredentialsView.Progress().PercentComplete = -1;
-                    CredentialsView.Progress().SetCancel(CancelRefresh, StringResources.Lookup(72180));
-                    CredentialsView.Progress().IsVisible = true;
+                    LoadingIndicator.Get().Text = progressStatus;
+                    LoadingIndicator.Get().PercentComplete = -1;
+                    LoadingIndicator.Get().SetCancel(CancelRefresh, StringResources.Lookup(72180));
+                    LoadingIndicator.Get().IsVisible = true;
                 }
                 else
                 {
                     progressStatus = DefaultStatusText.Get();
-                    CredentialsView.Progress().IsVisible = false;
+                    LoadingIndicator.Get().IsVisible = false;
                     // Unhooks CancelRefresh so the overlay cannot invoke it after the work has
                     // ended.
-                    CredentialsView.Progress().SetCancel(null, StringResources.Lookup(72180));
+                    LoadingIndicator.Get().SetCancel(null, StringResources.Lookup(72180));
                 }
                 // Lets the refresh command re-evaluate its enabled state. RefreshCommand must be
                 // assigned before IsBusy is first set.

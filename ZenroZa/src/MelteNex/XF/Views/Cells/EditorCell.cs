@@ -78,7 +78,7 @@ namespace MelteNex.XF.Views.Cells
 			Text = propertyItem.DataText;
 			IsReadOnly = true;
 			base.Height = 150.0;
-			base.On<iOS>().SetDefaultBackgroundColor(AccentColors.Get());
+			base.On<iOS>().SetDefaultBackgroundColor(CellBackground.Get());
 			this.UpdateView();
 		}
 

@@ -75,7 +75,7 @@ public static class DefaultFontSize
 	public static string Get() => Device.GetNamedSize(NamedSize.Default, typeof(Label)).ToString(CultureInfo.InvariantCulture);
 }
 
-public static class AccentColors
+public static class CellBackground
 {
 	public static Color Get() => MelteNex.XF.Views.Controls.UIConstants.CellBackgroundColor;
 }
