@@ -94,6 +94,9 @@ internal class IconTextLayout : LinearLayout
                 return;
             }
 
+            // A source set after an empty one shows the icon again.
+            _imageOrgLogo.Visibility = ViewStates.Visible;
+
             // The 24 passed matches the 24-unit icon size set in the constructor.
             using (var drawable = ViewUtils.LoadDrawable(_source, 24))
             {
