@@ -36,6 +36,8 @@ namespace CytaTro.Utils
 		/// </summary>
 		private void InjectPropertiesForManaged()
 		{
+			// A timer left from an earlier request would cancel this one when it fires.
+			this.timeoutTimer?.Dispose();
 			this.webClient = new WebClient();
 			this.isTimedOut = false;
 			if (WebProxy != null)

@@ -140,6 +140,10 @@ namespace MelteNex.Tests
                 {
                     await Task.Delay(TimeSpan.FromSeconds(10), stop);
                 }
+                else if (c.Request.Url.AbsolutePath == "/wait")
+                {
+                    await Task.Delay(TimeSpan.FromSeconds(1), stop);
+                }
                 await LoopbackServer.Reply(c, "fast");
             });
             using var loader = new ManagedHttpDataLoader(server.BaseUrl + "slow") { TimeoutInMilliseconds = 500 };
@@ -155,6 +159,13 @@ namespace MelteNex.Tests
 
             Assert.Null(result.Error);
             Assert.Equal("fast", Encoding.UTF8.GetString(result.Data));
+
+            // The fast request's 500 ms timer must not cancel a longer request started after it.
+            loader.TimeoutInMilliseconds = 5000;
+            loader.Url = server.BaseUrl + "wait";
+            var third = NextFinish(loader);
+            loader.Download();
+            Assert.Null((await third).Error);
         }
 
         private static string Feed(int major, int minor, int build, int revision, string host = "https://example.invalid/") =>
