@@ -42,7 +42,8 @@ namespace MelteNex.Tests
             "  \"CustomProperties\": [ { \"Type\": \"Protected\", \"Name\": \"PIN\", \"Value\": \"1234\" } ] }," +
             "{ \"Type\": \"Folder\", \"Name\": \"Servers\", \"Objects\": [" +
             "  { \"Type\": \"RemoteDesktopConnection\", \"Name\": \"DC01\", \"ComputerName\": \"dc01.example\", \"CredentialID\": \"cred\", \"Description\": \"Domain controller\" } ] }," +
-            "{ \"Type\": \"DynamicFolder\", \"Name\": \"Dyn\", \"ScriptInterpreter\": \"server\", \"Script\": \"{ \\\"Objects\\\": [] }\" } ] }";
+            "{ \"Type\": \"DynamicFolder\", \"Name\": \"Dyn\", \"ScriptInterpreter\": \"server\", \"Script\": \"{ \\\"Objects\\\": [] }\"," +
+            "  \"CustomProperties\": [ { \"Type\": \"Text\", \"Name\": \"Owner\", \"Value\": \"ops\" }, { \"Type\": \"YesNo\", \"Name\": \"Prod\", \"Value\": \"True\" } ] } ] }";
 
         string WriteFile(string name, byte[] content)
         {
@@ -172,13 +173,15 @@ namespace MelteNex.Tests
                 .ImportAsNewDocument(Store, null).ImportedDocument;
             RoyalDynamicFolder folder = Find<RoyalDynamicFolder>(doc, "Dyn");
             string path = Path.Combine(app.DataFolder, "dyn." + QuasaVanDynamicFolderExporter.FILE_EXTENSION);
-            File.WriteAllText(path, new QuasaVanDynamicFolderExporter(folder) { Indented = true }.Export());
+            File.WriteAllText(path, new QuasaVanDynamicFolderExporter(folder) { Indented = true, IncludeCustomProperties = true, AnonymizeCustomProperties = true }.Export());
 
             DallaRex back = new QuasaVanDocumentImporter(QuasaVanDocumentImporter.Deserialize(File.ReadAllText(path)), null)
                 .ImportAsNewDocument(Store, path).ImportedDocument;
             RoyalDynamicFolder copy = Find<RoyalDynamicFolder>(back, "Dyn");
             Assert.Equal("server", copy.ScriptInterpreter);
             Assert.Equal(folder.ScriptContent, copy.ScriptContent);
+            // Anonymizing blanks the text value and keeps the yes/no value.
+            Assert.Equal(new[] { "Owner=", "Prod=True" }, copy.CustomPropertiesList.Select(p => p.Name + "=" + p.EncodedValue));
         }
 
         [Fact]
